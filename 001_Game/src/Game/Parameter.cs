@@ -1,0 +1,34 @@
+using UnityEngine;
+
+namespace Game {
+  public class Parameter {
+    #region "FOLDER"
+    public static string USERDATA_KEY = "userData";
+    public static string TRACKINGDATA_KEY = "trackingData";
+    /// <summary>
+    /// The path is the base address, then platform, channel and app version, each ending in a
+    /// slash, for example ".../android/live/&lt;version&gt;/".
+    /// </summary>
+    public static string S3_BUNDLE_PATH {
+      get {
+        string osTarget;
+        string ver;
+        string _platform = string.Empty;
+        // The platform segment is always android here, whatever the build target.
+        _platform = "android/";
+
+        ver = "live/";
+
+        osTarget = _platform;
+        string address = "https://bundles.example/";
+        string finalPath = address + osTarget + ver + Application.version + "/";
+        return finalPath;
+      }
+    }
+    public static string BUNDLE_FOLDER = "/BundledAssets/";
+    public static string S3_FILENAME = "onlineAssets.txt";
+    public static string INITIAL_TO_COPY_FILE = "toCopy";
+
+    #endregion
+  }
+}

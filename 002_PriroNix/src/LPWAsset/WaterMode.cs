@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace LPWAsset {
+	[System.Flags]
+	public enum WaterMode {
+		Simple,
+		Reflective,
+		Refractive
+	}
+}

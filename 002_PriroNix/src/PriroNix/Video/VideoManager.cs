@@ -1,0 +1,82 @@
+using UnityEngine;
+using UnityEngine.Video;
+using System.Collections;
+using ADV;
+using UnityEngine.UI;
+using PriroNix.Config;
+
+namespace PriroNix.Video
+{
+	public class VideoManager
+	{
+		VideoPlayer videoPlayer;
+		AudioSource audioSource;
+
+		OnVideoFinished onVideoFinished;
+		
+	    public VideoManager()
+	    {
+	        
+	    }
+
+	    public void Init()
+	    {
+	    }
+
+	    public IEnumerator PlayVideo(GameObject parent, string url, RawImage image, OnVideoFinished inOnVideoFinished)
+	    {
+			onVideoFinished = inOnVideoFinished;
+
+			if (videoPlayer == null) {
+				videoPlayer = parent.AddComponent<VideoPlayer> ();
+			}
+			if (audioSource == null) {
+				audioSource = parent.AddComponent<AudioSource> ();
+			}
+
+			videoPlayer.playOnAwake = false;
+	        audioSource.playOnAwake = false;
+			
+			videoPlayer.source = VideoSource.Url;
+			videoPlayer.url = url;
+			
+			videoPlayer.audioOutputMode = VideoAudioOutputMode.AudioSource;
+			videoPlayer.EnableAudioTrack(0, true); 
+			videoPlayer.SetTargetAudioSource(0, audioSource);
+			
+			videoPlayer.Prepare();
+			videoPlayer.loopPointReached += OnVideoReachEnd;
+			
+			while (!videoPlayer.isPrepared)
+			{
+			    yield return null;
+			}
+			
+			image.texture = videoPlayer.texture;
+
+			videoPlayer.Play();
+			audioSource.Play();
+	    }
+
+		public void ResumeVideo()
+		{
+			videoPlayer.Play();
+		}
+
+		public void PauseVideo()
+		{
+			videoPlayer.Pause();
+		}
+
+		public void StopVideo()
+		{
+			videoPlayer.Stop();
+		}
+
+		void OnVideoReachEnd(VideoPlayer videoPlayer)
+		{
+			onVideoFinished();
+			videoPlayer.loopPointReached -= OnVideoReachEnd;
+		}
+	}
+}
