@@ -1,0 +1,58 @@
+using System;
+using Xunit;
+
+// The balance rows, the formulas that prices and times rest on, and the money text (001_Game).
+public class DataTests
+{
+    [Fact]
+    public void CounterRowReadsItsColumnsInOrder()
+    {
+        CounterData data = CounterData.ParseFromTsv(new[] { "2", "1.5", "6", "3000", "12.5", "100", "2000", "extra" });
+        Assert.Equal(2, data.id);
+        Assert.Equal(1.5f, data.passengerTime);
+        Assert.Equal(6, data.lineCapacity);
+        Assert.Equal(3000L, data.processTime);
+        Assert.Equal(12.5, data.ticketPrice);
+        Assert.Equal(100, data.upgradePrice);
+        Assert.Equal(2000, data.managerPrice);
+    }
+
+    [Fact]
+    public void StationAndMilestoneRowsReadTheirColumnsInOrder()
+    {
+        TransportStationData train = TransportStationData.ParseFromTsv(new[] { "40", "10", "8000", "2000", "500", "9000" });
+        Assert.Equal(new object[] { 40, 10, 8000L, 2000L, 500.0, 9000.0 },
+            new object[] { train.stationCapacity, train.transportCapacity, train.transportTime, train.loadingTime, train.upgradePrice, train.managerPrice });
+        RocketStationData rocket = RocketStationData.ParseFromTsv(new[] { "50", "12", "9000", "3000", "700", "12000" });
+        Assert.Equal(new object[] { 50, 12, 9000L, 3000L, 700.0, 12000.0 },
+            new object[] { rocket.stationCapacity, rocket.transportCapacity, rocket.transportTime, rocket.loadingTime, rocket.upgradePrice, rocket.managerPrice });
+        CounterMilestone counter = CounterMilestone.ParseFromTsv(new[] { "1", "25", "1.1", "1.2", "2", "0.5" });
+        Assert.Equal(new object[] { 1, 25, 1.1, 1.2, 2.0, 0.5f },
+            new object[] { counter.target, counter.level, counter.ticketCoeff, counter.upgradeCoeff, counter.bonusMultiplier, counter.timeMultiplier });
+        StationMilestone station = StationMilestone.ParseFromTsv(new[] { "0", "10", "2", "500", "1.3" });
+        Assert.Equal(new object[] { 0, 10, 2, 500f, 1.3 },
+            new object[] { station.target, station.level, station.capacityBoost, station.timeBoost, station.upgradeCoeff });
+    }
+
+    [Fact]
+    public void ShortRowsThrow()
+    {
+        Assert.Throws<IndexOutOfRangeException>(() => CounterData.ParseFromTsv(new[] { "1", "2", "3", "4", "5", "6" }));
+        Assert.Throws<IndexOutOfRangeException>(() => TransportStationData.ParseFromTsv(new[] { "1", "2", "3", "4", "5" }));
+        Assert.Throws<IndexOutOfRangeException>(() => RocketStationData.ParseFromTsv(new[] { "1", "2", "3", "4", "5" }));
+        Assert.Throws<IndexOutOfRangeException>(() => CounterMilestone.ParseFromTsv(new[] { "1", "2", "3", "4", "5" }));
+        Assert.Throws<IndexOutOfRangeException>(() => StationMilestone.ParseFromTsv(new[] { "1", "2", "3", "4" }));
+    }
+
+    [Fact]
+    public void MoneyTextUsesThousandSuffixes()
+    {
+        Assert.Equal("999", Util.CurrencyToString(999));
+        Assert.Equal("1.23K", Util.CurrencyToString(1234));
+        Assert.Equal("1.23M", Util.CurrencyToString(1234567));
+        Assert.Equal("5B", Util.CurrencyToString(5e9));
+        Assert.Equal("1AA", Util.CurrencyToString(1e18));
+        Assert.Equal("-5000", Util.CurrencyToString(-5000));
+        Assert.EndsWith(Annotation.SUFFIX[Annotation.SUFFIX.Length - 1], Util.CurrencyToString(double.MaxValue));
+    }
+}
