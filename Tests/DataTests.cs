@@ -45,6 +45,28 @@ public class DataTests
     }
 
     [Fact]
+    public void CounterFormulasScaleWithLevel()
+    {
+        Assert.Equal(10f * (float)Math.Pow(0.98, 2), DBCalculator.GetCounterPassengerTime(10f, 3), 4);
+        Assert.Equal(5, DBCalculator.GetCounterCapacity(5, 9));
+        Assert.Equal(1.23f, DBCalculator.GetCounterProcessTime(2.46f, 0.5f));
+        Assert.Equal(10 * 1.1 * 1.1 * 2, DBCalculator.GetCounterTicketPrice(10, 3, 1.1, 2), 9);
+        Assert.Equal(Math.Round(100 * Math.Pow(1.15, 4), 2), DBCalculator.GetCounterUpgradePrice(100, 5, 1.15));
+    }
+
+    [Fact]
+    public void StationFormulasAddBoosts()
+    {
+        Assert.Equal(10 + 4 + 3, DBCalculator.GetTransportCapacity(10, 5, 3));
+        Assert.Equal(12 + 1 + 0, DBCalculator.GetRocketCapacity(12, 2, 0));
+        Assert.Equal(7500f, DBCalculator.GetTransportTravelTime(8000f, 4, 500f));
+        Assert.Equal(8500f, DBCalculator.GetRocketTravelTime(9000f, 2, 500f));
+        Assert.Equal(500 * 1.2 * 1.2, DBCalculator.GetTransportUpgradePrice(500, 3, 1.2), 9);
+        Assert.Equal(700 * 1.3, DBCalculator.GetRocketUpgradePrice(700, 2, 1.3), 9);
+        Assert.Equal(25.0, DBCalculator.GetMoneyPerSec(100, 4f));
+    }
+
+    [Fact]
     public void MoneyTextUsesThousandSuffixes()
     {
         Assert.Equal("999", Util.CurrencyToString(999));

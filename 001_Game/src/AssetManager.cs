@@ -102,12 +102,12 @@ public class AssetManager : Singleton<AssetManager>
 
     public void LoadBundle(string s)
     {
-        SELNOVIA.Asset.LoadBundle(s, GetCachedAssetPath(AssetType.AssetBundle, s));
+        ADV.Asset.LoadBundle(s, GetCachedAssetPath(AssetType.AssetBundle, s));
     }
 
     public void UnloadBundle(string s)
     {
-        SELNOVIA.Asset.UnloadBundle(s);
+        ADV.Asset.UnloadBundle(s, false);
     }
 
     /// <summary>
@@ -127,7 +127,7 @@ public class AssetManager : Singleton<AssetManager>
 
     private TextAsset GetDBFile(string bundleName, string assetName)
     {
-        return SELNOVIA.Asset.GetText(bundleName, assetName);
+        return ADV.Asset.GetText(bundleName, assetName);
     }
 
     /// <summary>
@@ -138,11 +138,11 @@ public class AssetManager : Singleton<AssetManager>
     {
         if (prefabBundle.Contains(prefabType))
         {
-            return SELNOVIA.Asset.GetPrefab("prefab_" + prefabType.ToString().ToLower(), prefabName);
+            return ADV.Asset.GetPrefab("prefab_" + prefabType.ToString().ToLower(), prefabName);
         }
         else
         {
-            return SELNOVIA.Asset.GetPrefab("prefab", prefabName);
+            return ADV.Asset.GetPrefab("prefab", prefabName);
         }
     }
 

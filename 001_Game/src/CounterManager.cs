@@ -38,14 +38,14 @@ public class CounterManager : Singleton<CounterManager>, Manager
     public CounterManager()
     {
         var list = new List<CounterData>();
-        list.Add(new CounterData(id: 0, time: 2f, capacity: 10, ticket: 2600f, price: 25, upgradeCost: 87, moneyPerSec: 100));
-        list.Add(new CounterData(id: 1, time: 4f, capacity: 10, ticket: 5000, price: 230, upgradeCost: 500, moneyPerSec: 2000));
-        list.Add(new CounterData(id: 2, time: 9f, capacity: 10, ticket: 15000, price: 4700, upgradeCost: 3000, moneyPerSec: 45000));
-        list.Add(new CounterData(id: 3, time: 14f, capacity: 10, ticket: 24000, price: 44e3, upgradeCost: 18000, moneyPerSec: 465000));
-        list.Add(new CounterData(id: 4, time: 17f, capacity: 10, ticket: 33000, price: 295e3, upgradeCost: 190000, moneyPerSec: 3.95e6));
-        list.Add(new CounterData(id: 5, time: 19f, capacity: 10, ticket: 45000, price: 1.51e6, upgradeCost: 1.5e6, moneyPerSec: 2.705e7));
-        list.Add(new CounterData(id: 6, time: 24f, capacity: 10, ticket: 65000, price: 6.75e6, upgradeCost: 6e6, moneyPerSec: 1.29e8));
-        list.Add(new CounterData(id: 7, time: 34f, capacity: 10, ticket: 90000, price: 1.55e7, upgradeCost: 2.4e7, moneyPerSec: 2.9e8));
+        list.Add(new CounterData(id: 0, passengerTime: 2f, lineCapacity: 10, processTime: 2600f, ticketPrice: 25, upgradePrice: 87, managerPrice: 100));
+        list.Add(new CounterData(id: 1, passengerTime: 4f, lineCapacity: 10, processTime: 5000, ticketPrice: 230, upgradePrice: 500, managerPrice: 2000));
+        list.Add(new CounterData(id: 2, passengerTime: 9f, lineCapacity: 10, processTime: 15000, ticketPrice: 4700, upgradePrice: 3000, managerPrice: 45000));
+        list.Add(new CounterData(id: 3, passengerTime: 14f, lineCapacity: 10, processTime: 24000, ticketPrice: 44e3, upgradePrice: 18000, managerPrice: 465000));
+        list.Add(new CounterData(id: 4, passengerTime: 17f, lineCapacity: 10, processTime: 33000, ticketPrice: 295e3, upgradePrice: 190000, managerPrice: 3.95e6));
+        list.Add(new CounterData(id: 5, passengerTime: 19f, lineCapacity: 10, processTime: 45000, ticketPrice: 1.51e6, upgradePrice: 1.5e6, managerPrice: 2.705e7));
+        list.Add(new CounterData(id: 6, passengerTime: 24f, lineCapacity: 10, processTime: 65000, ticketPrice: 6.75e6, upgradePrice: 6e6, managerPrice: 1.29e8));
+        list.Add(new CounterData(id: 7, passengerTime: 34f, lineCapacity: 10, processTime: 90000, ticketPrice: 1.55e7, upgradePrice: 2.4e7, managerPrice: 2.9e8));
         dummyData = list;
 
         listCounterObject = new Dictionary<int, Counter>();

@@ -70,7 +70,7 @@ public class LoadingPanel : MonoBehaviour
         NetUtility.oneCompleted = OnComplete;
         NetUtility.oneProgress = OnProgress;
         NetUtility.allCompleted = OnAllCompleted;
-        SELNOVIA.Web.DownloadFile(Parameter.S3_BUNDLE_PATH + Parameter.S3_FILENAME, 10f,
+        ADV.Web.DownloadFile(Parameter.S3_BUNDLE_PATH + Parameter.S3_FILENAME, 10f,
             (data) =>
             {
                 int downloadCount = 0;

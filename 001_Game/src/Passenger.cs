@@ -107,6 +107,28 @@ public class Passenger : MonoBehaviour
             this.Move(pos, endPos, durationPerPoint, isRotate, onFinish);
         }, true);
     }
+    /// <summary>
+    /// Walks from where the passenger stands to its queue slot; a later call replaces a walk still
+    /// running. onFinish may be null.
+    /// </summary>
+    public void MoveToQueue(Vector3 position, float duration, Action onFinish) {
+        transform.DOKill();
+        transform.DOMove(position, duration).SetEase(Ease.Linear).OnComplete(() => {
+            if (onFinish != null) onFinish.Invoke();
+        });
+        return;
+    }
+    /// <summary>
+    /// Places the passenger at from and walks it to to, the end of the counter's queue.
+    /// </summary>
+    public void MoveToCounterLane(Vector3 from, Vector3 to, float duration, Action onFinish) {
+        transform.DOKill();
+        transform.position = from;
+        transform.DOMove(to, duration).SetEase(Ease.Linear).OnComplete(() => {
+            if (onFinish != null) onFinish.Invoke();
+        });
+        return;
+    }
     public void FinishCheckIn() {
         this.isCheckedIn = true;
         return;

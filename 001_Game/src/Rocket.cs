@@ -95,6 +95,25 @@ public class Rocket : BaseGameObject
     }
 
     /// <summary>
+    /// Shows the rocket at the spawn point and moves it to the start point, arriving
+    /// waitDepartDuration seconds before the loading time (milliseconds) ends.
+    /// </summary>
+    public void Prepare(Action onFinish) {
+        this.isTransporting = false;
+        this.gameObject.SetActive(true);
+        this.particleContainer.SetActive(false);
+        this.transform.position = this.spawnPos.position;
+        this.transform.rotation = this.spawnPos.rotation;
+        var duration = this.rocketStation.loadingTime / 1000f - waitDepartDuration;
+        this.transform.DOMove(this.startPos.position, duration).OnComplete(() => {
+            this.RefreshInfo();
+            if (onFinish != null) onFinish.Invoke();
+        });
+        this.capacityInfo.SetActive(false);
+        return;
+    }
+
+    /// <summary>
     /// Waits loadPassengerDuration for boarding, then flies out, waits, lands and flies to the hide
     /// point.
     /// </summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using PriroNix.BaseClass;
 using PriroNix.Utilities;
-using PriroNix.Scriptable;
 using DG.Tweening;
 using Game.Entity;
 
@@ -87,7 +86,7 @@ public class Transport : BaseGameObject
         transform.DOMove(startPos.position, duration).OnComplete(delegate ()
         {
             RefreshInfo(true);
-            Util.SafeInvoke(onFinish);
+            PriroNix.Utilities.Util.SafeInvoke(onFinish);
         });
         capacityInfo.SetActive(false);
     }

@@ -1,5 +1,4 @@
 using PriroNix.BaseClass;
-using PriroNix.Scriptable;
 using PriroNix.Utilities;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using PriroNix.BaseClass;
-using PriroNix.Framework;
-using PriroNix.Scriptable;
 using PriroNix.Utilities;
 using DG.Tweening;
 using Game.Entity;

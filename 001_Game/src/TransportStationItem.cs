@@ -1,10 +1,8 @@
 using System;
 using PriroNix.Config;
-using PriroNix.Utility;
 using OnePF;
 using PriroNix.BaseClass;
 using UnityEngine;
-using PriroNix.ADV;
 using Game;
 
 /// <summary>

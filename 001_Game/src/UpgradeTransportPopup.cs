@@ -1,5 +1,6 @@
 using System;
 using PriroNix;
+using PriroNix.BaseClass;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

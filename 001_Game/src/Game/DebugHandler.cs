@@ -3,15 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 using PriroNix.Config;
 using PriroNix.Native;
-using PriroNix.UI;
 using Opencoding.Console;
 using Helpshift;
 
-using PriroNix.ADV;
+using PriroNix;
+using PriroNix.BaseClass;
 using PriroNix.Copy;
 using PriroNix.Video;
 using UnityEngine.UI;
-using PriroNix.NotificationSystem;
 
 namespace Game
 {
@@ -71,7 +70,7 @@ namespace Game
 
         void DEBUGIsGameInstalled()
         {
-            if (gameSupport.nativeWrapper.IsGameInstalled(GameURLSchemeType.Facebook))
+            if (gameSupport.nativeWrapper.IsGameInstalled(GameURLSchemeType.Billionaire))
             {
                 gameSupport.nativeWrapper.ShowAlert("APP", "Installed");
             }
@@ -224,14 +223,14 @@ namespace Game
 
         void DEBUGShowCopyENG()
         {
-            ADV.Copy.ChangeLanguage(Copy.LangSupport.ENG);
+            ADV.Copy.ChangeLanguage(LangSupport.ENG);
             string strTest = ADV.Copy.GetCopy("STR_PN_1DAY(S)");
             gameSupport.nativeWrapper.ShowAlert("Copy For STR_PN_1DAY(S) in ENG", strTest);
         }
 
         void DEBUGShowCopyIND()
         {
-            ADV.Copy.ChangeLanguage(Copy.LangSupport.IND);
+            ADV.Copy.ChangeLanguage(LangSupport.IND);
             string strTest = ADV.Copy.GetCopy("STR_PN_1DAY(S)");
             gameSupport.nativeWrapper.ShowAlert("STR_PN_1DAY(S) in IDN", strTest);
         }
@@ -433,7 +432,7 @@ namespace Game
 
         void DEBUGShareMail()
         {
-            gameSupport.shareHandler.ShareTo(ShareType.Email, "Title", "Share via Mail", screenshotFilePath);
+            gameSupport.shareHandler.ShareTo(ShareType.Mail, "Title", "Share via Mail", screenshotFilePath);
         }
 
         void DEBUGShareWhatsapp()
@@ -443,7 +442,7 @@ namespace Game
 
         void DEBUGShareMessage()
         {
-            gameSupport.shareHandler.ShareTo(ShareType.TextMessage, "Title", "Share via message", screenshotFilePath);
+            gameSupport.shareHandler.ShareTo(ShareType.Message, "Title", "Share via message", screenshotFilePath);
         }
 
         void DEBUGShareLink()
@@ -561,17 +560,17 @@ namespace Game
 
         void DEBUGHapticLight()
         {
-            gameSupport.nativeWrapper.Haptic(HapticType.Light);
+            gameSupport.nativeWrapper.Haptic(HapticType.HapticType_Light);
         }
 
         void DEBUGHapticMedium()
         {
-            gameSupport.nativeWrapper.Haptic(HapticType.Medium);
+            gameSupport.nativeWrapper.Haptic(HapticType.HapticType_Medium);
         }
 
         void DEBUGHapticHard()
         {
-            gameSupport.nativeWrapper.Haptic(HapticType.Hard);
+            gameSupport.nativeWrapper.Haptic(HapticType.HapticType_Hard);
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using PriroNix;
 using PriroNix.BaseClass;
 using PriroNix.Native;
-using PriroNix.Analytics;
 using PriroNix.Utilities;
 
 namespace Game
@@ -170,8 +169,8 @@ namespace Game
                         //clear from background flag
                         gameSupport.nativeWrapper.ClearFromBackgroundFlag();
 
-                        //resync time && inbox SELNOVIA
-                        SELNOVIA.Inbox.SyncInbox();
+                        //resync time && inbox ADV
+                        ADV.Inbox.SyncInbox();
 
                         //onlines
                         gameSupport.onlineHandler.ServerGetIAPConfig();
@@ -211,7 +210,7 @@ namespace Game
 
             bool newSave = false;
 
-            userData = SELNOVIA.Save.GetData<UserData>(Parameter.USERDATA_KEY);
+            userData = ADV.Save.GetData<UserData>(Parameter.USERDATA_KEY);
             //NO EXISTING SAVE FOUND (FRESH INSTALL)
             if (userData == null)
             {
@@ -226,10 +225,10 @@ namespace Game
 
         public void Save()
         {
-            SELNOVIA.Save.SetData(Parameter.USERDATA_KEY, userData);
+            ADV.Save.SetData(Parameter.USERDATA_KEY, userData);
 
             TrackingData trackingData = gameSupport.trackingHandler.trackingData;
-            SELNOVIA.Save.SetData(Parameter.TRACKINGDATA_KEY, trackingData);
+            ADV.Save.SetData(Parameter.TRACKINGDATA_KEY, trackingData);
 
             return;
         }

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using PriroNix;
-using PriroNix.Analytics;
-using PriroNix.Support;
 
 namespace Game
 {

@@ -3,8 +3,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using PriroNix;
-using PriroNix.Support;
-using PriroNix.Analytics;
 
 namespace Game
 {
@@ -553,22 +551,22 @@ namespace Game
             {
                 switch ((PriroNix.Online.Inbox.ClaimPromoCodeResponseCode)errorCode)
                 {
-                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.ERROR_UNKNOWN:
+                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.UserIdEmpty:
 
                         break;
-                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.INBOX_ALREADY_CLAIMED:
+                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.AlreadyClaimed:
 
                         break;
-                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.INBOX_CODE_EXPIRED:
+                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.ReachedLimit:
 
                         break;
-                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.INBOX_CODE_INVALID:
+                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.InvalidPromoCode:
 
                         break;
-                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.INBOX_CODE_NOT_AVAILABLE:
+                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.PromoCodeEmpty:
 
                         break;
-                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.SUCCESS:
+                    case PriroNix.Online.Inbox.ClaimPromoCodeResponseCode.Success:
 
                         break;
                 }

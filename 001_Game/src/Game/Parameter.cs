@@ -30,5 +30,14 @@ namespace Game {
     public static string INITIAL_TO_COPY_FILE = "toCopy";
 
     #endregion
+
+    #region "IAP"
+    public static string IAPPACK_CONS_02 = "iappack_cons_02";
+    public static string IAPPACK_CONS_02_SALE = "iappack_cons_02_sale";
+    public static string IAPPACK_NONCONS_02 = "iappack_noncons_02";
+    public static string IAPPACK_NONCONS_02_SALE = "iappack_noncons_02_sale";
+    public static string IAPPACK_NONRENEWSUB_02 = "iappack_nonrenewsub_02";
+    public static string IAPPACK_NONRENEWSUB_02_SALE = "iappack_nonrenewsub_02_sale";
+    #endregion
   }
 }

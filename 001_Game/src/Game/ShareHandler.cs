@@ -4,8 +4,6 @@ using DG.Tweening;
 using UnityEngine;
 using PriroNix;
 using PriroNix.Native;
-using PriroNix.Support;
-using PriroNix.Analytics;
 
 namespace Game
 {
@@ -155,22 +153,22 @@ namespace Game
 
                 switch (shareType)
                 {
-                    case PriroNix.Native.ShareType.FACEBOOK:
+                    case PriroNix.Native.ShareType.Facebook:
 
                         break;
-                    case PriroNix.Native.ShareType.MESSENGER:
+                    case PriroNix.Native.ShareType.Whatsapp:
 
                         break;
-                    case PriroNix.Native.ShareType.TWITTER:
+                    case PriroNix.Native.ShareType.Twitter:
 
                         break;
-                    case PriroNix.Native.ShareType.EMAIL:
+                    case PriroNix.Native.ShareType.Mail:
                         
                         break;
-                    case PriroNix.Native.ShareType.SMS:
+                    case PriroNix.Native.ShareType.Message:
 
                         break;
-                    case PriroNix.Native.ShareType.GENERIC:
+                    case PriroNix.Native.ShareType.LinkOnly:
 
                         break;
                     default:
@@ -205,22 +203,22 @@ namespace Game
 
                 switch (shareType)
                 {
-                    case PriroNix.Native.ShareType.FACEBOOK:
+                    case PriroNix.Native.ShareType.Facebook:
 
                         break;
-                    case PriroNix.Native.ShareType.MESSENGER:
+                    case PriroNix.Native.ShareType.Whatsapp:
 
                         break;
-                    case PriroNix.Native.ShareType.TWITTER:
+                    case PriroNix.Native.ShareType.Twitter:
 
                         break;
-                    case PriroNix.Native.ShareType.EMAIL:
+                    case PriroNix.Native.ShareType.Mail:
 
                         break;
-                    case PriroNix.Native.ShareType.SMS:
+                    case PriroNix.Native.ShareType.Message:
 
                         break;
-                    case PriroNix.Native.ShareType.GENERIC:
+                    case PriroNix.Native.ShareType.LinkOnly:
 
                         break;
                     default:

@@ -3,8 +3,6 @@ using UnityEngine;
 using DG.Tweening;
 using PriroNix;
 using UnityEngine.UI;
-using PriroNix.Analytics;
-using PriroNix.Support;
 
 namespace Game
 {

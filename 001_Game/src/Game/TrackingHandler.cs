@@ -152,7 +152,7 @@ namespace Game
         /// <summary>
         /// The spend counter goes up before the payload is filled, so orderSpend starts at 1.
         /// </summary>
-        public void TrackVirtualItem( TrackingType type, int cost, int quantity, int level )
+        public void TrackVirtualItem( TrackingType type, int cost, int quantity = 1, int level = 1 )
         {
             trackingData.virtualItemSpendCount += 1;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PriroNix.Extension;
 using Game.Entity;
 using UnityEngine;
 using UnityEngine.UI;

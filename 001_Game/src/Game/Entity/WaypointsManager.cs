@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Game.Entity;
-using PriroNix.Scriptable;
-using PriroNix.Game.Entity;
 
 namespace Game.Entity
 {
@@ -94,7 +92,7 @@ public class WaypointsManager: MonoBehaviour
                 if (!pHash.ContainsKey(customer.goId))
                     pHash[customer.goId] = customer.tr.GetComponent<Passenger>();
 
-                return RocketStation.i.MovePassengerToRocket(pHash[customer.goId]);
+                return RocketStation.i.MovePassengerToRocket(pHash[customer.goId], 0f);
             };
         }
 

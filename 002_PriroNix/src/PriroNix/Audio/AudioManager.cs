@@ -1,5 +1,5 @@
 using UnityEngine;
-using ADV;
+using static PriroNix.ADV;
 using System.Collections;
 using System.Collections.Generic;
 

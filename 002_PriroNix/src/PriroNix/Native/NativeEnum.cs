@@ -23,4 +23,10 @@ namespace PriroNix.Native
 		Message,
 		LinkOnly,
 	}
+
+	public enum GameURLSchemeType
+	{
+		Billionaire,
+		CashInc,
+	}
 }

@@ -117,13 +117,13 @@ namespace PriroNix.Notification
         /// The id is also saved to the schedule so that it can be cancelled later, even after a
         /// restart. The schedule list is never trimmed, so ids pile up.
         /// </summary>
-        public void AddLocalNotification(int id, int type, string title, string message, double delay)
+        public void AddLocalNotification(int id, int titleID, string title, string message, double delayInSecond)
         {
             localNotificationWrapper.ids.Add(id);
-            localNotificationWrapper.types.Add(type);
+            localNotificationWrapper.types.Add(titleID);
             localNotificationWrapper.titles.Add(title);
             localNotificationWrapper.messages.Add(message);
-            localNotificationWrapper.delays.Add(delay);
+            localNotificationWrapper.delays.Add(delayInSecond);
             notificationSchedule.scheduledID.Add(id);
             ADV.Save.SetData(localNotifIdKey, notificationSchedule);
         }

@@ -14,7 +14,9 @@ namespace PriroNix.Notification
         URL,
         Gift,
         GiftURL,
-        HelpshiftSupport
+        HelpshiftSupport,
+        Notification = None,
+        GiftWithURL = GiftURL
     }
 
     [Serializable]

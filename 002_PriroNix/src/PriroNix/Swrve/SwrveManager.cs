@@ -6,10 +6,8 @@ using PriroNix.Config;
 using SwrveUnity.Messaging;
 
 
-using AssetsFolder;
 using SwrveUnity;
 using System.Text;
-using PriroNix.Helper;
 
 namespace PriroNix.Swrve
 {
@@ -46,7 +44,7 @@ namespace PriroNix.Swrve
 
 			// The Swrve prefab is created before SwrveComponent.Instance is used, so the component
 			// exists when Init is called on it.
-			SELNOVIA.Prefab.GetClone ("__Plugin/Swrve/SwrvePrefab", parentTransform, string.Empty);
+			ADV.Prefab.GetClone ("__Plugin/Swrve/SwrvePrefab", parentTransform, string.Empty);
 			SwrveConfig config = new SwrveConfig 
 			{ 
 				AppStore = AppConfig.Instance.GetSwrveStoreType(),
@@ -194,7 +192,7 @@ namespace PriroNix.Swrve
                 // set swrve user id to tracking
                 string swrveUserId = GetSwrveUserID();
                 // The tracking customer ID is set on every attempt until a result is accepted.
-                SELNOVIA.Tracking.SetCustomerID(swrveUserId);
+                ADV.Tracking.SetCustomerID(swrveUserId);
 			}
 		}
 

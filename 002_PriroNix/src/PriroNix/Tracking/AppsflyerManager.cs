@@ -1,7 +1,6 @@
 using UnityEngine;
 using AppsFlyerSDK;
 
-using AssetsFolder;
 using UnityEngine.UI;
 using System;
 

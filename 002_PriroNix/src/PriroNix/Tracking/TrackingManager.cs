@@ -82,9 +82,9 @@ namespace PriroNix.Tracking
 
             // Fabric prefabs and initialization only run when the player has allowed analytics;
             // Crashlytics calls elsewhere are not gated on this flag.
-            if (SELNOVIA.GDPR.data.analyticsEnabled) {
-                var fabricPrefab              = SELNOVIA.Prefab.GetClone("__Plugin/Fabric/FabricPrefab", parentTransform, string.Empty);
-                var crashlyticsPrefab         = SELNOVIA.Prefab.GetClone("__Plugin/Fabric/CrashlyticsPrefab", parentTransform, string.Empty);
+            if (ADV.GDPR.data.analyticsEnabled) {
+                var fabricPrefab              = ADV.Prefab.GetClone("__Plugin/Fabric/FabricPrefab", parentTransform, string.Empty);
+                var crashlyticsPrefab         = ADV.Prefab.GetClone("__Plugin/Fabric/CrashlyticsPrefab", parentTransform, string.Empty);
                 Fabric.Runtime.Fabric.Initialize();
             }
 
@@ -102,7 +102,7 @@ namespace PriroNix.Tracking
 
             // Tracking is disabled, not skipped: AppsFlyer is still initialized when analytics
             // consent is off.
-            AppsFlyer.setDeviceTrackingDisabled(!SELNOVIA.GDPR.data.analyticsEnabled);
+            AppsFlyer.setDeviceTrackingDisabled(!ADV.GDPR.data.analyticsEnabled);
 
             AppsFlyer.setIsDebug(AppConfig.Instance.isAppsFlyerDebug);
             string key = AppConfig.Instance.GetAppsflyerDevKey();
@@ -378,11 +378,11 @@ namespace PriroNix.Tracking
                 iapPayload.Clear();
                 iapPayload.Add("IAPID", productID);
 
-                string currencyCode = SELNOVIA.IAP.GetCurrencyCode(productID);
-                decimal revenue = SELNOVIA.IAP.GetPrice(productID);
+                string currencyCode = ADV.IAP.GetCurrencyCode(productID);
+                decimal revenue = ADV.IAP.GetPrice(productID);
 
                 TrackSwrveEvent(eventName, iapPayload);
-                SELNOVIA.Facebook.LogPurchase(productID, revenue, currencyCode);
+                ADV.Facebook.LogPurchase(productID, revenue, currencyCode);
 
                 // track as a purchase event
                 AppsflyerSetCurrencyCode(currencyCode);

@@ -48,7 +48,7 @@ namespace PriroNix.Transaction {
 		public void Initialize(IAPProduct[] products, OnIAPInitializeSuccess inOnIAPInitializeSuccess, OnIAPInitializeFailed inOnIAPInitializeFailed, OnIAPPurchasePending inOnIAPPurchasePending, string googleBillingKey) {
 			
 			receivedTransactionsKey = "receivedTransactions";
-			receivedTransactions = SELNOVIA.Save.GetData<ReceivedTransactions>(receivedTransactionsKey);
+			receivedTransactions = ADV.Save.GetData<ReceivedTransactions>(receivedTransactionsKey);
 			if(receivedTransactions == null) {
 				receivedTransactions = new ReceivedTransactions();
 				receivedTransactions.data = new List<string>();
@@ -165,7 +165,7 @@ namespace PriroNix.Transaction {
 			if(product != null) {
 				if(!receivedTransactions.data.Contains(product.transactionID)) {
 					receivedTransactions.data.Add(product.transactionID);
-					SELNOVIA.Save.SetData<ReceivedTransactions>(receivedTransactionsKey, receivedTransactions);
+					ADV.Save.SetData<ReceivedTransactions>(receivedTransactionsKey, receivedTransactions);
 				}
 
 				storeController.ConfirmPendingPurchase(product);
@@ -195,7 +195,7 @@ namespace PriroNix.Transaction {
 				onIAPPurchasePending(lastTransaction);
 			}
 			
-			SELNOVIA.Tracking.TrackAppsflyerIAPValidation(lastTransaction);
+			ADV.Tracking.TrackAppsflyerIAPValidation(lastTransaction);
 			if(onIAPPurchaseValidated != null) {
 				string promotionCode = string.Empty;
             	onIAPPurchaseValidated.Invoke(true, product.definition.id, product.receipt, promotionCode);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ADV;
 using System.Collections.Generic;
 
 namespace PriroNix.Utilities

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Video;
 using System.Collections;
-using ADV;
 using UnityEngine.UI;
 using PriroNix.Config;
 

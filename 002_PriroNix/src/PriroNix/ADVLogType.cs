@@ -1,0 +1,6 @@
+namespace PriroNix
+{
+	public enum ADVLogType
+	{
+	}
+}

@@ -1,0 +1,28 @@
+namespace PriroNix.Advertising
+{
+	/// <summary>
+	/// AdsBanner, AdsInterstitial and AdsRewardedVideo are other names of the first three values;
+	/// AdsCount is the number of ad types.
+	/// </summary>
+	public enum AdsType
+	{
+		Banner,
+		Interstitial,
+		RewardedVideo,
+		AdsCount,
+		AdsBanner = Banner,
+		AdsInterstitial = Interstitial,
+		AdsRewardedVideo = RewardedVideo
+	}
+
+	public delegate void OnAdsComplete(bool loaded, AdsType adsType);
+	public delegate void OnInterstitialShown(string adUnitId);
+	public delegate void OnInterstitialDismissed(string adUnitId);
+	public delegate void OnRewardedVideoRequested(string adUnitId);
+	public delegate void OnRewardedVideoClicked(string adUnitId);
+	public delegate void OnRewardedVideoShown(string adUnitId);
+	public delegate void OnRewardedVideoReceivedReward(string label, float amount);
+	public delegate void OnRewardedVideoClosed(string adUnitId);
+	public delegate void OnRewardedVideoFailedToPlay(string errorMsg);
+	public delegate void OnOfferwallReceivedReward(int amount);
+}

@@ -1,0 +1,8 @@
+namespace PriroNix.Audio
+{
+	public enum AudioType
+	{
+		BGM,
+		SFX
+	}
+}

@@ -1,0 +1,8 @@
+namespace PriroNix.Inbox {
+	public enum PendingInboxAction {
+		Claim,
+		Delete,
+		Read,
+		Check
+	}
+}
