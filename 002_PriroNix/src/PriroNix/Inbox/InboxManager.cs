@@ -37,6 +37,7 @@ namespace PriroNix.Inbox
             }
             actionIds = new List<int>();
             actions = new List<int>();
+            inboxItems = new List<InboxItem>();
 
             initialized = true;
         }
