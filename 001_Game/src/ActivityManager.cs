@@ -75,7 +75,7 @@ public class ActivityManager : Singleton<ActivityManager>, Manager
     {
         bool isSuccess = isFreeMoney;
         double currentMoney = userData.currentMoney;
-        if (currentMoney >= price)
+        if (!isFreeMoney && currentMoney >= price)
         {
             currentMoney -= price;
             userData.currentMoney = currentMoney;

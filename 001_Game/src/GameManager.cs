@@ -133,6 +133,8 @@ public class GameManager : Singleton<GameManager>
             }
             else
             {
+                // No frame has run since the pause, so the clock is read again before paying.
+                timeManager.SyncTime(GetLocalServerTime());
                 earningManager.GetOfflineEarning();
             }
         }

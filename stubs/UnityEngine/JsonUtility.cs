@@ -23,6 +23,19 @@ namespace UnityEngine
                 return members;
             }
 
+            /// <summary>As Unity's: a type without a parameterless constructor is made without
+            /// running one (its fields then come from the JSON).</summary>
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract c = base.CreateObjectContract(objectType);
+                if (!objectType.IsAbstract && !objectType.IsInterface && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                {
+                    c.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                    c.DefaultCreatorNonPublic = false;
+                }
+                return c;
+            }
+
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 JsonProperty p = base.CreateProperty(member, memberSerialization);

@@ -153,13 +153,13 @@ namespace Game
             {
                 if (isPause == true) //pause
                 {
+                    GameManager.Instance.ApplicationPause(isPause);
+
                     //allow to background always
                     if (!gameSupport.HasAnyProcess())
                     {
                         SuspendGame();
                     }
-
-                    GameManager.Instance.ApplicationPause(isPause);
                 }
                 else //resume
                 {

@@ -1,0 +1,243 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// The game's jobs (../shared/JOBS.md 1 to 10), each played through the Host as a player would:
+// one class a job, so that the games run side by side.
+
+public class BootTest
+{
+    [Fact]
+    public void BootsToPlayWithAndWithoutTheServer()
+    {
+        using (HostGame game = new HostGame())
+        {
+            Assert.Equal("<sprite=0> 0", game.Text(HostGame.Hud));
+            game.WaitForLine(l => l == "Sync time success", 5);
+            game.WaitForLine(l => l == "offline earning : 0", 5);
+            Assert.Equal("LEVEL 1", game.Text(HostGame.TrainStation + "/levelText"));
+        }
+        using (HostGame game = new HostGame(withServer: false))
+        {
+            Assert.Equal("<sprite=0> 0", game.Text(HostGame.Hud));
+            game.WaitForLine(l => l == "Sync time failed", 5);
+        }
+    }
+}
+
+public class SpawnTest
+{
+    [Fact]
+    public void PassengersQueueAtTheBoughtCounterUpToItsCapacity()
+    {
+        using (HostGame game = new HostGame())
+        {
+            game.BuyFirstCounter();
+            // One passenger every 2 s, ten at most.
+            Thread.Sleep(23000);
+            game.Send("pause");
+            JArray counters = (JArray)game.SavedUserData()["airportData"]["counters"];
+            Assert.Equal(10, (int)counters[0]["capacity"]);
+            Assert.Equal(10, (int)counters[0]["passengerInLine"]);
+            Assert.Equal(0, (int)counters[1]["passengerInLine"]);
+        }
+    }
+}
+
+public class CheckInTest
+{
+    [Fact]
+    public void TapsOnTheLaneCheckInAPassengerFasterAndPayTheStation()
+    {
+        using (HostGame game = new HostGame())
+        {
+            game.BuyFirstCounter();
+            Thread.Sleep(3000);
+            // The first tap starts a 2.6 s check-in; each further tap cuts an eighth of it.
+            Stopwatch clock = Stopwatch.StartNew();
+            for (int i = 0; i < 9; i++)
+            {
+                game.Tap(HostGame.Lane0);
+            }
+            game.WaitUntil(HostGame.TrainStation + "/passengerCountText", t => t == "1", 10);
+            Assert.True(clock.Elapsed.TotalSeconds < 2.2, "check-in took " + clock.Elapsed.TotalSeconds + " s");
+            Assert.Equal("25", game.Text(HostGame.TrainStation + "/moneyInStationText"));
+        }
+    }
+}
+
+public class CounterPopupTest
+{
+    const string Popup = HostGame.CounterPopup;
+
+    [Fact]
+    public void BuyUpgradeHireAndBrowseTheCounters()
+    {
+        using (HostGame game = new HostGame(money: 400))
+        {
+            game.Tap(HostGame.Counter0);
+            Assert.Equal("FREE", game.Text(Popup + "/priceText"));
+            game.Tap(Popup + "/ButtonUpgrade");
+            Assert.Equal("UPGRADE", game.Text(Popup + "/ButtonUpgrade/Label"));
+            Assert.Equal("1", game.Text(HostGame.Counter0 + "/levelText"));
+            Assert.Equal("$100.05", game.Text(Popup + "/priceText"));
+            double money = game.Money();
+            Assert.Equal(400, money, 2);
+
+            game.Tap(Popup + "/ButtonUpgrade");
+            Assert.Equal("Mercury lvl 2", game.Text(Popup + "/planetNameText"));
+            Assert.Equal("27", game.Text(HostGame.Counter0 + "/priceText"));
+            Assert.Equal("$115.06", game.Text(Popup + "/priceText"));
+            Assert.Equal(money - 100.05, game.Money(), 2);
+
+            Assert.Equal("$ 100", game.Text(Popup + "/priceManagerText"));
+            game.Tap(Popup + "/ButtonHireManager");
+            Assert.Equal(money - 200.05, game.Money(), 2);
+            Assert.Null(game.Text(Popup + "/priceManagerText"));
+
+            game.Tap(Popup + "/ButtonNext");
+            Assert.Equal("Venus lvl 1", game.Text(Popup + "/planetNameText"));
+            Assert.Equal("BUY", game.Text(Popup + "/ButtonUpgrade/Label"));
+            game.Tap(Popup + "/ButtonPrevious");
+            Assert.Equal("Mercury lvl 2", game.Text(Popup + "/planetNameText"));
+            game.Tap(Popup + "/ButtonClose");
+            Assert.Null(game.Text(Popup + "/planetNameText"));
+
+            // The manager checks passengers in with no tap.
+            game.WaitUntil(HostGame.TrainStation + "/passengerCountText", t => int.Parse(t) >= 1, 15);
+        }
+    }
+}
+
+public class TrainTest
+{
+    [Fact]
+    public void ATrainTappedAwayDeliversItsPassengersAndMoneyToTheRocketStation()
+    {
+        using (HostGame game = new HostGame())
+        {
+            game.DeliverTwoPassengers();
+            Assert.Equal("50", game.Text(HostGame.RocketStation + "/moneyInStationText"));
+            Assert.Equal("0", game.Text(HostGame.TrainStation + "/passengerCountText"));
+            Assert.Equal("TRAIN READY", game.Text(HostGame.TrainStation + "/processText"));
+        }
+    }
+}
+
+public class RocketTest
+{
+    [Fact]
+    public void ARocketLaunchPaysThePlayer()
+    {
+        using (HostGame game = new HostGame())
+        {
+            game.DeliverTwoPassengers();
+            Assert.Equal(0, game.Money());
+            game.Tap(HostGame.Rocket);
+            Assert.Equal("0", game.Text(HostGame.RocketStation + "/passengerCountText"));
+            game.WaitUntil(HostGame.Hud, t => t == "<sprite=0> 50", 10);
+        }
+    }
+}
+
+public class MilestoneTest
+{
+    [Fact]
+    public void TheLevelThreeMilestoneDoublesTheTicketPrice()
+    {
+        using (HostGame game = new HostGame(money: 400))
+        {
+            game.BuyFirstCounter();
+            game.Tap(HostGame.Counter0);
+            game.Tap(HostGame.CounterPopup + "/ButtonUpgrade");
+            // Level 2: 25 x 1.08. Level 3 has the bonus multiplier 2: 25 x 1.08^2 x 2, not 29.16.
+            Assert.Equal("27", game.Text(HostGame.Counter0 + "/priceText"));
+            Assert.Equal("> $ 58.32", game.Text(HostGame.CounterPopup + "/nextTicketPriceText"));
+            game.Tap(HostGame.CounterPopup + "/ButtonUpgrade");
+            Assert.Equal("58.32", game.Text(HostGame.Counter0 + "/priceText"));
+        }
+    }
+}
+
+public class OfflineEarningTest
+{
+    const string Earning = HostGame.OfflinePopup + "/earningText";
+
+    [Fact]
+    public void BackAfterAWhileThePlayerGetsTheRocketStationsEarnings()
+    {
+        using (HostGame game = new HostGame(money: 1200))
+        {
+            // Offline earnings come from a rocket station with a manager and money waiting.
+            game.DeliverTwoPassengers();
+            game.Tap(HostGame.RocketStation);
+            game.Tap(HostGame.RocketPopup + "/ButtonHireManager");
+            game.Tap(HostGame.RocketPopup + "/ButtonClose");
+            double money = game.Money();
+
+            game.Send("pause");
+            Thread.Sleep(6000);
+            game.Send("resume");
+            string text = game.WaitUntil(Earning, t => t.StartsWith("YOU GOT\\n"), 5);
+            double earned = HostGame.Amount(text.Substring("YOU GOT\\n".Length));
+            Assert.True(earned > 0);
+            Assert.Equal(money + earned, game.Money(), 0);
+            game.Tap(HostGame.OfflinePopup + "/ButtonClose");
+            Assert.Null(game.Text(Earning));
+
+            // And after a new start.
+            game.Send("quit");
+            Thread.Sleep(6000);
+            game.Restart();
+            game.WaitUntil(Earning, t => t.StartsWith("YOU GOT\\n"), 5);
+        }
+    }
+}
+
+public class RestoreTest
+{
+    [Fact]
+    public void ProgressIsRestoredAfterARestart()
+    {
+        using (HostGame game = new HostGame())
+        {
+            game.BuyFirstCounter();
+            game.CheckIn(1);
+            Assert.Equal("1", game.Text(HostGame.Counter0 + "/levelText"));
+            Assert.Equal("25", game.Text(HostGame.TrainStation + "/moneyInStationText"));
+
+            game.Restart();
+            Assert.Equal("1", game.Text(HostGame.Counter0 + "/levelText"));
+            Assert.Equal("1", game.Text(HostGame.TrainStation + "/passengerCountText"));
+            Assert.Equal("25", game.Text(HostGame.TrainStation + "/moneyInStationText"));
+            Assert.Equal("", game.Text("Scene/Airport/Counters/Counter1/levelText"));
+        }
+    }
+}
+
+public class CameraTest
+{
+    [Fact]
+    public void ADragPansAndAPopupFocusesAndReturns()
+    {
+        using (HostGame game = new HostGame())
+        {
+            double[] start = game.CameraPosition();
+            game.Send("drag 540 960 240 960");
+            Thread.Sleep(1000);
+            double[] panned = game.CameraPosition();
+            Assert.True(panned[0] > start[0] + 1, "x " + start[0] + " -> " + panned[0]);
+            Assert.Equal(start[2], panned[2], 2);
+
+            // The counter popup brings the camera to the counter, 30 in front of its focus point.
+            game.Tap(HostGame.Counter0);
+            Thread.Sleep(2000);
+            Assert.Equal(-42.0, game.CameraPosition()[2], 1);
+            game.Tap(HostGame.CounterPopup + "/ButtonClose");
+            Thread.Sleep(2000);
+            Assert.Equal(start[2], game.CameraPosition()[2], 1);
+        }
+    }
+}
