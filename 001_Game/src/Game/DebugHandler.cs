@@ -41,11 +41,14 @@ namespace Game
 
         public void Init(Main inMain)
         {
-            
+            main = inMain;
+            gameSupport = inMain.gameSupport;
+            userData = inMain.userData;
         }
 
         public void InitGameDebug()
         {
+            InitGameData();
         }
 
         /// <summary>

@@ -250,6 +250,7 @@ namespace Game
         {
             if (isLoggedIn)
             {
+                profile.userID = AccessToken.CurrentAccessToken.UserId;
                 ProcessLogin();
             }
         }

@@ -7,6 +7,15 @@ using PriroNix;
 namespace Game
 {
 	/// <summary>
+	/// The server's IAP config array, as the field JsonUtility reads it from.
+	/// </summary>
+	[System.Serializable]
+	public class IAPConfigList
+	{
+		public IAPConfig[] items;
+	}
+
+	/// <summary>
 	/// Front end for the online backend: each request checks main.internetAvailable first and shows
 	/// the no-internet popup instead of sending.
 	/// </summary>
@@ -366,9 +375,7 @@ namespace Game
                 // The literal text "null" is sent as the install id.
                 string helpshiftInstallID = "null";
 
-                // This request reports back through the Facebook GDPR callback, not
-                // OnServerUpdateGDPRAnalyticsFinished.
-                ADV.Online.ServerUpdateGDPRAnalytics(gdprEnabled, swrveID, helpshiftInstallID, OnServerUpdateGDPRFacebookFinished);
+                ADV.Online.ServerUpdateGDPRAnalytics(gdprEnabled, swrveID, helpshiftInstallID, OnServerUpdateGDPRAnalyticsFinished);
             }
             else
             {
@@ -623,9 +630,9 @@ namespace Game
         {
             if (success)
             {
-                // JsonUtility cannot read a top-level JSON array, so this call relies on the
-                // framework returning a payload JsonUtility can handle.
-                IAPConfig[] iapConfigs = JsonUtility.FromJson<IAPConfig[]>(result);
+                // The server answers a top-level JSON array, which JsonUtility cannot read, so it
+                // is read as the items field of a wrapper object.
+                IAPConfig[] iapConfigs = JsonUtility.FromJson<IAPConfigList>("{\"items\":" + result + "}").items;
                 gameConfig.iapConfigs = iapConfigs;
 
                 // Saves the whole gameConfig, now holding the new IAP configs, under the Swrve

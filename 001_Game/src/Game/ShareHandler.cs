@@ -23,8 +23,7 @@ namespace Game
         GameSupport gameSupport;
 
         /// <summary>
-        /// Set as soon as a share is started and cleared only by OnShareSuccess; OnShareFailed
-        /// leaves it set.
+        /// Set as soon as a share is started and cleared by OnShareSuccess or OnShareFailed.
         /// </summary>
         bool processingShare;
         public Dictionary<string, object> customMetaDataMap;
@@ -226,6 +225,8 @@ namespace Game
                         break;
                 }
             }
+
+            processingShare = false;
         }
 	}
 }

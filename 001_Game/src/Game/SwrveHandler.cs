@@ -122,6 +122,20 @@ namespace Game
 
             if (main.internetAvailable && resource != null)
             {
+                // The "adsConfig" resource's attributes, named as AdsConfig's fields, override the
+                // ads settings; a missing attribute keeps its value.
+                SwrveUnity.ResourceManager.SwrveResource adsResource = GetResourceFrom(resource, "adsConfig");
+                if (adsResource != null)
+                {
+                    AdsConfig adsConfig = gameConfig.adsConfig;
+                    adsConfig.footerBannerAdsEnabled = GetValueFor(adsResource, "footerBannerAdsEnabled", adsConfig.footerBannerAdsEnabled);
+                    adsConfig.interstitialAdsEnabled = GetValueFor(adsResource, "interstitialAdsEnabled", adsConfig.interstitialAdsEnabled);
+                    adsConfig.watchVideoEnabled = GetValueFor(adsResource, "watchVideoEnabled", adsConfig.watchVideoEnabled);
+                    adsConfig.watchVideoDurationDelay = adsResource.GetAttribute<int>("watchVideoDurationDelay", adsConfig.watchVideoDurationDelay);
+                    adsConfig.watchVideoQuantityInOneDay = adsResource.GetAttribute<int>("watchVideoQuantityInOneDay", adsConfig.watchVideoQuantityInOneDay);
+                    adsConfig.watchVideoReward = adsResource.GetAttribute<int>("watchVideoReward", adsConfig.watchVideoReward);
+                }
+
                 // Applies the config before caching it, and only when online and a resource
                 // exists; otherwise it returns false.
                 InitOnlineConfigs();

@@ -70,6 +70,7 @@ namespace PriroNix.Notification
             onReceiveData = inOnReceiveData;
             notifIconColor = inNotifIconColor;
             initialized = true;
+            waitingForToken = true;
             notificationGift = ADV.Save.GetData<NotificationGift>(pushNotifKey);
             
             if (notificationGift != null)
@@ -160,9 +161,11 @@ namespace PriroNix.Notification
         /// </summary>
         public void Update()
         {
-            if (String.IsNullOrEmpty(ADV.Swrve.GetDeviceToken()))
+            // The push token is handed to Helpshift once, as soon as Swrve has one.
+            if (waitingForToken && !String.IsNullOrEmpty(ADV.Swrve.GetDeviceToken()))
             {
                 ADV.Tracking.RegisterHelpshiftNotification(ADV.Swrve.GetDeviceToken());
+                waitingForToken = false;
             }
 
             if (cacheData.Count > 0)

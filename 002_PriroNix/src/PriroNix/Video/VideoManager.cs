@@ -51,7 +51,10 @@ namespace PriroNix.Video
 			    yield return null;
 			}
 			
-			image.texture = videoPlayer.texture;
+			// Without a target image the video still plays, with its frames shown nowhere.
+			if (image != null) {
+				image.texture = videoPlayer.texture;
+			}
 
 			videoPlayer.Play();
 			audioSource.Play();
