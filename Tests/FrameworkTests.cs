@@ -1,66 +1,38 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Facebook.Unity;
 using PriroNix;
 using PriroNix.Copy;
 using PriroNix.GDPR;
 using PriroNix.Inbox;
-using PriroNix.Native;
 using PriroNix.Notification;
 using PriroNix.Social;
 using PriroNix.Transaction;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static ServiceGame;
 
-/// <summary>The framework's singletons and the frame loop are process-wide, so these tests run alone.</summary>
-[CollectionDefinition("Framework", DisableParallelization = true)]
-public class FrameworkCollection
+// The PriroNix services through their own public calls, over the stand-ins, in the shared game's framework.
+[Collection("ServiceGame")]
+public class FrameworkTests : IDisposable
 {
-}
+    const string PackId = "iappack_cons_02"; // the game's first pack
+    readonly ServiceGame game;
 
-// The PriroNix services through their own public calls, over the stand-ins, in one booted framework.
-[Collection("Framework")]
-public class FrameworkTests
-{
-    const string PackId = "com.test.pack1";
-    static readonly List<string> adLoads = new List<string>();
-    static bool trackingStarted;
-
-    static FrameworkTests()
+    public FrameworkTests(ServiceGame inGame)
     {
-        if (Environment.GetEnvironmentVariable("GAME_DATA_DIR") == null)
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "framework-tests-" + Guid.NewGuid().ToString("N")));
-        }
-        string root = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(root, "002_PriroNix", "Data")))
-        {
-            root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-        }
-        Resources.Register("Data/Copy", new TextAsset(File.ReadAllText(Path.Combine(root, "002_PriroNix", "Data", "Copy.tsv"))));
-
-        // Booted as Main boots it, unless another test already did (the managers live for the process).
-        if (ADV.Save == null || ADV.GDPR.data == null)
-        {
-            bool booted = false;
-            AppManager.Instance.Init(() => booted = true, new GameObject("Canvas").transform);
-            RunUntil(() => booted);
-            AppManager.Instance.BootUp();
-        }
+        game = inGame;
+        game.Idle();
     }
 
-    /// <summary>Runs frames until done, for at most 10 s.</summary>
-    static void RunUntil(Func<bool> done)
+    /// <summary>After each test the game's own consent is saved again, and its Facebook and push handlers take their SDKs back.</summary>
+    public void Dispose()
     {
-        DateTime limit = DateTime.UtcNow.AddSeconds(10);
-        while (!done() && DateTime.UtcNow < limit)
-        {
-            Engine.RunFrame();
-            System.Threading.Thread.Sleep(2);
-        }
-        Assert.True(done(), "no answer in 10 s");
+        ADV.Save.SetData("GDPRKey", ADV.GDPR.data);
+        FacebookManager.Instance.Logout();
+        game.Support.fbHandler.Init(game.Main);
+        game.Support.notificationHandler.Init(game.Main);
     }
 
     [Serializable]
@@ -166,14 +138,14 @@ public class FrameworkTests
         FacebookManager.Instance.Logout();
         bool? wasLoggedIn = null;
         FacebookManager.Instance.Init(loggedIn => wasLoggedIn = loggedIn, new[] { "public_profile", "user_friends" });
-        RunUntil(() => wasLoggedIn.HasValue);
+        Run(() => wasLoggedIn.HasValue);
         Assert.False(wasLoggedIn);
 
         bool? login = null;
         string fbId = null;
         FacebookManager.Instance.Login((ok, id) => { login = ok; fbId = id; });
         Assert.True(FacebookManager.Instance.processingFB);
-        RunUntil(() => login.HasValue);
+        Run(() => login.HasValue);
         Assert.True(login);
         Assert.Equal(FacebookStandIn.UserId, fbId);
         Assert.False(FacebookManager.Instance.processingFB);
@@ -181,7 +153,7 @@ public class FrameworkTests
 
         IGraphResult me = null;
         FacebookManager.Instance.API("me?fields=id,name", HttpMethod.GET, result => me = result);
-        RunUntil(() => me != null);
+        Run(() => me != null);
         Assert.Null(me.Error);
         Assert.Equal(FacebookStandIn.FirstName + " " + FacebookStandIn.LastName, me.ResultDictionary["name"]);
     }
@@ -195,7 +167,7 @@ public class FrameworkTests
         string fbId = null;
         FacebookStandIn.CancelNextLogin = true;
         FacebookManager.Instance.Login((ok, id) => { login = ok; fbId = id; });
-        RunUntil(() => login.HasValue);
+        Run(() => login.HasValue);
         Assert.False(login);
         Assert.Equal(string.Empty, fbId);
         Assert.False(FacebookManager.Instance.processingFB);
@@ -203,17 +175,14 @@ public class FrameworkTests
 
         IGraphResult me = null;
         FacebookManager.Instance.API("me", HttpMethod.GET, result => me = result);
-        RunUntil(() => me != null);
+        Run(() => me != null);
         Assert.False(string.IsNullOrEmpty(me.Error));
     }
 
+    // The game's own store and ads, which it starts once the player has signed in.
     static void EnsureStore()
     {
-        if (!IAPManager.Instance.IsInitialized())
-        {
-            IAPManager.Instance.Initialize(new[] { new IAPProduct(PackId, ProductType.Consumable) }, products => { }, error => { }, pending => { }, "billing-key");
-            RunUntil(() => IAPManager.Instance.IsInitialized());
-        }
+        Run(() => IAPManager.Instance.IsInitialized());
     }
 
     [Fact]
@@ -226,7 +195,7 @@ public class FrameworkTests
         PurchaseFailureReason? reason = null;
         IAPManager.Instance.PurchaseIAP(PackId, t => paid = t, (id, r) => { failedId = id; reason = r; }, id => { }, (valid, id, receipt, code) => { });
         Assert.True(IAPManager.Instance.processingIAP);
-        RunUntil(() => reason.HasValue);
+        Run(() => reason.HasValue);
         Assert.Equal(PurchaseFailureReason.UserCancelled, reason);
         Assert.Equal(PackId, failedId);
         Assert.Null(paid);
@@ -243,31 +212,25 @@ public class FrameworkTests
         IAPManager.Instance.PurchaseIAP(PackId, t => { }, (id, r) => reasons.Add(r), id => { }, (valid, id, receipt, code) => { });
         IAPManager.Instance.PurchaseIAP(PackId, t => { }, (id, r) => reasons.Add(r), id => { }, (valid, id, receipt, code) => { });
         Assert.Equal(new[] { PurchaseFailureReason.ExistingPurchasePending }, reasons);
-        RunUntil(() => reasons.Count == 2);
+        Run(() => reasons.Count == 2);
         Assert.Equal(PurchaseFailureReason.UserCancelled, reasons[1]);
         Assert.False(IAPManager.Instance.processingIAP);
     }
 
-    /// <summary>AdsManager subscribes to MoPub on each Init, so it is set up once, then waits for loaded ads.</summary>
     static void EnsureAdsLoaded()
     {
-        if (ADV.Ads.rewardedVideo == null)
-        {
-            ADV.Ads.Init(id => { }, id => { }, (loaded, type) => adLoads.Add(type + " " + loaded));
-            ADV.Ads.InitAds(true, true, true);
-        }
-        RunUntil(() => ADV.Ads.interstitial.available && ADV.Ads.rewardedVideo.available);
+        Run(() => ADV.Ads.interstitial.available && ADV.Ads.rewardedVideo.available);
     }
 
     [Fact]
     public void AdsFireTheirEventsAndRewardOnlyWhenGranted()
     {
         EnsureAdsLoaded();
-        Assert.Contains("Banner True", adLoads);
+        Assert.True(ADV.Ads.banner.available);
         List<string> events = new List<string>();
         ADV.Ads.ShowInterstitialAd(id => events.Add("shown"), id => events.Add("dismissed"));
         Assert.True(ADV.Ads.showingAds);
-        RunUntil(() => events.Contains("dismissed"));
+        Run(() => events.Contains("dismissed"));
         Assert.Equal(new[] { "shown", "dismissed" }, events);
         Assert.False(ADV.Ads.showingAds);
 
@@ -278,7 +241,7 @@ public class FrameworkTests
             MoPub.GrantNextReward = grant;
             ADV.Ads.ShowRewardedVideo(id => events.Add("shown"), (label, amount) => events.Add("reward " + label + " " + amount),
                 id => events.Add("closed"), error => events.Add("failed"));
-            RunUntil(() => events.Contains("closed"));
+            Run(() => events.Contains("closed"));
             Assert.Equal(grant ? new[] { "shown", "reward " + MoPub.RewardLabel + " " + MoPub.RewardAmount, "closed" } : new[] { "shown", "closed" }, events);
             Assert.False(ADV.Ads.showingAds);
         }
@@ -290,34 +253,19 @@ public class FrameworkTests
         EnsureAdsLoaded();
         List<string> events = new List<string>();
         ADV.Ads.ShowRewardedVideo(id => events.Add("shown"), (label, amount) => events.Add("reward"), id => events.Add("closed"), error => events.Add("failed " + error));
-        RunUntil(() => events.Contains("closed"));
+        Run(() => events.Contains("closed"));
 
         // The next video is requested on close and has not loaded yet.
         events.Clear();
         ADV.Ads.ShowRewardedVideo(id => events.Add("shown"), (label, amount) => events.Add("reward"), id => events.Add("closed"), error => events.Add("failed " + error));
-        RunUntil(() => events.Count > 0);
+        Run(() => events.Count > 0);
         Assert.Equal(new[] { "failed no ad loaded" }, events);
         Assert.False(ADV.Ads.showingAds);
     }
 
-    /// <summary>The push token goes to Helpshift through TrackingManager, which the game starts before the pushes.</summary>
-    static void StartNotifications(OnReceiveData onReceiveData)
+    void StartNotifications(OnReceiveData onReceiveData)
     {
-        if (!trackingStarted)
-        {
-            foreach (string prefab in new[] { "Prefab/__Plugin/Fabric/FabricPrefab", "Prefab/__Plugin/Fabric/CrashlyticsPrefab" })
-            {
-                if (Resources.Load(prefab) == null)
-                {
-                    GameObject blank = new GameObject(prefab.Substring(prefab.LastIndexOf('/') + 1));
-                    blank.SetActive(false);
-                    Resources.Register(prefab, blank);
-                }
-            }
-            ADV.Tracking.Init(new GameObject("Tracking").transform, conversionData => { });
-            trackingStarted = true;
-        }
-        ADV.Notif.Initialize(new NativeWrapper(), onReceiveData, 0, "channel", "Channel");
+        ADV.Notif.Initialize(game.Support.nativeWrapper, onReceiveData, 0, "channel", "Channel");
     }
 
     static Dictionary<string, object> Push(string giftId, string url)
@@ -374,10 +322,7 @@ public class FrameworkTests
     public void InboxActionsStayPendingWhileTheServerIsAway()
     {
         string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-        System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        free.Start();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + ((System.Net.IPEndPoint)free.LocalEndpoint).Port);
-        free.Stop();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + FreePort());
         try
         {
             ADV.Save.Remove("PendingInboxKey");
@@ -390,10 +335,9 @@ public class FrameworkTests
             // The server's failures come back before the saved list is read.
             bool? answered = null;
             ADV.Online.ServerUpdateInbox(5, 2, (ok, id, action) => answered = ok);
-            RunUntil(() => answered.HasValue);
+            Run(() => answered.HasValue);
             Assert.False(answered);
-            DateTime settled = DateTime.UtcNow.AddSeconds(0.3);
-            RunUntil(() => DateTime.UtcNow >= settled);
+            Frames(0.3);
 
             PlayerPrefs.Reload();
             PendingInboxWrapper pending = ADV.Save.GetData<PendingInboxWrapper>("PendingInboxKey");

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Sockets;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using PriroNix;
 using PriroNix.Config;
@@ -12,88 +9,33 @@ using PriroNix.Online.Inbox;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The server stand-in on a free port, and the framework booted against it as Main boots it:
-/// AppManager asks getProject for the endpoint, then OnlineHandler's Init hands it to OnlineManager.
-/// </summary>
-public class OnlineFixture : IDisposable
+// OnlineManager's services against the server stand-in, through the framework's public calls, in the
+// shared game: ADV.Online as the game's OnlineHandler set it up, with the endpoint that getProject gave.
+[Collection("ServiceGame")]
+public class OnlineTests
 {
-    public readonly Backend.Server Server;
-    public readonly string ServerUrl;
-    private static readonly HttpClient http = new HttpClient();
+    private readonly ServiceGame game;
 
-    public OnlineFixture()
+    public OnlineTests(ServiceGame inGame)
     {
-        int port = FreePort();
-        Server = new Backend.Server(port);
-        Server.Start();
-        ServerUrl = "http://127.0.0.1:" + port;
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerUrl);
-        if (Environment.GetEnvironmentVariable("GAME_DATA_DIR") == null)
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "online-tests-" + Guid.NewGuid().ToString("N")));
-        }
-
-        bool booted = false;
-        AppManager.Instance.Init(() => booted = true, new GameObject("Canvas").transform);
-        Run(() => booted);
-        AppManager.Instance.BootUp();
-        ADV.Online.Init(new GameObject("Main"), "tortadex-www", "prironix/cloudsave", AppConfig.Instance.GetTortadexEndpoint(), 10f, 29);
+        game = inGame;
     }
 
-    public void Dispose()
+    /// <summary>Runs frames, and OnlineManager.Update (which OnlineHandler runs once a second) on each, until done.</summary>
+    private static void Run(Func<bool> done)
     {
-        Server.Dispose();
+        ServiceGame.Run(() => { ADV.Online.Update(); return done(); });
     }
 
-    public static int FreePort()
+    private JToken Admin(string table, string json = null)
     {
-        TcpListener listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    /// <summary>Runs frames (and OnlineManager.Update, as OnlineHandler does) until done, for at most 10 s.</summary>
-    public static void Run(Func<bool> done)
-    {
-        DateTime limit = DateTime.UtcNow.AddSeconds(10);
-        while (!done() && DateTime.UtcNow < limit)
-        {
-            Engine.RunFrame();
-            ADV.Online.Update();
-            System.Threading.Thread.Sleep(5);
-        }
-        Assert.True(done(), "no answer in 10 s");
-    }
-
-    /// <summary>The server's admin side: what a test seeds, and what it reads back.</summary>
-    public JToken Admin(string table, string json = null)
-    {
-        string url = ServerUrl + "/admin/" + table;
-        HttpResponseMessage response = json == null
-            ? http.GetAsync(url).Result
-            : http.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-        response.EnsureSuccessStatusCode();
-        return JToken.Parse(response.Content.ReadAsStringAsync().Result);
-    }
-}
-
-// OnlineManager's services against the server stand-in, through the framework's public calls.
-public class OnlineTests : IClassFixture<OnlineFixture>
-{
-    private readonly OnlineFixture fixture;
-
-    public OnlineTests(OnlineFixture inFixture)
-    {
-        fixture = inFixture;
+        return JToken.Parse(game.Admin(table, json));
     }
 
     [Fact]
     public void TheEndpointComesFromGetProject()
     {
-        Assert.Equal(fixture.ServerUrl + "/larabackend/api", AppConfig.Instance.GetTortadexEndpoint());
+        Assert.Equal(game.ServerUrl + "/larabackend/api", AppConfig.Instance.GetTortadexEndpoint());
     }
 
     [Fact]
@@ -104,21 +46,22 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         string[] links = null;
         ADV.Online.ServerGetReferralLink(string.Empty, (s, u, l) => { ok = s; userId = u; links = l; });
         Assert.Null(ok);
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         Assert.False(string.IsNullOrEmpty(userId));
         Assert.Equal(4, links.Length);
 
         // A friend installs through the first link, which carries the owner's shorten id.
         string shortenId = new Uri(links[0]).Segments[2].TrimEnd('/');
+        int count = ReferralCount(userId, -1);
         Assert.True(UpdateReferral(shortenId, "friend-1"));
         Assert.False(UpdateReferral(shortenId, "friend-1"));
         Assert.False(UpdateReferral(shortenId, userId));
-        Assert.Equal(1, ReferralCount(userId, -1));
+        Assert.Equal(count + 1, ReferralCount(userId, -1));
 
         ok = null;
         ADV.Online.ServerResetReferralCount(userId, s => ok = s);
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         Assert.Equal(0, ReferralCount(userId, -1));
         Assert.Equal(7, ReferralCount(userId, 7));
@@ -126,7 +69,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         // The same device keeps its user and links.
         string again = null;
         ADV.Online.ServerGetReferralLink(string.Empty, (s, u, l) => again = u);
-        OnlineFixture.Run(() => again != null);
+        Run(() => again != null);
         Assert.Equal(userId, again);
     }
 
@@ -134,7 +77,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
     {
         bool? ok = null;
         ADV.Online.ServerUpdateReferral(shortenId, userId, s => ok = s);
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         return ok.Value;
     }
 
@@ -143,7 +86,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         bool? ok = null;
         int count = -1;
         ADV.Online.ServerGetReferralCount(userId, overrideCount, (s, c) => { ok = s; count = c; });
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         return count;
     }
@@ -151,12 +94,21 @@ public class OnlineTests : IClassFixture<OnlineFixture>
     [Fact]
     public void IAPConfigAndSubscriptionStatus()
     {
-        fixture.Admin("iapconfig", "[{\"iapType\":\"IAPType1\",\"defaultId\":\"pack_a\",\"discountId\":\"pack_a_sale\",\"unityIapType\":\"Consumable\",\"amount\":55,\"isDiscount\":true,\"saleTag\":\"SALE\"}]");
-
+        // The game's own request (at its start or on a resume) answered first, with the server's own packs.
+        Run(() => !game.Support.onlineHandler.retrievingIAPConfig);
         bool? ok = null;
-        string config = null;
-        ADV.Online.ServerGetIAPConfig("1.0", "swrve-user", (s, c) => { ok = s; config = c; });
-        OnlineFixture.Run(() => ok.HasValue);
+        string config = null, original = game.Admin("iapconfig");
+        try
+        {
+            Admin("iapconfig", "[{\"iapType\":\"IAPType1\",\"defaultId\":\"pack_a\",\"discountId\":\"pack_a_sale\",\"unityIapType\":\"Consumable\",\"amount\":55,\"isDiscount\":true,\"saleTag\":\"SALE\"}]");
+            ADV.Online.ServerGetIAPConfig("1.0", "swrve-user", (s, c) => { ok = s; config = c; });
+            Run(() => ok.HasValue);
+        }
+        finally
+        {
+            // The server's own packs again, for the game's next request.
+            game.Admin("iapconfig", original);
+        }
         Assert.True(ok);
         JToken pack = JArray.Parse(config)[0];
         Assert.Equal("pack_a", (string)pack["defaultId"]);
@@ -166,7 +118,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         ok = null;
         string status = null;
         ADV.Online.ServerIAPSubscriptionStatus("iappack_nonrenewsub_02", (s, m) => { ok = s; status = m; });
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         Assert.Equal("not_subscribed", status);
     }
@@ -174,12 +126,17 @@ public class OnlineTests : IClassFixture<OnlineFixture>
     [Fact]
     public void InboxSyncClaimAndDelete()
     {
-        JToken seeded = fixture.Admin("inbox", "{\"title\":\"A gift\",\"message\":\"For you\",\"reward_1\":\"5,GEM\",\"reward_2\":\"300,MONEY\",\"target_device\":\"" + SystemInfo.deviceUniqueIdentifier + "\"}");
+        JToken seeded = Admin("inbox", "{\"title\":\"A gift\",\"message\":\"For you\",\"reward_1\":\"5,GEM\",\"reward_2\":\"300,MONEY\",\"target_device\":\"" + SystemInfo.deviceUniqueIdentifier + "\"}");
         int giftId = (int)seeded["info_id"];
         InboxManager inbox = ADV.Inbox;
 
-        inbox.SyncInbox();
-        OnlineFixture.Run(() => inbox.inboxItems != null && inbox.inboxItems.Any(i => i.info_id == giftId));
+        // A sync of the game's own (at its start or on a resume) may still be on its way: sync until the gift is in.
+        Run(() =>
+        {
+            if (inbox.inboxItems.Any(i => i.info_id == giftId)) return true;
+            inbox.SyncInbox();
+            return false;
+        });
         InboxItem welcome = inbox.inboxItems.First(i => i.info_id != giftId);
         Assert.Equal(100, welcome.gift.money);
 
@@ -191,7 +148,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         // The next sync sends what is still pending, then fetches the server's list.
         List<InboxItem> before = inbox.inboxItems;
         inbox.SyncInbox();
-        OnlineFixture.Run(() => inbox.inboxItems != before);
+        Run(() => inbox.inboxItems != before);
         Assert.Equal(new[] { giftId }, inbox.inboxItems.Select(i => i.info_id).ToArray());
         Assert.True(inbox.inboxItems[0].is_claimed);
         Assert.False(inbox.inboxItems[0].is_read);
@@ -200,7 +157,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
     [Fact]
     public void PromoCodeClaims()
     {
-        fixture.Admin("promo", "{\"promocode\":\"ONLYONE\",\"limit\":1,\"reward\":\"1,GEM\"}");
+        Admin("promo", "{\"promocode\":\"ONLYONE\",\"limit\":1,\"reward\":\"1,GEM\"}");
 
         Assert.Equal(ClaimPromoCodeResponseCode.Success, ClaimPromoCode("player-1", "WELCOME"));
         Assert.Equal(ClaimPromoCodeResponseCode.AlreadyClaimed, ClaimPromoCode("player-1", "WELCOME"));
@@ -216,7 +173,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         bool? ok = null;
         int result = -1;
         ADV.Online.ServerClaimPromoCode(userId, code, (s, c) => { ok = s; result = c; });
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         return (ClaimPromoCodeResponseCode)result;
     }
@@ -230,7 +187,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         bool? ok = null;
         List<LeaderboardItem> global = null, region = null, friend = null;
         ADV.Online.ServerGetLeaderboard("fb-ann", "ID", 10, (s, g, r, f) => { ok = s; global = g; region = r; friend = f; });
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         Assert.Equal(new[] { "Bob", "Ann" }, global.Select(e => e.display_name).ToArray());
         Assert.Equal(new[] { 1, 2 }, global.Select(e => e.ranking).ToArray());
@@ -243,7 +200,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         bool? ok = null;
         double keptScore = 0;
         ADV.Online.ServerUpdateLeaderboard(userId, country, score, name, (s, sc, n) => { ok = s; keptScore = sc; });
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         Assert.Equal(score, keptScore);
     }
@@ -262,7 +219,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         bool? ok = null;
         List<CloudSaveItem> list = null;
         ADV.Online.ServerGetCloudList("fb-cloud", (s, l) => { ok = s; list = l; });
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         Assert.Equal(new[] { "2 money", "1 money" }, list.Select(i => i.data).ToArray());
         Assert.Equal(new[] { second, first }, list.Select(i => i.version_id).ToArray());
@@ -279,7 +236,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         bool? ok = null;
         string result = null;
         call((s, r) => { ok = s; result = r; });
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         return result;
     }
@@ -290,11 +247,11 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         bool? analytics = null, facebook = null;
         ADV.Online.ServerUpdateGDPRAnalytics(false, "swrve-gdpr", "null", s => analytics = s);
         ADV.Online.ServerUpdateGDPRFacebook(true, "fb-gdpr", s => facebook = s);
-        OnlineFixture.Run(() => analytics.HasValue && facebook.HasValue);
+        Run(() => analytics.HasValue && facebook.HasValue);
         Assert.True(analytics);
         Assert.True(facebook);
 
-        JToken gdpr = fixture.Admin("gdpr");
+        JToken gdpr = Admin("gdpr");
         Assert.False((bool)gdpr["analytics"]["swrve-gdpr"]["analytics_enabled"]);
         Assert.True((bool)gdpr["facebook"]["fb-gdpr"]["facebook_enabled"]);
     }
@@ -304,21 +261,21 @@ public class OnlineTests : IClassFixture<OnlineFixture>
     {
         long time = 0;
         ADV.Online.ServerGetTime((s, t) => time = s ? t : -1);
-        OnlineFixture.Run(() => time != 0);
+        Run(() => time != 0);
         Assert.InRange(time, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60);
 
         DailyEventItem daily = GetDailyEvent();
         int status = -1;
         ADV.Online.ServerUpdateDailyEvent(daily.eventId, 42, "swrve-user", (s, id, code) => status = s ? code : -2);
-        OnlineFixture.Run(() => status != -1);
+        Run(() => status != -1);
         Assert.Equal(0, status);
         Assert.Equal(42, GetDailyEvent().val);
 
         bool? ok = null;
         ADV.Online.ServerLogError("fb-log", "1.0", "NullReferenceException", "at Main.Update()", (s, m) => ok = s);
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
-        Assert.Contains(fixture.Admin("errors"), e => (string)e["error_name"] == "NullReferenceException");
+        Assert.Contains(Admin("errors"), e => (string)e["error_name"] == "NullReferenceException");
     }
 
     private static DailyEventItem GetDailyEvent()
@@ -326,7 +283,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
         bool? ok = null;
         DailyEventItem item = null;
         ADV.Online.ServerGetDailyEvent("1.0", "swrve-user", "ENG", (s, d) => { ok = s; item = d; });
-        OnlineFixture.Run(() => ok.HasValue);
+        Run(() => ok.HasValue);
         Assert.True(ok);
         return item;
     }
@@ -339,7 +296,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
             (view, message) => { if (message.Path == "done-survey") ADV.Online.CloseWebView(); });
         UniWebView webView = UniWebView.Last;
         Assert.True(webView.IsShowing);
-        OnlineFixture.Run(() => finished != null);
+        Run(() => finished != null);
         Assert.Equal("https://survey.example/poll", finished);
 
         webView.SendMessageFromPage("uniwebview://done-survey");
@@ -350,7 +307,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
     public void NoServerAnswersFailure()
     {
         string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + OnlineFixture.FreePort());
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + ServiceGame.FreePort());
         try
         {
             bool? time = null, inbox = null, download = null;
@@ -359,7 +316,7 @@ public class OnlineTests : IClassFixture<OnlineFixture>
             ADV.Online.ServerUpdateInbox(9, 2, (s, id, action) => { inbox = s; inboxId = id; });
             ADV.Online.DownloadCloudSave("fb-cloud", string.Empty, (s, r) => download = s);
             Assert.Null(time);
-            OnlineFixture.Run(() => time.HasValue && inbox.HasValue && download.HasValue);
+            Run(() => time.HasValue && inbox.HasValue && download.HasValue);
             Assert.False(time);
             Assert.False(inbox);
             Assert.Equal(9, inboxId);

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using Facebook.Unity;
 using Game;
@@ -21,9 +20,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One game for the whole test process, booted here as the Host boots it, against the server
-/// stand-in on a free port, with its own data folder. A Swrve remote config waits for it before
-/// the boot (ads on), and the device says the app was opened from local notification 2.
+/// One game for the whole test process, booted once as the Host boots it, against the server stand-in
+/// on a free port, with its own data folder, and shared by ServiceTests, OnlineTests and
+/// FrameworkTests: its singletons live as long as the process, as in an app. A Swrve remote config
+/// waits for it before the boot (ads on), and the device says the app was opened from local notification 2.
 /// </summary>
 public class ServiceGame : IDisposable
 {
@@ -42,7 +42,6 @@ public class ServiceGame : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "service-tests-" + Guid.NewGuid().ToString("N")));
         PlayerPrefs.Reload();
 
-        FreshStart();
         AndroidDevice.LaunchedFromNotificationType = 2;
         SwrveComponent.Instance.SDK.SetUserResources(new Dictionary<string, Dictionary<string, string>>
         {
@@ -53,61 +52,17 @@ public class ServiceGame : IDisposable
                 } }
         });
 
-        // Another test class of this process may have left a plain object named Main, which would
-        // take the device's answers (UnitySendMessage finds "Main" by name).
-        foreach (GameObject stale in Engine.Roots.Where(r => r.name == "Main" && r.GetComponent<Main>() == null))
-        {
-            stale.name = "Main (other test)";
-        }
-
-        Main = BuildScene();
-        Run(() => Main.gameReady && GameManager.Instance.isInit, 30);
-    }
-
-    /// <summary>The Host's scene, built by its own code.</summary>
-    private static Main BuildScene()
-    {
-        return Host.Scene.Start(Host.Scene.FindRepoRoot()).GetComponentInChildren<Main>();
+        Main = Host.Scene.Start(Host.Scene.FindRepoRoot()).GetComponentInChildren<Main>();
+        // Started: ready, and what the start asks the server for (the inbox, the referral link, the IAP config) answered.
+        Run(() => Main.gameReady && GameManager.Instance.isInit && ADV.Inbox.inboxItems.Count > 0
+            && !string.IsNullOrEmpty(Main.userData.referralData.userId) && !Support.onlineHandler.retrievingIAPConfig, 30);
     }
 
     public GameSupport Support { get { return Main.gameSupport; } }
 
     public void Dispose()
     {
-        UnityEngine.Object.DestroyImmediate(Main.transform.root.gameObject);
-        FreshStart();
         Server.Dispose();
-    }
-
-    /// <summary>
-    /// Other test classes of this process boot the framework too, and its singletons live for the
-    /// process: the ones that keep a boot's state, and what they subscribed to in the SDKs, start
-    /// afresh here as in a new process, before the game boots and after it is gone.
-    /// </summary>
-    private static void FreshStart()
-    {
-        NativeMessages.Flush();
-        foreach (Type type in new[] { typeof(MoPubManager), typeof(AppsFlyerTrackerCallbacks) })
-        {
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-            {
-                field.SetValue(null, null);
-            }
-        }
-        MoPubManager.FireQueuedEvents();
-        foreach (Type type in new[] { typeof(PriroNix.Transaction.IAPManager), typeof(PriroNix.Advertising.AdsManager),
-            typeof(PriroNix.Tracking.TrackingManager), typeof(PriroNix.Swrve.SwrveManager), typeof(NotificationManager),
-            typeof(PriroNix.Social.FacebookManager), typeof(PriroNix.Online.OnlineManager), typeof(PriroNix.Utilities.DebugManager) })
-        {
-            type.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-        SwrveSDK swrve = SwrveComponent.Instance.SDK;
-        swrve.ResourcesUpdatedCallback = null;
-        swrve.GlobalMessageListener = null;
-        swrve.PushNotificationListener = null;
-        swrve.GlobalCustomButtonListener = null;
-        AndroidDevice.Notifications.Clear();
-        FB.LogOut();
     }
 
     public static int FreePort()
@@ -159,15 +114,12 @@ public class ServiceGame : IDisposable
         Engine.Broadcast("OnApplicationPause", false);
     }
 
-    /// <summary>What the server stand-in holds of a table, as JSON.</summary>
-    public string Held(string table)
+    /// <summary>The server stand-in's admin side, as JSON: what it holds of a table, or (with json) what a test seeds.</summary>
+    public string Admin(string table, string json = null)
     {
-        return http.GetStringAsync(ServerUrl + "/admin/" + table).Result;
-    }
-
-    public string Admin(string table, string json)
-    {
-        HttpResponseMessage response = http.PostAsync(ServerUrl + "/admin/" + table, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+        string url = ServerUrl + "/admin/" + table;
+        HttpResponseMessage response = json == null ? http.GetAsync(url).Result
+            : http.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result;
         response.EnsureSuccessStatusCode();
         return response.Content.ReadAsStringAsync().Result;
     }
@@ -513,7 +465,7 @@ public class ServiceTests
         string picture = Path.Combine(Application.persistentDataPath, FacebookStandIn.UserId + "_.jpg");
         ServiceGame.Run(() => File.Exists(picture));
         // The login updates the Facebook consent on the server.
-        ServiceGame.Run(() => game.Held("gdpr").Contains(FacebookStandIn.UserId));
+        ServiceGame.Run(() => game.Admin("gdpr").Contains(FacebookStandIn.UserId));
 
         fb.GetFriends();
         Assert.Contains("GET me/friends", FacebookStandIn.GraphCalls);
@@ -598,7 +550,7 @@ public class ServiceTests
         string original = null;
         try
         {
-            original = game.Held("iapconfig");
+            original = game.Admin("iapconfig");
             game.Admin("iapconfig", config);
             OnlineHandler online = support.onlineHandler;
             ServiceGame.Run(() => !online.retrievingIAPConfig);
