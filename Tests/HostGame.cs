@@ -139,7 +139,7 @@ public sealed class HostGame : IDisposable
         {
             text = Text(path);
             if (text != null && fits(text)) return text;
-            System.Threading.Thread.Sleep(500);
+            System.Threading.Thread.Sleep(100);
         }
         throw new Xunit.Sdk.XunitException("timed out waiting for " + path + " (last: " + (text ?? "not shown") + ")\n" + string.Join("\n", printed));
     }
