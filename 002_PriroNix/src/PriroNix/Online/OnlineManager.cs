@@ -219,10 +219,9 @@ namespace PriroNix.Online
 
 		public void ServerGetTime(OnServerGetTimeFinished onFinished)
 		{
-			SendService(TortadexServiceType.GetTime, null,
-				result =>
+			SendService<GetTimeResponse>(TortadexServiceType.GetTime, null,
+				resp =>
 				{
-					GetTimeResponse resp = Parse<GetTimeResponse>(result);
 					if (resp != null)
 					{
 						onFinished(true, resp.timestamp);
@@ -231,8 +230,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, 0);
 					}
-				},
-				() => onFinished(false, 0));
+				});
 		}
 
 		public void ServerGetCloudList(string userID, OnServerGetCloudListFinished onFinished)
@@ -240,10 +238,9 @@ namespace PriroNix.Online
 			GetCloudSaveListRequest req = new GetCloudSaveListRequest();
 			req.document_id = GetCloudSaveKey(userID);
 
-			SendService(TortadexServiceType.GetCloudSaveList, req,
-				result =>
+			SendService<GetCloudSaveListResponse>(TortadexServiceType.GetCloudSaveList, req,
+				resp =>
 				{
-					GetCloudSaveListResponse resp = Parse<GetCloudSaveListResponse>(result);
 					if (resp != null && resp.list != null)
 					{
 						onFinished(true, resp.list);
@@ -252,8 +249,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, null);
 					}
-				},
-				() => onFinished(false, null));
+				});
 		}
 
 		public void ServerGetReferralLink(string userID, OnServerGetReferralLinkFinished onFinished)
@@ -262,10 +258,9 @@ namespace PriroNix.Online
 			req.device_id = GetDeviceID();
 			req.world = string.Empty;
 
-			SendService(TortadexServiceType.GetReferralLink, req,
-				result =>
+			SendService<GetReferralLinkResponse>(TortadexServiceType.GetReferralLink, req,
+				resp =>
 				{
-					GetReferralLinkResponse resp = Parse<GetReferralLinkResponse>(result);
 					if (resp != null && resp.error == 0)
 					{
 						string[] links = new string[] { resp.shorten_url_1, resp.shorten_url_2, resp.shorten_url_3, resp.shorten_url_4 };
@@ -275,8 +270,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, userID, null);
 					}
-				},
-				() => onFinished(false, userID, null));
+				});
 		}
 
 		public void ServerUpdateReferral(string referralIds, string userID, OnServerUpdateReferralFinished onFinished)
@@ -286,13 +280,11 @@ namespace PriroNix.Online
 			req.shorten_id = referralIds;
 			req.url_type = string.Empty;
 
-			SendService(TortadexServiceType.UpdateReferral, req,
-				result =>
+			SendService<UpdateReferralResponse>(TortadexServiceType.UpdateReferral, req,
+				resp =>
 				{
-					UpdateReferralResponse resp = Parse<UpdateReferralResponse>(result);
 					onFinished(resp != null && resp.error == 0);
-				},
-				() => onFinished(false));
+				});
 		}
 
 		/// <summary>
@@ -304,10 +296,9 @@ namespace PriroNix.Online
 			req.user_id = userID;
 			req.count_install = overrideCount;
 
-			SendService(TortadexServiceType.GetReferralCount, req,
-				result =>
+			SendService<GetReferralCountResponse>(TortadexServiceType.GetReferralCount, req,
+				resp =>
 				{
-					GetReferralCountResponse resp = Parse<GetReferralCountResponse>(result);
 					if (resp != null && resp.error == 0)
 					{
 						onFinished(true, resp.count_install);
@@ -316,8 +307,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, 0);
 					}
-				},
-				() => onFinished(false, 0));
+				});
 		}
 
 		public void ServerResetReferralCount(string userID, OnServerResetReferralCountFinished onFinished)
@@ -325,13 +315,11 @@ namespace PriroNix.Online
 			ResetReferralCountRequest req = new ResetReferralCountRequest();
 			req.user_id = userID;
 
-			SendService(TortadexServiceType.ResetReferralCount, req,
-				result =>
+			SendService<ResetReferralCountResponse>(TortadexServiceType.ResetReferralCount, req,
+				resp =>
 				{
-					ResetReferralCountResponse resp = Parse<ResetReferralCountResponse>(result);
 					onFinished(resp != null && resp.error == 0);
-				},
-				() => onFinished(false));
+				});
 		}
 
 		public void ServerIAPSubscriptionStatus(string productID, OnServerIAPSubscriptionStatusFinished onFinished)
@@ -342,10 +330,9 @@ namespace PriroNix.Online
 			req.receipt_data = string.Empty;
 			req.os = GetOS();
 
-			SendService(TortadexServiceType.IAPSubscriptionStatus, req,
-				result =>
+			SendService<IAPSubscriptionStatusResponse>(TortadexServiceType.IAPSubscriptionStatus, req,
+				resp =>
 				{
-					IAPSubscriptionStatusResponse resp = Parse<IAPSubscriptionStatusResponse>(result);
 					if (resp != null && resp.error == 0)
 					{
 						onFinished(true, resp.message);
@@ -354,8 +341,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, resp != null ? resp.message : string.Empty);
 					}
-				},
-				() => onFinished(false, string.Empty));
+				});
 		}
 
 		public void ServerUpdateIAPReceipt(string userID, PriroNix.Transaction.IAPReceiptWrapper receiptWrapper, OnServerUpdateIAPReceiptFinished onFinished)
@@ -375,10 +361,9 @@ namespace PriroNix.Online
 			req.receipt_data = receiptWrapper.receiptData;
 			req.os = GetOS();
 
-			SendService(TortadexServiceType.UpdateIAPReceipt, req,
-				result =>
+			SendService<UpdateIAPReceiptResponse>(TortadexServiceType.UpdateIAPReceipt, req,
+				resp =>
 				{
-					UpdateIAPReceiptResponse resp = Parse<UpdateIAPReceiptResponse>(result);
 					if (resp != null && resp.error == 0)
 					{
 						onFinished(true, resp.message);
@@ -387,8 +372,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, resp != null ? resp.message : string.Empty);
 					}
-				},
-				() => onFinished(false, string.Empty));
+				});
 		}
 
 		public void ServerGetInbox(int limit, string language, OnServerGetInboxFinished onFinished)
@@ -400,10 +384,9 @@ namespace PriroNix.Online
 			req.language = language;
 			req.limit = limit;
 
-			SendService(TortadexServiceType.GetInbox, req,
-				result =>
+			SendService<GetInboxResponse>(TortadexServiceType.GetInbox, req,
+				resp =>
 				{
-					GetInboxResponse resp = Parse<GetInboxResponse>(result);
 					if (resp != null && resp.inbox != null)
 					{
 						onFinished(true, resp.inbox);
@@ -412,8 +395,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, null);
 					}
-				},
-				() => onFinished(false, null));
+				});
 		}
 
 		public void ServerUpdateInbox(int inboxId, int action, OnServerUpdateInboxFinished onFinished)
@@ -424,10 +406,9 @@ namespace PriroNix.Online
 			req.info_id = inboxId;
 			req.action = action;
 
-			SendService(TortadexServiceType.UpdateInbox, req,
-				result =>
+			SendService<UpdateInboxResponse>(TortadexServiceType.UpdateInbox, req,
+				resp =>
 				{
-					UpdateInboxResponse resp = Parse<UpdateInboxResponse>(result);
 					if (resp != null && resp.error == 0)
 					{
 						onFinished(true, resp.info_id, resp.action);
@@ -436,8 +417,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, inboxId, action);
 					}
-				},
-				() => onFinished(false, inboxId, action));
+				});
 		}
 
 		public void ServerUpdateMultiInbox(int[] inboxIds, int[] actions, OnServerUpdateMultiInboxFinished onFinished)
@@ -448,10 +428,9 @@ namespace PriroNix.Online
 			req.info_id = inboxIds;
 			req.action = actions;
 
-			SendService(TortadexServiceType.UpdateMultiInbox, req,
-				result =>
+			SendService<UpdateMultiInboxResponse>(TortadexServiceType.UpdateMultiInbox, req,
+				resp =>
 				{
-					UpdateMultiInboxResponse resp = Parse<UpdateMultiInboxResponse>(result);
 					if (resp != null && resp.error == 0 && resp.info_id != null && resp.action != null && resp.info_id.Length == resp.action.Length)
 					{
 						onFinished(true, resp.info_id, resp.action);
@@ -460,8 +439,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, inboxIds, actions);
 					}
-				},
-				() => onFinished(false, inboxIds, actions));
+				});
 		}
 
 		/// <summary>
@@ -475,10 +453,9 @@ namespace PriroNix.Online
 			req.promocode = promoCode;
 			req.os = GetOS();
 
-			SendService(TortadexServiceType.ClaimPromoCode, req,
-				result =>
+			SendService<ClaimPromoCodeResponse>(TortadexServiceType.ClaimPromoCode, req,
+				resp =>
 				{
-					ClaimPromoCodeResponse resp = Parse<ClaimPromoCodeResponse>(result);
 					if (resp != null)
 					{
 						onFinished(true, resp.error);
@@ -487,8 +464,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, 0);
 					}
-				},
-				() => onFinished(false, 0));
+				});
 		}
 
 		public void ServerGetLeaderboard(string userID, string countryCode, int limit, OnServerGetLeaderboardFinished onFinished)
@@ -499,10 +475,9 @@ namespace PriroNix.Online
 			req.limit = limit;
 			req.renew_cache = 0;
 
-			SendService(TortadexServiceType.GetLeaderboard, req,
-				result =>
+			SendService<GetLeaderboardResponse>(TortadexServiceType.GetLeaderboard, req,
+				resp =>
 				{
-					GetLeaderboardResponse resp = Parse<GetLeaderboardResponse>(result);
 					if (resp != null)
 					{
 						onFinished(true, resp.global, resp.region, resp.friend);
@@ -511,8 +486,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, null, null, null);
 					}
-				},
-				() => onFinished(false, null, null, null));
+				});
 		}
 
 		public void ServerUpdateLeaderboard(string userID, string countryCode, double score, string name, OnServerUpdateLeaderboardFinished onFinished)
@@ -523,10 +497,9 @@ namespace PriroNix.Online
 			req.score = score;
 			req.display_name = name;
 
-			SendService(TortadexServiceType.UpdateLeaderboard, req,
-				result =>
+			SendService<UpdateLeaderboardResponse>(TortadexServiceType.UpdateLeaderboard, req,
+				resp =>
 				{
-					UpdateLeaderboardResponse resp = Parse<UpdateLeaderboardResponse>(result);
 					if (resp != null && resp.error == 0)
 					{
 						onFinished(true, resp.score, resp.display_name);
@@ -535,8 +508,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, score, name);
 					}
-				},
-				() => onFinished(false, score, name));
+				});
 		}
 
 		public void ServerGetDailyEvent(string appVersion, string swrveUserID, string languageCode, OnServerGetDailyEventFinished onFinished)
@@ -548,10 +520,9 @@ namespace PriroNix.Online
 			req.os = GetOS();
 			req.language = languageCode;
 
-			SendService(TortadexServiceType.GetDailyEvent, req,
-				result =>
+			SendService<GetDailyEventResponse>(TortadexServiceType.GetDailyEvent, req,
+				resp =>
 				{
-					GetDailyEventResponse resp = Parse<GetDailyEventResponse>(result);
 					if (resp != null && resp.error == 0 && resp.data != null)
 					{
 						onFinished(true, resp.data);
@@ -560,8 +531,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, null);
 					}
-				},
-				() => onFinished(false, null));
+				});
 		}
 
 		/// <summary>
@@ -576,10 +546,9 @@ namespace PriroNix.Online
 			req.swrve_id = swrveUserID;
 			req.os = GetOS();
 
-			SendService(TortadexServiceType.UpdateDailyEvent, req,
-				result =>
+			SendService<UpdateDailyEventResponse>(TortadexServiceType.UpdateDailyEvent, req,
+				resp =>
 				{
-					UpdateDailyEventResponse resp = Parse<UpdateDailyEventResponse>(result);
 					if (resp != null)
 					{
 						onFinished(resp.error == 0, resp.eventId, resp.error);
@@ -588,8 +557,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, eventId, 0);
 					}
-				},
-				() => onFinished(false, eventId, 0));
+				});
 		}
 
 		/// <summary>
@@ -615,9 +583,8 @@ namespace PriroNix.Online
 			req.swrve_id = swrveID;
 			req.helpshift_id = helpshiftInstallID;
 
-			SendService(TortadexServiceType.UpdateGDPRAnalytics, req,
-				result => onFinished(Parse<UpdateGDPRAnalyticsResponse>(result) != null),
-				() => onFinished(false));
+			SendService<UpdateGDPRAnalyticsResponse>(TortadexServiceType.UpdateGDPRAnalytics, req,
+				resp => onFinished(resp != null));
 		}
 
 		public void ServerUpdateGDPRFacebook(bool facebookEnabled, string userID, OnServerUpdateGDPRFacebookFinished onFinished)
@@ -626,9 +593,8 @@ namespace PriroNix.Online
 			req.facebook_enabled = facebookEnabled;
 			req.fb_id = userID;
 
-			SendService(TortadexServiceType.UpdateGDPRFacebook, req,
-				result => onFinished(Parse<UpdateGDPRFacebookResponse>(result) != null),
-				() => onFinished(false));
+			SendService<UpdateGDPRFacebookResponse>(TortadexServiceType.UpdateGDPRFacebook, req,
+				resp => onFinished(resp != null));
 		}
 
 		public void ServerLogError(string userID, string version, string errorName, string stackTrace, OnServerLogErrorFinished onFinished)
@@ -640,10 +606,9 @@ namespace PriroNix.Online
 			req.stack_trace = stackTrace;
 			req.os = GetOS();
 
-			SendService(TortadexServiceType.LogError, req,
-				result =>
+			SendService<LogErrorResponse>(TortadexServiceType.LogError, req,
+				resp =>
 				{
-					LogErrorResponse resp = Parse<LogErrorResponse>(result);
 					if (resp != null && (string.IsNullOrEmpty(resp.error) || resp.error == "0"))
 					{
 						onFinished(true, resp.message);
@@ -652,8 +617,7 @@ namespace PriroNix.Online
 					{
 						onFinished(false, resp != null ? resp.message : string.Empty);
 					}
-				},
-				() => onFinished(false, string.Empty));
+				});
 		}
 
 		#endregion
@@ -729,6 +693,15 @@ namespace PriroNix.Online
 		}
 
 		/// <summary>
+		/// Answers with the response model, or null when the request failed or the answer is not
+		/// that model.
+		/// </summary>
+		void SendService<T>(TortadexServiceType type, object request, Action<T> onAnswer) where T : class
+		{
+			SendService(type, request, result => onAnswer(Parse<T>(result)), () => onAnswer(null));
+		}
+
+		/// <summary>
 		/// The same headers as AppManager's getProject.
 		/// </summary>
 		Dictionary<string, string> GetHeaders()
@@ -786,13 +759,11 @@ namespace PriroNix.Online
 			req.version_id = versionID;
 			req.data = previewData;
 
-			SendService(TortadexServiceType.UpdateCloudSavePreview, req,
-				result =>
+			SendService<UpdateCloudSavePreviewResponse>(TortadexServiceType.UpdateCloudSavePreview, req,
+				resp =>
 				{
-					UpdateCloudSavePreviewResponse resp = Parse<UpdateCloudSavePreviewResponse>(result);
 					onFinished(resp != null && resp.error == 0);
-				},
-				() => onFinished(false));
+				});
 		}
 
 		/// <summary>
