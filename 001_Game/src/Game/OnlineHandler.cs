@@ -103,8 +103,7 @@ namespace Game
         {
             if (main.internetAvailable)
             {
-                // Cloud save is keyed by the Facebook user id, which is read even when no user is
-                // logged in.
+                // Cloud save is keyed by the Facebook user id.
                 string userID = (CheckFBLoggedIn());
 
                 PriroNix.ADV.Online.UploadCloudSave(data, previewData, userID, OnUploadFinished);
@@ -204,10 +203,6 @@ namespace Game
         {
             if (main.internetAvailable)
             {
-                // The referral ids are overwritten with a fixed value before every send, so the
-                // empty check below never fails.
-                userData.referralData.referralIds = "1223372036854775807";
-
                 if (!string.IsNullOrEmpty(userData.referralData.referralIds))
                 {
                     PriroNix.ADV.Online.ServerUpdateReferral(
@@ -263,9 +258,7 @@ namespace Game
         {
             if (main.internetAvailable)
             {
-                // Reads the Facebook profile id directly instead of going through CheckFBLoggedIn;
-                // both return the same field.
-                string userID = gameSupport.fbHandler.profile.userID;
+                string userID = CheckFBLoggedIn();
 
                 PriroNix.ADV.Online.ServerUpdateIAPReceipt(userID, receiptWrapper, OnServerUpdateIAPReceiptFinished);
             }
@@ -692,13 +685,12 @@ namespace Game
         }
 
         /// <summary>
-        /// Returns the profile id whether or not the user is logged in; the login result is read
-        /// but not used.
+        /// The profile id while the user is logged in, else an empty id.
         /// </summary>
         private string CheckFBLoggedIn()
         {
             bool isLoggedIn = gameSupport.fbHandler.IsLoggedIn();
-            string userID = gameSupport.fbHandler.profile.userID;
+            string userID = isLoggedIn ? gameSupport.fbHandler.profile.userID : string.Empty;
 
             return userID;
         }
