@@ -75,11 +75,11 @@ namespace PriroNix.Inbox
                 {
                     // With nothing pending, the fetch starts at once through the same completion
                     // path.
-                    OnSyncFinished(true, null, null);
+                    OnSyncFinished(true, new int[0], new int[0]);
                 }
                 // The flag is set after the call, so a callback that returns synchronously is
-                // still marked as processing. Only a successful inbox fetch clears it, so a failed
-                // batch upload leaves the flag set.
+                // still marked as processing. The inbox fetch's answer or a failed batch upload
+                // clears it.
                 processing = true;
             }
         }
@@ -106,8 +106,7 @@ namespace PriroNix.Inbox
         }
 
         /// <summary>
-        /// The claim flag is set again on items that already have it, so repeat calls can give the
-        /// same gifts twice if hasGift stays true.
+        /// Claims every gift not claimed yet.
         /// </summary>
         public InboxGift ClaimAll()
         {
@@ -119,7 +118,7 @@ namespace PriroNix.Inbox
             for (int i = 0, iend = inboxItems.Count; i < iend; i++)
             {
                 InboxItem item = inboxItems[i];
-                if (item.gift != null && item.gift.hasGift)
+                if (item.gift != null && item.gift.hasGift && !item.is_claimed)
                 {
                     item.is_claimed = true;
                     gift.AddGiftFrom(item.gift);
@@ -191,9 +190,6 @@ namespace PriroNix.Inbox
             {
                 ADV.Online.ServerUpdateMultiInbox(actionIds.ToArray(), actions.ToArray(), OnUpdateMultiInboxFinished);
             }
-            // Read entries are removed from the local list just as deletes are, so they are gone
-            // until the next fetch.
-            inboxItems.Clear();
         }
 
         public void Check(int inboxId)
@@ -241,8 +237,13 @@ namespace PriroNix.Inbox
         {
             if (success)
             {
+                OnUpdateMultiInboxFinished(success, inboxIds, actions);
                 string currentLanguage = ADV.Copy.GetCurrentLanguageString();
                 ADV.Online.ServerGetInbox(limit, currentLanguage, OnInboxItemRetrieved);
+            }
+            else
+            {
+                processing = false;
             }
         }
 
