@@ -116,7 +116,7 @@ namespace PriroNix.Notification
 
         /// <summary>
         /// The id is also saved to the schedule so that it can be cancelled later, even after a
-        /// restart. The schedule list is never trimmed, so ids pile up.
+        /// restart.
         /// </summary>
         public void AddLocalNotification(int id, int titleID, string title, string message, double delayInSecond)
         {
@@ -153,6 +153,8 @@ namespace PriroNix.Notification
                 int id = notificationSchedule.scheduledID[i];
                 nativeWrapper.CancelLocalNotificationWithId(id);
             }
+            notificationSchedule.scheduledID.Clear();
+            ADV.Save.SetData(localNotifIdKey, notificationSchedule);
         }
 
         /// <summary>
