@@ -56,9 +56,7 @@ namespace Game
         }
 
         /// <summary>
-        /// Rebuilds the metadata map used for support. Keys already set stay in the map from
-        /// earlier calls, so the privacy and Facebook entries are not removed if consent changes
-        /// later.
+        /// Rebuilds the metadata map used for support from the current consent and login.
         /// </summary>
         public void UpdateHelpshiftMetaData ()
         {
@@ -70,7 +68,7 @@ namespace Game
 
             
 
-            
+            customMetaDataMap.Clear();
             customMetaDataMap["Product"] = Application.productName;
             customMetaDataMap["Platform"] = plaformName;
             customMetaDataMap["Version"] = Application.version;
