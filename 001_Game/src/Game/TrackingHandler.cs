@@ -22,7 +22,6 @@ namespace Game
 
         private float updateTick;
         private float dtBuff;
-        private long lastRecordedTime;
 
         private int[] adsCounter;
 
@@ -38,7 +37,6 @@ namespace Game
 
             updateTick = 5f;
             dtBuff = 0f;
-            lastRecordedTime = 0L;
 
             // Ad-view milestones: a milestone event fires only when the running count equals one
             // of these exact values, e.g. the 5th rewarded video sends "watchVideo_5times" and the
@@ -97,7 +95,7 @@ namespace Game
             }
             else
             {
-                // Existing data: fold the time since the last saved start into total play time
+                // Existing data: fold the time since the last saved stamp into total play time
                 // before restarting the clock.
                 trackingData.SetStartTime();
             }
@@ -110,8 +108,8 @@ namespace Game
         }
 
         /// <summary>
-        /// Adds wall-clock seconds to play time every updateTick (5 s) of accumulated frame time,
-        /// so time spent paused or backgrounded between ticks is also counted.
+        /// Every updateTick (5 s) of frame time in the app, adds that time to active play time;
+        /// total play time gets the wall-clock seconds since the last stamp, so each counts once.
         /// </summary>
         public void Update( float dtSec )
         {
@@ -119,18 +117,8 @@ namespace Game
 
             if( dtBuff >= updateTick )
             {
-                TimeSpan t = (DateTime.UtcNow - new DateTime( 1970, 1, 1 ));
-                long nowInSeconds = (long)t.TotalSeconds;
-                
-                // The first tick has no previous timestamp, so it credits exactly one tick (5 s)
-                // instead of seconds since 1970.
-                int deltaTime = (int)(nowInSeconds - lastRecordedTime);
-                if( lastRecordedTime == 0L )
-                    deltaTime = (int)updateTick;
-
-                trackingData.playTimeActiveInSeconds += deltaTime;
-                trackingData.playTimeTotalInSeconds += deltaTime;
-                lastRecordedTime = nowInSeconds;
+                trackingData.playTimeActiveInSeconds += (int)dtBuff;
+                trackingData.SetStartTime();
                 
                 dtBuff = 0f;
             }
@@ -347,8 +335,8 @@ namespace Game
         /// </summary>
         public void TrackWatchAds( TrackingType trackingType, int level )
         {
-            // When the count is not a milestone, eventName stays empty and is still passed to the
-            // AppsFlyer and Facebook calls below.
+            // When the count is not a milestone, eventName stays empty and no milestone event is
+            // sent.
             string eventName = string.Empty;
             string eventNameFB = string.Empty;
 
@@ -412,11 +400,14 @@ namespace Game
             ADV.Tracking.
                 TrackAppsflyerRichEvent( trackingItemAF.eventName, trackingItemAF.payload );
 
-            ADV.Tracking.
-                TrackAppsflyerRichEvent( eventName, trackingItemAF.payload );
-            
-            ADV.Tracking.
-                TrackFacebookEvent( eventName, trackingItemAF.payload );
+            if( !String.IsNullOrEmpty( eventName ) )
+            {
+                ADV.Tracking.
+                    TrackAppsflyerRichEvent( eventName, trackingItemAF.payload );
+
+                ADV.Tracking.
+                    TrackFacebookEvent( eventName, trackingItemAF.payload );
+            }
 
             ADV.Tracking.
                 TrackFacebookEvent( eventNameFB, trackingItemFB.payload );
