@@ -185,7 +185,7 @@ namespace Game
         }
 
         /// <summary>
-        /// Matches only the default ID, so a discount ID gives null.
+        /// Matches the default or the discount ID.
         /// </summary>
         public IAPDataItem GetIAP(string checkName)
         {
@@ -195,7 +195,7 @@ namespace Game
             for (int i = 0; i < count; i++)
             {
                 IAPDataItem data = iapItems[i];
-                if (data.config.defaultId == checkName)
+                if (data.config.defaultId == checkName || data.config.discountId == checkName)
                 {
                     item = data;
                     break;
