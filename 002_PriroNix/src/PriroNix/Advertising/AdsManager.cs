@@ -112,13 +112,14 @@ namespace PriroNix.Advertising
 		}
 
 		/// <summary>
-		/// The flags only control plugin loading. The banner is always created, and interstitial
-		/// and rewarded video are always requested.
+		/// The banner is created only with withBanner; interstitial and rewarded video are always
+		/// requested.
 		/// </summary>
 		public void InitAds(bool withBanner, bool withInterstitial, bool withRewardedVideo)
 		{
 			if (withBanner) {
 				MoPubAndroid.LoadBannerPluginsForAdUnit (banner.id);
+				MoPubAndroid.CreateBanner (banner.id, MoPubBase.AdPosition.BottomCenter);
 			}
 			if (withInterstitial) {
 				MoPubAndroid.LoadInterstitialPluginsForAdUnit (interstitial.id);
@@ -127,7 +128,6 @@ namespace PriroNix.Advertising
 				MoPubAndroid.LoadRewardedVideoPluginsForAdUnit (rewardedVideo.id);
 			}
 
-			MoPubAndroid.CreateBanner (banner.id, MoPubBase.AdPosition.BottomCenter);
 			LoadAds (AdsType.Interstitial);		
 			LoadAds (AdsType.RewardedVideo);
 		}
