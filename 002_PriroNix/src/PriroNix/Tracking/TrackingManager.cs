@@ -305,10 +305,10 @@ namespace PriroNix.Tracking
 
                 if (validateIAP)
                 {
-                    // Unlike the single-currency overload, this passes the raw payload and the
-                    // transaction ID, not the parsed json and signature.
+                    GooglePlayReceiptPayload payload =
+                        JsonUtility.FromJson<GooglePlayReceiptPayload>(transaction.receiptData.Payload);
                     SwrveComponent.Instance.SDK.IapGooglePlay(transaction.productID, (double)transaction.productPrice,
-                        transaction.currency, rewards, transaction.receiptData.Payload, transaction.receiptData.TransactionID);
+                        transaction.currency, rewards, payload.json, payload.signature);
                 }
                 else
                 {

@@ -82,7 +82,6 @@ namespace PriroNix.Transaction {
             onIAPPurchaseValidated = inOnIAPPurchaseValidated;
 
 			PurchaseFailureReason failReason = PurchaseFailureReason.PurchasingUnavailable;
-			string message = string.Empty;
 			bool isSuccess = false;
 			if (!initialized) {
 				ReInitialize();
@@ -102,7 +101,7 @@ namespace PriroNix.Transaction {
 					storeController.InitiatePurchase(product);
 				}
 			} else {
-				onIAPPurchaseFailed(message, failReason);
+				onIAPPurchaseFailed(productID, failReason);
 			}
 		}
 
