@@ -44,6 +44,7 @@ namespace Game
             main = inMain;
             gameSupport = inMain.gameSupport;
             userData = inMain.userData;
+            screenshotFilePath = System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png");
         }
 
         public void InitGameDebug()
@@ -264,7 +265,8 @@ namespace Game
 
         private void DEBUGToggleConsole()
         {
-            DebugConsole.IsVisible = !DEBUGShowConsole;
+            DEBUGShowConsole = !DEBUGShowConsole;
+            DebugConsole.IsVisible = DEBUGShowConsole;
         }
 
         void DEBUGToggleDebug()
@@ -519,7 +521,7 @@ namespace Game
 
         void DEBUGServerDeleteInbox()
         {
-            PriroNix.ADV.Inbox.Claim(0);
+            PriroNix.ADV.Inbox.Delete(0);
         }
 
         void DEBUGServerReadInbox()
