@@ -313,7 +313,7 @@ public class LanguageUtility {
 	{
 		// Formats the text for the key with the given arguments; the argument count must cover the
 		// highest placeholder in the text.
-		return String.Format(LanguageUtility.Translate(key), args);
+		return String.Format(TextUtility.CachedTranslationOf(key.ToString()), args);
     }
 
 	/// <summary>

@@ -55,9 +55,7 @@ public static class TimeUtility
 	}
 
 	public static long FindDaysNumber(long epoch){
-		// This returns the seconds elapsed within the current day, from 0 to 86399, not a day
-		// count.
-		return epoch % (60 * 60 * 24);
+		return epoch / (60 * 60 * 24);
 	}
 
 	public static long GetFutureEpoch_ByCurrentByDay(long epoch, long day ){

@@ -64,8 +64,8 @@ namespace PriroNix.Utilities
 
 			if(prefabList.ContainsKey(link))
 			{
-			    // The entry stays in the map after the unload, and the call returns true.
 			    Resources.UnloadAsset(prefabList[link]);
+			    prefabList.Remove(link);
 				returnValue = true;
 			}
 
