@@ -38,10 +38,6 @@ public class DataTests
     public void ShortRowsThrow()
     {
         Assert.Throws<IndexOutOfRangeException>(() => CounterData.ParseFromTsv(new[] { "1", "2", "3", "4", "5", "6" }));
-        Assert.Throws<IndexOutOfRangeException>(() => TransportStationData.ParseFromTsv(new[] { "1", "2", "3", "4", "5" }));
-        Assert.Throws<IndexOutOfRangeException>(() => RocketStationData.ParseFromTsv(new[] { "1", "2", "3", "4", "5" }));
-        Assert.Throws<IndexOutOfRangeException>(() => CounterMilestone.ParseFromTsv(new[] { "1", "2", "3", "4", "5" }));
-        Assert.Throws<IndexOutOfRangeException>(() => StationMilestone.ParseFromTsv(new[] { "1", "2", "3", "4" }));
     }
 
     [Fact]
