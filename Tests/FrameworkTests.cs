@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Facebook.Unity;
 using PriroNix;
-using PriroNix.Copy;
-using PriroNix.GDPR;
 using PriroNix.Inbox;
 using PriroNix.Notification;
 using PriroNix.Social;
@@ -26,10 +24,9 @@ public class FrameworkTests : IDisposable
         game.Idle();
     }
 
-    /// <summary>After each test the game's own consent is saved again, and its Facebook and push handlers take their SDKs back.</summary>
+    /// <summary>After each test the game's Facebook and push handlers take their SDKs back.</summary>
     public void Dispose()
     {
-        ADV.Save.SetData("GDPRKey", ADV.GDPR.data);
         FacebookManager.Instance.Logout();
         game.Support.fbHandler.Init(game.Main);
         game.Support.notificationHandler.Init(game.Main);
@@ -45,57 +42,6 @@ public class FrameworkTests : IDisposable
 
     public class NoFields
     {
-    }
-
-    [Fact]
-    public void GdprConsentIsKeptAcrossARestartAndStartsTheGame()
-    {
-        ADV.Save.Remove("GDPRKey");
-        bool started = false;
-        GDPRManager gdpr = new GDPRManager();
-        gdpr.Init(() => started = true, null, true, true);
-        Assert.True(started);
-        Assert.Equal(new[] { true, false, false, false, false }, Flags(gdpr.data));
-
-        PlayerPrefs.Reload();
-        started = false;
-        GDPRManager next = new GDPRManager();
-        next.Init(() => started = true, null, true, false);
-        Assert.True(started);
-        Assert.Equal(new[] { true, false, false, false, false }, Flags(next.data));
-    }
-
-    [Fact]
-    public void GdprFirstConsentIsSavedOnlyWhenTheServerAnswered()
-    {
-        ADV.Save.Remove("GDPRKey");
-        GDPRManager offline = new GDPRManager();
-        offline.Init(() => { }, null, false, true);
-        Assert.Equal(new[] { true, false, false, false, false }, Flags(offline.data));
-        Assert.False(ADV.Save.HasKey("GDPRKey"));
-
-        GDPRManager outside = new GDPRManager();
-        outside.Init(() => { }, null, true, false);
-        Assert.Equal(new[] { false, true, true, true, true }, Flags(outside.data));
-        Assert.True(ADV.Save.HasKey("GDPRKey"));
-    }
-
-    static bool[] Flags(GDPRData data)
-    {
-        return new[] { data.affectedArea, data.analyticsEnabled, data.advertisingEnabled, data.supportEnabled, data.facebookEnabled };
-    }
-
-    [Fact]
-    public void CopyGivesTheTextOfTheCurrentLanguage()
-    {
-        CopyManager copy = new CopyManager();
-        copy.Init();
-        Assert.Equal("ENG", copy.GetCurrentLanguageString());
-        Assert.Equal("It has been a week! The rocket is ready for launch.", copy.GetCopy("STR_PN_7DAY(S)"));
-
-        copy.ChangeLanguage(LangSupport.IND);
-        Assert.Equal("IND", copy.GetCurrentLanguageString());
-        Assert.Equal("Sudah seminggu! Roketnya siap diluncurkan.", copy.GetCopy("STR_PN_7DAY(S)"));
     }
 
     [Fact]
@@ -126,40 +72,10 @@ public class FrameworkTests : IDisposable
         Assert.Null(ADV.Save.GetData<Progress>("fw.missing"));
         ADV.Save.SetData("fw.empty", new NoFields());
         Assert.Null(ADV.Save.GetData<NoFields>("fw.empty"));
-
-        CopyManager copy = new CopyManager();
-        copy.Init();
-        Assert.Equal("STR_NOT_THERE", copy.GetCopy("STR_NOT_THERE"));
     }
 
     [Fact]
-    public void FacebookLogsInAndCallsTheGraph()
-    {
-        FacebookManager.Instance.Logout();
-        bool? wasLoggedIn = null;
-        FacebookManager.Instance.Init(loggedIn => wasLoggedIn = loggedIn, new[] { "public_profile", "user_friends" });
-        Run(() => wasLoggedIn.HasValue);
-        Assert.False(wasLoggedIn);
-
-        bool? login = null;
-        string fbId = null;
-        FacebookManager.Instance.Login((ok, id) => { login = ok; fbId = id; });
-        Assert.True(FacebookManager.Instance.processingFB);
-        Run(() => login.HasValue);
-        Assert.True(login);
-        Assert.Equal(FacebookStandIn.UserId, fbId);
-        Assert.False(FacebookManager.Instance.processingFB);
-        Assert.True(FacebookManager.Instance.IsLoggedIn());
-
-        IGraphResult me = null;
-        FacebookManager.Instance.API("me?fields=id,name", HttpMethod.GET, result => me = result);
-        Run(() => me != null);
-        Assert.Null(me.Error);
-        Assert.Equal(FacebookStandIn.FirstName + " " + FacebookStandIn.LastName, me.ResultDictionary["name"]);
-    }
-
-    [Fact]
-    public void FacebookCancelledLoginAndGraphWithoutLoginFail()
+    public void FacebookCancelledLoginFails()
     {
         FacebookManager.Instance.Logout();
         FacebookManager.Instance.Init(loggedIn => { }, new[] { "public_profile" });
@@ -172,11 +88,6 @@ public class FrameworkTests : IDisposable
         Assert.Equal(string.Empty, fbId);
         Assert.False(FacebookManager.Instance.processingFB);
         Assert.False(FacebookManager.Instance.IsLoggedIn());
-
-        IGraphResult me = null;
-        FacebookManager.Instance.API("me", HttpMethod.GET, result => me = result);
-        Run(() => me != null);
-        Assert.False(string.IsNullOrEmpty(me.Error));
     }
 
     // The game's own store and ads, which it starts once the player has signed in.
@@ -186,65 +97,22 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void PurchaseIsAnsweredUnpaid()
-    {
-        EnsureStore();
-        StandInStore.PayNextPurchases = false;
-        IAPTransaction paid = null;
-        string failedId = null;
-        PurchaseFailureReason? reason = null;
-        IAPManager.Instance.PurchaseIAP(PackId, t => paid = t, (id, r) => { failedId = id; reason = r; }, id => { }, (valid, id, receipt, code) => { });
-        Assert.True(IAPManager.Instance.processingIAP);
-        Run(() => reason.HasValue);
-        Assert.Equal(PurchaseFailureReason.UserCancelled, reason);
-        Assert.Equal(PackId, failedId);
-        Assert.Null(paid);
-        Assert.False(IAPManager.Instance.processingIAP);
-        Assert.Equal(PackId + " cancelled", StandInStore.Purchases[StandInStore.Purchases.Count - 1]);
-    }
-
-    [Fact]
     public void PurchaseWhileOneIsPendingIsRefused()
     {
         EnsureStore();
         StandInStore.PayNextPurchases = false;
-        List<PurchaseFailureReason> reasons = new List<PurchaseFailureReason>();
-        IAPManager.Instance.PurchaseIAP(PackId, t => { }, (id, r) => reasons.Add(r), id => { }, (valid, id, receipt, code) => { });
-        IAPManager.Instance.PurchaseIAP(PackId, t => { }, (id, r) => reasons.Add(r), id => { }, (valid, id, receipt, code) => { });
-        Assert.Equal(new[] { PurchaseFailureReason.ExistingPurchasePending }, reasons);
-        Run(() => reasons.Count == 2);
-        Assert.Equal(PurchaseFailureReason.UserCancelled, reasons[1]);
+        List<string> failures = new List<string>();
+        IAPManager.Instance.PurchaseIAP(PackId, t => { }, (id, r) => failures.Add(id + " " + r), id => { }, (valid, id, receipt, code) => { });
+        IAPManager.Instance.PurchaseIAP(PackId, t => { }, (id, r) => failures.Add(id + " " + r), id => { }, (valid, id, receipt, code) => { });
+        Assert.Equal(new[] { PackId + " " + PurchaseFailureReason.ExistingPurchasePending }, failures);
+        Run(() => failures.Count == 2);
+        Assert.Equal(PackId + " " + PurchaseFailureReason.UserCancelled, failures[1]);
         Assert.False(IAPManager.Instance.processingIAP);
     }
 
     static void EnsureAdsLoaded()
     {
         Run(() => ADV.Ads.interstitial.available && ADV.Ads.rewardedVideo.available);
-    }
-
-    [Fact]
-    public void AdsFireTheirEventsAndRewardOnlyWhenGranted()
-    {
-        EnsureAdsLoaded();
-        Assert.True(ADV.Ads.banner.available);
-        List<string> events = new List<string>();
-        ADV.Ads.ShowInterstitialAd(id => events.Add("shown"), id => events.Add("dismissed"));
-        Assert.True(ADV.Ads.showingAds);
-        Run(() => events.Contains("dismissed"));
-        Assert.Equal(new[] { "shown", "dismissed" }, events);
-        Assert.False(ADV.Ads.showingAds);
-
-        foreach (bool grant in new[] { false, true })
-        {
-            EnsureAdsLoaded();
-            events.Clear();
-            MoPub.GrantNextReward = grant;
-            ADV.Ads.ShowRewardedVideo(id => events.Add("shown"), (label, amount) => events.Add("reward " + label + " " + amount),
-                id => events.Add("closed"), error => events.Add("failed"));
-            Run(() => events.Contains("closed"));
-            Assert.Equal(grant ? new[] { "shown", "reward " + MoPub.RewardLabel + " " + MoPub.RewardAmount, "closed" } : new[] { "shown", "closed" }, events);
-            Assert.False(ADV.Ads.showingAds);
-        }
     }
 
     [Fact]
@@ -278,30 +146,6 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void PushIsProcessedHandedToTheGameAndItsGiftClaimedOnce()
-    {
-        List<PushNotifData> received = new List<PushNotifData>();
-        StartNotifications(data => { received.Add(data); return true; });
-        string giftId = "gift-" + Guid.NewGuid().ToString("N");
-        ADV.Swrve.OnNotificationReceived(Push(giftId, string.Empty));
-        Assert.Empty(received);
-
-        ADV.Notif.Update();
-        ADV.Notif.Update();
-        PushNotifData push = Assert.Single(received);
-        Assert.Equal(PushNotifType.Gift, push.type);
-        Assert.Equal(new[] { giftId, "coins:100", "Gift", "Open me", "A gift for you" }, new[] { push.giftID, push.gift, push.title, push.subtitle, push.message });
-
-        // Once claimed, the same gift is ignored, after a restart too.
-        ADV.Notif.ClaimGiftID(giftId);
-        PlayerPrefs.Reload();
-        StartNotifications(data => { received.Add(data); return true; });
-        ADV.Swrve.OnNotificationReceived(Push(giftId, "https://example.com/gift"));
-        ADV.Notif.Update();
-        Assert.Single(received);
-    }
-
-    [Fact]
     public void PushDeclinedStaysCachedAndRepeatsComeOnce()
     {
         List<PushNotifData> received = new List<PushNotifData>();
@@ -319,18 +163,19 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void InboxActionsStayPendingWhileTheServerIsAway()
+    public void InboxActionsStayPendingWhileTheServerIsAwayAndTheNextSyncSendsThem()
     {
         string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + FreePort());
+        InboxManager inbox = new InboxManager();
         try
         {
             ADV.Save.Remove("PendingInboxKey");
-            InboxManager inbox = new InboxManager();
             inbox.Init();
             inbox.Read(5);
             inbox.Delete(7);
             inbox.Check(5);
+            inbox.SyncInbox();
 
             // The server's failures come back before the saved list is read.
             bool? answered = null;
@@ -347,6 +192,12 @@ public class FrameworkTests : IDisposable
         {
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
         }
+
+        // The server is back: the next sync sends them, and fetches the inbox.
+        List<InboxItem> before = inbox.inboxItems;
+        inbox.SyncInbox();
+        Run(() => inbox.inboxItems != before);
+        Assert.Empty(ADV.Save.GetData<PendingInboxWrapper>("PendingInboxKey").items);
     }
 
     [Fact]

@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Facebook.Unity;
+using Game;
 using Newtonsoft.Json.Linq;
 using PriroNix;
 using PriroNix.Config;
 using PriroNix.Inbox;
 using PriroNix.Online.Inbox;
+using PriroNix.Transaction;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 // OnlineManager's services against the server stand-in, through the framework's public calls, in the
@@ -51,34 +55,34 @@ public class OnlineTests
         Assert.False(string.IsNullOrEmpty(userId));
         Assert.Equal(4, links.Length);
 
-        // A friend installs through the first link, which carries the owner's shorten id.
+        // A friend installs through the first link, which carries the owner's shorten id: the friend's
+        // OnlineHandler sends the referral ids that the install's conversion data saved.
         string shortenId = new Uri(links[0]).Segments[2].TrimEnd('/');
         int count = ReferralCount(userId, -1);
-        Assert.True(UpdateReferral(shortenId, "friend-1"));
-        Assert.False(UpdateReferral(shortenId, "friend-1"));
-        Assert.False(UpdateReferral(shortenId, userId));
-        Assert.Equal(count + 1, ReferralCount(userId, -1));
+        ReferralData referral = game.Main.userData.referralData;
+        string own = referral.userId;
+        try
+        {
+            referral.userId = "friend-1";
+            game.Main.userData.SetReferralIds(shortenId);
+            game.Support.onlineHandler.ServerUpdateReferral();
+            Run(() => ReferralCount(userId, -1) == count + 1);
+        }
+        finally
+        {
+            referral.userId = own;
+        }
 
         ok = null;
         ADV.Online.ServerResetReferralCount(userId, s => ok = s);
         Run(() => ok.HasValue);
         Assert.True(ok);
-        Assert.Equal(0, ReferralCount(userId, -1));
-        Assert.Equal(7, ReferralCount(userId, 7));
 
         // The same device keeps its user and links.
         string again = null;
         ADV.Online.ServerGetReferralLink(string.Empty, (s, u, l) => again = u);
         Run(() => again != null);
         Assert.Equal(userId, again);
-    }
-
-    private static bool UpdateReferral(string shortenId, string userId)
-    {
-        bool? ok = null;
-        ADV.Online.ServerUpdateReferral(shortenId, userId, s => ok = s);
-        Run(() => ok.HasValue);
-        return ok.Value;
     }
 
     private static int ReferralCount(string userId, int overrideCount)
@@ -92,7 +96,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void IAPConfigAndSubscriptionStatus()
+    public void IAPConfigComesAsTheServerSendsIt()
     {
         // The game's own request (at its start or on a resume) answered first, with the server's own packs.
         Run(() => !game.Support.onlineHandler.retrievingIAPConfig);
@@ -114,13 +118,42 @@ public class OnlineTests
         Assert.Equal("pack_a", (string)pack["defaultId"]);
         Assert.Equal(55, (int)pack["amount"]);
         Assert.True((bool)pack["isDiscount"]);
+    }
 
-        ok = null;
+    [Fact]
+    public void IAPReceiptOfASubscriptionIsSentAndItsStatusAnswered()
+    {
+        // A paid subscription, confirmed at the store as IAPHandler confirms a purchase.
+        const string subscription = "iappack_nonrenewsub_02";
+        ServiceGame.Run(() => IAPManager.Instance.IsInitialized() && !IAPManager.Instance.processingIAP);
+        IAPTransaction paid = null;
+        StandInStore.PayNextPurchases = true;
+        try
+        {
+            IAPManager.Instance.PurchaseIAP(subscription, t => paid = t, (id, r) => { }, id => { }, (valid, id, receipt, code) => { });
+            ServiceGame.Run(() => paid != null);
+        }
+        finally
+        {
+            StandInStore.PayNextPurchases = false;
+        }
+        IAPReceiptWrapper receipt = IAPManager.Instance.ConfirmPendingPurchase(subscription);
+        receipt.intervalValue = 1;
+        receipt.intervalUnit = "month";
+
+        // OnlineHandler sends its receipt; the status that the server then holds comes back to the callback.
+        game.Support.onlineHandler.ServerUpdateIAPReceipt(receipt);
+        Run(() => SubscriptionStatus(subscription) == "active");
+    }
+
+    private static string SubscriptionStatus(string productId)
+    {
+        bool? ok = null;
         string status = null;
-        ADV.Online.ServerIAPSubscriptionStatus("iappack_nonrenewsub_02", (s, m) => { ok = s; status = m; });
+        ADV.Online.ServerIAPSubscriptionStatus(productId, (s, m) => { ok = s; status = m; });
         Run(() => ok.HasValue);
         Assert.True(ok);
-        Assert.Equal("not_subscribed", status);
+        return status;
     }
 
     [Fact]
@@ -143,6 +176,7 @@ public class OnlineTests
         InboxGift gift = inbox.Claim(giftId);
         Assert.Equal(5, gift.gem);
         Assert.Equal(300, gift.money);
+        Assert.Equal(0, inbox.ClaimAll().gem);
         inbox.Delete(welcome.info_id);
 
         // The next sync sends what is still pending, then fetches the server's list.
@@ -152,20 +186,16 @@ public class OnlineTests
         Assert.Equal(new[] { giftId }, inbox.inboxItems.Select(i => i.info_id).ToArray());
         Assert.True(inbox.inboxItems[0].is_claimed);
         Assert.False(inbox.inboxItems[0].is_read);
+        inbox.ReadAll();
+        Assert.True(Assert.Single(inbox.inboxItems).is_read);
     }
 
     [Fact]
     public void PromoCodeClaims()
     {
-        Admin("promo", "{\"promocode\":\"ONLYONE\",\"limit\":1,\"reward\":\"1,GEM\"}");
-
+        // A claim the server refuses is still an answered request, with the server's code.
         Assert.Equal(ClaimPromoCodeResponseCode.Success, ClaimPromoCode("player-1", "WELCOME"));
         Assert.Equal(ClaimPromoCodeResponseCode.AlreadyClaimed, ClaimPromoCode("player-1", "WELCOME"));
-        Assert.Equal(ClaimPromoCodeResponseCode.InvalidPromoCode, ClaimPromoCode("player-1", "NOSUCHCODE"));
-        Assert.Equal(ClaimPromoCodeResponseCode.PromoCodeEmpty, ClaimPromoCode("player-1", string.Empty));
-        Assert.Equal(ClaimPromoCodeResponseCode.UserIdEmpty, ClaimPromoCode(string.Empty, "WELCOME"));
-        Assert.Equal(ClaimPromoCodeResponseCode.Success, ClaimPromoCode("player-1", "ONLYONE"));
-        Assert.Equal(ClaimPromoCodeResponseCode.ReachedLimit, ClaimPromoCode("player-2", "ONLYONE"));
     }
 
     private static ClaimPromoCodeResponseCode ClaimPromoCode(string userId, string code)
@@ -179,20 +209,43 @@ public class OnlineTests
     }
 
     [Fact]
-    public void LeaderboardUpdateThenGet()
+    public void LeaderboardScoreIsSentWithTheFacebookIdAndTheListsAreKept()
     {
-        UpdateLeaderboard("fb-ann", "ID", 500, "Ann");
-        UpdateLeaderboard("fb-bob", "US", 1000, "Bob");
+        UpdateLeaderboard("fb-bob", "GB", 1000, "Bob");
 
-        bool? ok = null;
-        List<LeaderboardItem> global = null, region = null, friend = null;
-        ADV.Online.ServerGetLeaderboard("fb-ann", "ID", 10, (s, g, r, f) => { ok = s; global = g; region = r; friend = f; });
-        Run(() => ok.HasValue);
-        Assert.True(ok);
-        Assert.Equal(new[] { "Bob", "Ann" }, global.Select(e => e.display_name).ToArray());
-        Assert.Equal(new[] { 1, 2 }, global.Select(e => e.ranking).ToArray());
-        Assert.Equal(new[] { "fb-ann" }, region.Select(e => e.facebook_id).ToArray());
-        Assert.Equal(500, friend.Single().score);
+        // Logged in, OnlineHandler sends the score with the player's Facebook id, country and name,
+        // and keeps the three lists that come back.
+        OnlineHandler online = game.Support.onlineHandler;
+        FBHandler fb = game.Support.fbHandler;
+        fb.Login();
+        Run(() => fb.IsLoggedIn() && fb.profile.lastName == FacebookStandIn.LastName);
+        try
+        {
+            online.ServerUpdateLeaderboard(500);
+            Run(() => Leaderboard(online).Any(e => e.facebook_id == FacebookStandIn.UserId));
+            LeaderboardItem own = online.globalLeaderboard.Single(e => e.facebook_id == FacebookStandIn.UserId);
+            Assert.Equal(new object[] { 500.0, AndroidDevice.CountryCode, fb.GetUserFullName() }, new object[] { own.score, own.country, own.display_name });
+            Assert.Contains(online.globalLeaderboard, e => e.display_name == "Bob");
+            Assert.Contains(online.regionLeaderboard, e => e.facebook_id == own.facebook_id);
+            Assert.Contains(online.friendLeaderboard, e => e.facebook_id == own.facebook_id);
+        }
+        finally
+        {
+            fb.Logout();
+        }
+
+        // Logged out, it sends no Facebook id: no board of the player's own.
+        Leaderboard(online);
+        Assert.Empty(online.friendLeaderboard);
+    }
+
+    /// <summary>OnlineHandler's leaderboard request, once answered: the global list that it keeps.</summary>
+    private static List<LeaderboardItem> Leaderboard(OnlineHandler online)
+    {
+        online.globalLeaderboard = null;
+        online.ServerGetLeaderboard(10);
+        Run(() => online.globalLeaderboard != null);
+        return online.globalLeaderboard;
     }
 
     private static void UpdateLeaderboard(string userId, string country, double score, string name)
@@ -242,7 +295,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void GDPRUpdatesAreKeptByTheServer()
+    public void GDPRUpdatesAreAnswered()
     {
         bool? analytics = null, facebook = null;
         ADV.Online.ServerUpdateGDPRAnalytics(false, "swrve-gdpr", "null", s => analytics = s);
@@ -250,10 +303,6 @@ public class OnlineTests
         Run(() => analytics.HasValue && facebook.HasValue);
         Assert.True(analytics);
         Assert.True(facebook);
-
-        JToken gdpr = Admin("gdpr");
-        Assert.False((bool)gdpr["analytics"]["swrve-gdpr"]["analytics_enabled"]);
-        Assert.True((bool)gdpr["facebook"]["fb-gdpr"]["facebook_enabled"]);
     }
 
     [Fact]

@@ -238,6 +238,30 @@ public class ServiceTests
         Assert.Contains(Swrve.Events, e => e.Type == "purchase" && e.Name == "virtualCoin1" && e.Payload["cost"] == "20");
         Assert.True(AppsFlyerHas("player_spendVCurrency_virtualCoin1"));
         Assert.True(FacebookHas(AppEventName.SpentCredits));
+
+        // Of two ad views one is no milestone: no event without a name goes out.
+        support.trackingHandler.TrackWatchAds(TrackingType.WatchInterstitial, 0);
+        support.trackingHandler.TrackWatchAds(TrackingType.WatchInterstitial, 0);
+        Assert.DoesNotContain(AppsFlyer.Events, e => e.StartsWith(" {"));
+        Assert.DoesNotContain(FacebookStandIn.AppEvents, e => e.StartsWith(" "));
+    }
+
+    [Fact]
+    public void PlayTimeCountsTimeInTheAppAsActiveAndEachSecondOnceInTotal()
+    {
+        TrackingHandler tracking = support.trackingHandler;
+        TrackingData data = tracking.trackingData;
+        tracking.Update(5f);
+        int active = data.playTimeActiveInSeconds;
+        int total = data.playTimeTotalInSeconds;
+
+        // 3 s in the background, then a tick of frame time in the app.
+        game.Pause();
+        System.Threading.Thread.Sleep(3000);
+        game.Resume();
+        tracking.Update(5f);
+        Assert.Equal(active + 5, data.playTimeActiveInSeconds);
+        Assert.InRange(data.playTimeTotalInSeconds - total, 3, 5);
     }
 
     [Fact]
@@ -278,6 +302,7 @@ public class ServiceTests
 
         game.Resume();
         Assert.Empty(AndroidDevice.Notifications);
+        Assert.Empty(ADV.Save.GetData<NotificationSchedule>("LocalNotifKey").scheduledID);
     }
 
     // Job 14 -----------------------------------------------------------------------------------
@@ -299,9 +324,12 @@ public class ServiceTests
         NotificationGift claimed = ADV.Save.GetData<NotificationGift>("PushNotifKey");
         Assert.Contains("gift-1", claimed.processedID);
 
-        // The same gift again is ignored; a plain push still reaches the game.
+        // The same gift again is ignored, after a restart too; a plain push still reaches the game.
         int before = AndroidDevice.Alerts.Count;
         PushListener.OnOpenedFromPushNotification(push);
+        PlayerPrefs.Reload();
+        support.notificationHandler.Init(game.Main);
+        PushListener.OnNotificationReceived(push);
         AlertAfter(() => PushListener.OnNotificationReceived(new Dictionary<string, object> { { "text", "Hi" } }),
             ": Subtitle:  Body: Hi Type: Received Push Notif Type Notif only");
         Assert.DoesNotContain(alert, AndroidDevice.Alerts.Skip(before));
@@ -371,6 +399,7 @@ public class ServiceTests
 
         int testVal = game.Main.userData.testVal;
         support.iapHandler.PurchaseIAP(IAPType.IAPType1);
+        Assert.True(support.iapHandler.IsProcessingIAP());
         Assert.True(SwrveHas("initiatePurchase"));
         ServiceGame.Run(() => !support.iapHandler.IsProcessingIAP() && SwrveHas("IAP_iappack_cons_02_Cancelled"));
         Assert.Equal("iappack_cons_02 cancelled", StandInStore.Purchases.Last());
@@ -423,6 +452,15 @@ public class ServiceTests
         support.adsHandler.SetBannerVisibility(true);
         Assert.True(MoPubAndroid.BannerVisible);
 
+        // A player who bought ad removal gets no banner at the next start.
+        UserData user = game.Main.userData;
+        bool adsRemoved = user.adsRemoved;
+        int banners = MoPubAndroid.Calls.Count(c => c.StartsWith("CreateBanner"));
+        user.adsRemoved = true;
+        support.adsHandler.InitAds();
+        user.adsRemoved = adsRemoved;
+        Assert.Equal(banners, MoPubAndroid.Calls.Count(c => c.StartsWith("CreateBanner")));
+
         ServiceGame.Run(() => support.adsHandler.IsAdsAvailable(PriroNix.Advertising.AdsType.AdsInterstitial));
         int interstitials = support.trackingHandler.trackingData.watchInterstitialCount;
         support.adsHandler.ShowInterstitial();
@@ -434,16 +472,25 @@ public class ServiceTests
         ServiceGame.Run(() => support.adsHandler.IsAdsAvailable(PriroNix.Advertising.AdsType.AdsRewardedVideo));
         Assert.True(SwrveHas("rewardedVideo_request") && SwrveHas("rewardedVideo_success"));
         int videos = support.trackingHandler.trackingData.watchVideoCount;
-        int rewards = MoPubAndroid.Calls.Count(c => c.StartsWith("RewardGranted"));
-        MoPubAndroid.GrantNextReward = true;
         support.adsHandler.ShowRewardedVideo();
         ServiceGame.Run(() => !support.adsHandler.IsShowingAds());
-        Assert.Equal(rewards + 1, MoPubAndroid.Calls.Count(c => c.StartsWith("RewardGranted")));
         Assert.Equal(videos + 1, support.trackingHandler.trackingData.watchVideoCount);
         Assert.True(SwrveHas("rewardedVideo_shown") && SwrveHas("watchVideo"));
         Assert.True(FacebookHas("watchVideoRewarded"));
-        // The closed video asks for the next one.
-        ServiceGame.Run(() => support.adsHandler.IsAdsAvailable(PriroNix.Advertising.AdsType.AdsRewardedVideo));
+
+        // The reward is handed on between shown and closed, only when the video grants it.
+        foreach (bool grant in new[] { false, true })
+        {
+            // The closed video asks for the next one.
+            ServiceGame.Run(() => support.adsHandler.IsAdsAvailable(PriroNix.Advertising.AdsType.AdsRewardedVideo));
+            List<string> events = new List<string>();
+            MoPub.GrantNextReward = grant;
+            ADV.Ads.ShowRewardedVideo(id => events.Add("shown"), (label, amount) => events.Add("reward " + label + " " + amount),
+                id => events.Add("closed"), error => events.Add("failed"));
+            ServiceGame.Run(() => events.Contains("closed"));
+            Assert.Equal(grant ? new[] { "shown", "reward " + MoPub.RewardLabel + " " + MoPub.RewardAmount, "closed" } : new[] { "shown", "closed" }, events);
+            Assert.False(support.adsHandler.IsShowingAds());
+        }
     }
 
     // Job 18 -----------------------------------------------------------------------------------
@@ -455,10 +502,15 @@ public class ServiceTests
         Assert.True(FB.IsInitialized);
         fb.Logout();
         AlertAfter(() => fb.Share("https://www.studio.example/"), "Not Logged In: FB is not logged in");
+        bool? kept = null;
+        ADV.Facebook.Init(loggedIn => kept = loggedIn, new[] { "public_profile" });
+        ServiceGame.Run(() => kept.HasValue);
+        Assert.False(kept);
 
         fb.Login();
         Assert.True(fb.IsProcessingFB());
         ServiceGame.Run(() => fb.IsLoggedIn() && fb.profile.lastName == FacebookStandIn.LastName);
+        Assert.False(fb.IsProcessingFB());
         Assert.Equal(FacebookStandIn.UserId, fb.profile.userID);
         Assert.Equal(FacebookStandIn.FirstName + " " + FacebookStandIn.LastName, fb.GetUserFullName());
         Assert.Equal(FacebookStandIn.Email, fb.profile.email);
@@ -484,8 +536,13 @@ public class ServiceTests
         Assert.Equal(FacebookStandIn.UserId, fb.profile.userID);
         Assert.Contains("GET " + FacebookStandIn.UserId + "/picture?width=125&height=125", FacebookStandIn.GraphCalls);
 
+        // The support metadata carries the Facebook account only while logged in.
+        support.shareHandler.UpdateHelpshiftMetaData();
+        Assert.Equal(FacebookStandIn.UserId, support.shareHandler.customMetaDataMap["FacebookID"]);
         fb.Logout();
         Assert.False(fb.IsLoggedIn());
+        support.shareHandler.UpdateHelpshiftMetaData();
+        Assert.False(support.shareHandler.customMetaDataMap.ContainsKey("FacebookID"));
     }
 
     // Job 19 -----------------------------------------------------------------------------------
@@ -593,34 +650,36 @@ public class ServiceTests
     }
 
     [Fact]
-    public void GDPRKeepsASavedConsentAndAsksNothingInTheAffectedArea()
+    public void GDPRConsentFollowsTheAreaIsSavedOnlyWhenTheServerAnsweredAndKeptAcrossARestart()
     {
-        GDPRData kept = ADV.GDPR.data;
         int started = 0;
         try
         {
             ADV.Save.Remove("GDPRKey");
-            ADV.GDPR.Init(() => started++, null, true, true);
-            Assert.False(ADV.GDPR.data.analyticsEnabled || ADV.GDPR.data.advertisingEnabled
-                || ADV.GDPR.data.supportEnabled || ADV.GDPR.data.facebookEnabled);
-            Assert.True(ADV.GDPR.data.affectedArea);
-
-            // A saved consent stays as it is, whatever the area.
-            ADV.GDPR.Init(() => started++, null, true, false);
-            Assert.True(ADV.GDPR.data.affectedArea);
-            Assert.False(ADV.GDPR.data.analyticsEnabled);
-
-            // Without the server's answer a first consent is not saved.
-            ADV.Save.Remove("GDPRKey");
-            ADV.GDPR.Init(() => started++, null, false, false);
+            GDPRManager offline = new GDPRManager();
+            offline.Init(() => started++, null, false, false);
+            Assert.Equal(new[] { false, true, true, true, true }, Flags(offline.data));
             Assert.False(ADV.Save.HasKey("GDPRKey"));
+
+            // In the affected area nothing is allowed; a saved consent stays as it is, whatever the area.
+            GDPRManager affected = new GDPRManager();
+            affected.Init(() => started++, null, true, true);
+            Assert.Equal(new[] { true, false, false, false, false }, Flags(affected.data));
+            PlayerPrefs.Reload();
+            GDPRManager next = new GDPRManager();
+            next.Init(() => started++, null, true, false);
+            Assert.Equal(new[] { true, false, false, false, false }, Flags(next.data));
             Assert.Equal(3, started);
         }
         finally
         {
-            ADV.Save.SetData("GDPRKey", kept);
-            ADV.GDPR.data = kept;
+            ADV.Save.SetData("GDPRKey", ADV.GDPR.data);
         }
+    }
+
+    private static bool[] Flags(GDPRData data)
+    {
+        return new[] { data.affectedArea, data.analyticsEnabled, data.advertisingEnabled, data.supportEnabled, data.facebookEnabled };
     }
 
     // Job 22 -----------------------------------------------------------------------------------
