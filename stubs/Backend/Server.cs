@@ -32,11 +32,11 @@ namespace Backend
 		/// <summary>The server's own address, e.g. "http://127.0.0.1:5080/".</summary>
 		public string Url { get; private set; }
 
-		public Server(int port)
+		public Server(int port, bool affectedArea = false)
 		{
 			Url = "http://127.0.0.1:" + port + "/";
 			listener.Prefixes.Add(Url);
-			services = new Services(Url.TrimEnd('/'));
+			services = new Services(Url.TrimEnd('/'), affectedArea);
 		}
 
 		public void Start()

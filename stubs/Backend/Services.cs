@@ -21,6 +21,7 @@ namespace Backend
 
 		readonly object gate = new object();
 		readonly string baseUrl;
+		readonly bool affectedArea;
 
 		readonly Dictionary<string, ReferralUser> referralByDevice = new Dictionary<string, ReferralUser>();
 		readonly Dictionary<string, string> referredBy = new Dictionary<string, string>();
@@ -41,9 +42,10 @@ namespace Backend
 		readonly Dictionary<string, List<CloudSaveObjectVersion>> cloudSaves = new Dictionary<string, List<CloudSaveObjectVersion>>();
 		int nextCloudSaveId = 1;
 
-		public Services(string inBaseUrl)
+		public Services(string inBaseUrl, bool inAffectedArea)
 		{
 			baseUrl = inBaseUrl;
+			affectedArea = inAffectedArea;
 
 			DateTime now = DateTime.UtcNow;
 			AddInboxItem(new InboxItem
@@ -79,7 +81,7 @@ namespace Backend
 			return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		}
 
-		// getProject: the API lives on this server; data is the GDPR affected-area flag.
+		// getProject: the API lives on this server; data is the GDPR affected-area flag (the start option).
 		public InitResponse GetProject(InitRequest req)
 		{
 			string country = string.IsNullOrEmpty(req.force_country_code) ? req.country_code : req.force_country_code;
@@ -89,7 +91,7 @@ namespace Backend
 				api_url_ios = baseUrl + Server.ApiPath,
 				country_code = string.IsNullOrEmpty(country) ? "US" : country,
 				force_country_code = req.force_country_code ?? string.Empty,
-				data = false,
+				data = affectedArea,
 			};
 		}
 
