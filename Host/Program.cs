@@ -3,7 +3,7 @@
 // "> done COMMAND" after each:
 //   tap PATH             a click on the object at hierarchy path PATH (its IPointerClickHandlers:
 //                        a game object's OnClick, a Button's onClick)
-//   drag X1 Y1 X2 Y2     a mouse drag in screen pixels, over a few frames
+//   drag X1 Y1 X2 Y2     a one-finger drag in screen pixels, over a few frames: a touch, and the mouse
 //   look                 every active Text and TextMeshPro text with its path, then the camera
 //   pause / resume       the app goes to the background (no frames run) / comes back
 //   quit                 (and end of input) pause, quit, save the PlayerPrefs, exit 0
@@ -131,7 +131,7 @@ namespace Host
         }
 
         /// <summary>Presses at the first point, moves to the second over ten frames, releases.</summary>
-        static void Drag(float x1, float y1, float x2, float y2)
+        public static void Drag(float x1, float y1, float x2, float y2)
         {
             const int steps = 10;
             for (int i = 0; i <= steps; i++)

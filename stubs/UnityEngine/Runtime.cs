@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's runtime services (UnityEngine): Time on the real clock, Application
-// paths, PlayerPrefs kept in one JSON file, Debug on standard output, Input set by the host, Screen,
-// SystemInfo and Resources (a registry that the start fills).
+// paths, PlayerPrefs kept in one JSON file, Debug on standard output, Input (one finger, also the
+// mouse) set by the host, Screen, SystemInfo and Resources (a registry that the start fills).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -137,15 +137,16 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    /// <summary>The mouse, set by the host: SetMouse(button held, position) once a frame.</summary>
+    /// <summary>A finger, set by the host: SetMouse(held, position) once a frame. As on a phone, it is
+    /// touch 0 (began, moved or stationary, then ended on the frame it lifts) and the mouse as well.</summary>
     public static class Input
     {
         private static bool held, wasHeld, nextHeld;
         private static Vector3 nextPosition;
         public static Vector3 mousePosition { get; private set; }
         public static bool multiTouchEnabled = true;
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
+        public static int touchCount { get { return touches.Length; } }
+        public static Touch[] touches { get; private set; } = new Touch[0];
         public static Touch GetTouch(int i) { return touches[i]; }
         public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && held && !wasHeld; }
@@ -154,7 +155,13 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return false; }
         public static float GetAxis(string axis) { return 0f; }
         public static void SetMouse(bool buttonHeld, Vector3 position) { nextHeld = buttonHeld; nextPosition = position; }
-        internal static void BeginFrame() { wasHeld = held; held = nextHeld; mousePosition = nextPosition; }
+        internal static void BeginFrame()
+        {
+            Vector3 last = mousePosition;
+            wasHeld = held; held = nextHeld; mousePosition = nextPosition;
+            TouchPhase phase = !wasHeld ? TouchPhase.Began : !held ? TouchPhase.Ended : mousePosition == last ? TouchPhase.Stationary : TouchPhase.Moved;
+            touches = held || wasHeld ? new[] { new Touch { position = mousePosition, phase = phase } } : new Touch[0];
+        }
     }
 
     public enum KeyCode { None, Escape, Space, Return, Backspace, D, F1 }
