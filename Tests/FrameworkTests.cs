@@ -238,7 +238,7 @@ public class FrameworkTests : IDisposable
         {
             EnsureAdsLoaded();
             events.Clear();
-            MoPub.GrantNextReward = grant;
+            MoPub.CloseNextVideoEarly = !grant;
             ADV.Ads.ShowRewardedVideo(id => events.Add("shown"), (label, amount) => events.Add("reward " + label + " " + amount),
                 id => events.Add("closed"), error => events.Add("failed"));
             Run(() => events.Contains("closed"));

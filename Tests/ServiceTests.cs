@@ -435,7 +435,6 @@ public class ServiceTests
         Assert.True(SwrveHas("rewardedVideo_request") && SwrveHas("rewardedVideo_success"));
         int videos = support.trackingHandler.trackingData.watchVideoCount;
         int rewards = MoPubAndroid.Calls.Count(c => c.StartsWith("RewardGranted"));
-        MoPubAndroid.GrantNextReward = true;
         support.adsHandler.ShowRewardedVideo();
         ServiceGame.Run(() => !support.adsHandler.IsShowingAds());
         Assert.Equal(rewards + 1, MoPubAndroid.Calls.Count(c => c.StartsWith("RewardGranted")));

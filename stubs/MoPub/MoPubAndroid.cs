@@ -1,14 +1,15 @@
 // Stand-in for the MoPub ads SDK's calls (MoPubAndroid, and MoPub over it): loads succeed; a shown
-// interstitial fires shown then dismissed; a shown rewarded video fires shown then closed, with its
-// received-reward event between them only when a test has set MoPub.GrantNextReward. Each event
-// comes a frame after its cause (see MoPubManager). Every call is recorded in Calls.
+// interstitial fires shown then dismissed; a shown rewarded video plays to its end: it fires shown,
+// its received-reward event, then closed (closed without the reward when a test has set
+// MoPub.CloseNextVideoEarly). Each event comes a frame after its cause (see MoPubManager). Every
+// call is recorded in Calls.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class MoPubAndroid : MoPubBase
 {
-    /// <summary>Test switch: the next rewarded video shown grants its reward (then it turns off).</summary>
-    public static bool GrantNextReward;
+    /// <summary>Test switch: the user closes the next rewarded video shown before its end (then it turns off).</summary>
+    public static bool CloseNextVideoEarly;
     public static string RewardLabel = "reward";
     public static float RewardAmount = 1f;
 
@@ -113,7 +114,7 @@ public class MoPubAndroid : MoPubBase
         });
     }
 
-    /// <summary>A loaded video fires shown; a frame later the reward (only if GrantNextReward is
+    /// <summary>A loaded video fires shown; a frame later the reward (unless CloseNextVideoEarly is
     /// set) and closed. An unloaded one fails to play.</summary>
     public static void ShowRewardedVideo(string adUnitId, string customData)
     {
@@ -128,12 +129,12 @@ public class MoPubAndroid : MoPubBase
             MoPubManager.RewardedVideoShown(adUnitId);
             MoPubManager.Later(() =>
             {
-                if (GrantNextReward)
+                if (!CloseNextVideoEarly)
                 {
-                    GrantNextReward = false;
                     Record("RewardGranted", adUnitId + " " + RewardLabel + " " + RewardAmount);
                     MoPubManager.RewardedVideoReceivedReward(adUnitId, RewardLabel, RewardAmount);
                 }
+                CloseNextVideoEarly = false;
                 MoPubManager.RewardedVideoClosed(adUnitId);
             });
         });
