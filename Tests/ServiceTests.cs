@@ -22,8 +22,8 @@ using Xunit;
 /// <summary>
 /// One game for the whole test process, booted once as the Host boots it, against the server stand-in
 /// on a free port, with its own data folder, and shared by ServiceTests, OnlineTests and
-/// FrameworkTests: its singletons live as long as the process, as in an app. A Swrve remote config
-/// waits for it before the boot (ads on), and the device says the app was opened from local notification 2.
+/// FrameworkTests: its singletons live as long as the process, as in an app. The device says the app
+/// was opened from local notification 2.
 /// </summary>
 public class ServiceGame : IDisposable
 {
@@ -43,14 +43,6 @@ public class ServiceGame : IDisposable
         PlayerPrefs.Reload();
 
         AndroidDevice.LaunchedFromNotificationType = 2;
-        SwrveComponent.Instance.SDK.SetUserResources(new Dictionary<string, Dictionary<string, string>>
-        {
-            { "adsConfig", new Dictionary<string, string>
-                {
-                    { "footerBannerAdsEnabled", "1" }, { "interstitialAdsEnabled", "1" },
-                    { "watchVideoEnabled", "1" }, { "watchVideoReward", "75" }
-                } }
-        });
 
         Main = Host.Scene.Start(Host.Scene.FindRepoRoot()).GetComponentInChildren<Main>();
         // Started: ready, and what the start asks the server for (the inbox, the referral link, the IAP config) answered.

@@ -1,5 +1,5 @@
-// Stand-in for the Swrve SDK's resource manager (remote config): it serves the user resources it
-// holds, which a test sets through SwrveSDK.SetUserResources.
+// Stand-in for the Swrve SDK's resource manager (remote config): it serves the user resources that a
+// live campaign holds: the ads config that the game reads, with every ad on.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,26 +37,20 @@ namespace SwrveUnity.ResourceManager
     public class SwrveResourceManager
     {
         /// <summary>Resource id to its attributes (name to value).</summary>
-        public Dictionary<string, SwrveResource> UserResources = new Dictionary<string, SwrveResource>();
-
-        public void SetResources(Dictionary<string, Dictionary<string, string>> resources)
+        private readonly Dictionary<string, SwrveResource> resources = new Dictionary<string, SwrveResource>
         {
-            UserResources = new Dictionary<string, SwrveResource>();
-            if (resources == null)
-            {
-                return;
-            }
-            foreach (KeyValuePair<string, Dictionary<string, string>> pair in resources)
-            {
-                UserResources[pair.Key] = new SwrveResource(new Dictionary<string, string>(pair.Value));
-            }
-        }
+            { "adsConfig", new SwrveResource(new Dictionary<string, string>
+                {
+                    { "footerBannerAdsEnabled", "1" }, { "interstitialAdsEnabled", "1" }, { "watchVideoEnabled", "1" },
+                    { "watchVideoDurationDelay", "300" }, { "watchVideoQuantityInOneDay", "10" }, { "watchVideoReward", "75" }
+                }) }
+        };
 
         /// <summary>The resource with this id, or null.</summary>
         public SwrveResource GetResource(string resourceId)
         {
             SwrveResource resource;
-            return UserResources.TryGetValue(resourceId, out resource) ? resource : null;
+            return resources.TryGetValue(resourceId, out resource) ? resource : null;
         }
     }
 }

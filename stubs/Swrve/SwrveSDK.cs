@@ -1,7 +1,7 @@
 // Stand-in for the Swrve SDK object (SwrveSDK) and its IapRewards: it records the events, user
-// updates, purchases and IAPs it is given (Events, UserUpdates), serves the remote config that a
-// test sets (SetUserResources), calls ResourcesUpdatedCallback a frame after Init, after each
-// SetUserResources, on resume and every RefreshSeconds, and shows in-app messages when a test says.
+// updates, purchases and IAPs it is given (Events, UserUpdates), serves the remote config that a live
+// campaign holds (SwrveResourceManager), calls ResourcesUpdatedCallback a frame after Init, on resume
+// and every RefreshSeconds, and shows in-app messages when a test says.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -157,13 +157,6 @@ public class SwrveSDK
     }
 
     // ---- What a test (or the SwrveComponent's frames) drives ----
-
-    /// <summary>Replaces the remote config and calls ResourcesUpdatedCallback on the next frame.</summary>
-    public void SetUserResources(Dictionary<string, Dictionary<string, string>> resources)
-    {
-        resourceManager.SetResources(resources);
-        RefreshResources();
-    }
 
     /// <summary>Asks for ResourcesUpdatedCallback on the next frame (once initialized).</summary>
     public void RefreshResources()
