@@ -6,8 +6,7 @@
 //   POST /larabackend/api/{bucket}/{key...}     cloud save: stores the body as a new version ({version_id, last_update})
 //   GET  /larabackend/api/{bucket}/{key...}     the latest version's data, or ?versionId=ID; ?versions&limit=N lists
 //                                               {versions:[{version_id, last_update}]}, newest first
-//   GET  /admin/{table}                         what the server holds: inbox, promo, iapconfig, referral, leaderboard,
-//                                               receipts, dailyevent, gdpr, errors, cloudsave
+//   GET  /admin/{table}                         what the server holds: iapconfig, gdpr, errors
 //   POST /admin/inbox | promo | iapconfig       seeds what the game only reads: an inbox item (answers it with its
 //                                               info_id), a promo code {promocode, limit, reward}, the IAP config array
 using System;

@@ -645,16 +645,9 @@ namespace Backend
 				object held = null;
 				switch (table)
 				{
-					case "inbox": held = new { items = inbox, marks = inboxMarks }; break;
-					case "promo": held = promoCodes.Values; break;
 					case "iapconfig": held = iapConfig; break;
-					case "referral": held = new { users = referralByDevice.Values, referred_by = referredBy }; break;
-					case "leaderboard": held = leaderboard.Values.OrderByDescending(e => e.score); break;
-					case "receipts": held = receipts; break;
-					case "dailyevent": held = dailyEventValues; break;
 					case "gdpr": held = new { analytics = gdprAnalytics, facebook = gdprFacebook }; break;
 					case "errors": held = errors; break;
-					case "cloudsave": held = cloudSaves; break;
 				}
 				// Copied while locked, as the lists keep changing.
 				return held == null ? null : JToken.FromObject(held);
