@@ -28,15 +28,10 @@ public enum BundleType
 
 public enum AssetPrefabType
 {
-    Passenger,
-    Train,
-    Rocket,
 }
 
 public enum SpriteType
 {
-    Planet,
-    Header,
 }
 
 /// <summary>

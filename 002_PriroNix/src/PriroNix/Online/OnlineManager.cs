@@ -32,7 +32,6 @@ namespace PriroNix.Online
 		string s3Endpoint;
 		string tortadexEndpoint;
 		float requestTimeout;
-		int osVersion;
 
 		TortadexServiceItem[] tortadexServices;
 		List<AWSOnlineRequest> awsRequests;
@@ -101,7 +100,6 @@ namespace PriroNix.Online
 			s3Endpoint = inS3Endpoint;
 			tortadexEndpoint = string.IsNullOrEmpty(inTortadexEndpoint) ? string.Empty : inTortadexEndpoint.TrimEnd('/');
 			requestTimeout = inRequestTimeout;
-			osVersion = inOSVersion;
 		}
 
 		/// <summary>

@@ -31,7 +31,6 @@ namespace PriroNix.Transaction
         public string productID;
         public decimal productPrice;
         public string currency;
-        public int quantity;
         public ReceiptData receiptData;
 
         public IAPTransaction(Product product, int inQuantity, ReceiptData inReceiptData)
@@ -39,7 +38,6 @@ namespace PriroNix.Transaction
             productID = product.definition.id;
             productPrice = product.metadata.localizedPrice;
             currency = product.metadata.isoCurrencyCode;
-            quantity = inQuantity;
             receiptData = inReceiptData;
         }
     }
