@@ -37,8 +37,8 @@
 //   _loadCloudSave(name)                later Main.OnGoogleCloudSaveFinished with
 //                                       {"type":DOWNLOAD_WITH_DATA,"data":...} or DOWNLOAD_NO_DATA
 //   _showLeaderboard, _postToLeaderboard, _showAchievement, _unlockAchievement, _haptic,
-//   _restartApp                         recorded in Calls only
-// Every call is recorded in AndroidDevice.Calls; any other method answers its type's default.
+//   _restartApp                         nothing
+// Any other method answers its type's default.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -108,7 +108,6 @@ namespace UnityEngine
         public static int LaunchedFromNotificationType = 0;
         public static bool SignedIn = false;
 
-        public static readonly List<string> Calls = new List<string>();
         public static readonly List<string> Alerts = new List<string>();
         public static readonly List<string> Shares = new List<string>();
         public static readonly List<string> Mails = new List<string>();
@@ -132,7 +131,6 @@ namespace UnityEngine
         internal static object Answer(string method, object[] args)
         {
             args = args ?? new object[0];
-            Calls.Add(method + "(" + string.Join(", ", args.Select(Show)) + ")");
             switch (method)
             {
                 case "_isInternetAvailable":

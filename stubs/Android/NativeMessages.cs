@@ -43,16 +43,6 @@ namespace UnityEngine
             });
         }
 
-        /// <summary>Runs every waiting answer now (and the answers those post, up to 100 rounds), for a
-        /// test that runs no frames.</summary>
-        public static void Flush()
-        {
-            for (int round = 0; round < 100 && queue.Count > 0; round++)
-            {
-                Deliver(int.MaxValue);
-            }
-        }
-
         internal static void EnsurePump()
         {
             if (pump == null)

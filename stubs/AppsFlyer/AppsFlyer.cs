@@ -1,7 +1,7 @@
 // Stand-in for the AppsFlyer Unity SDK (AppsFlyer, AppsFlyerTrackerCallbacks, the AppsFlyerSDK
-// namespace): it records what it is given (settings, rich events, receipts) and answers through
-// the callback object the game names, on a later frame, as the phone's SDK does: the conversion
-// data of an organic install, and a receipt validated for the product in its purchase data.
+// namespace): it records the rich events and whether device tracking is disabled, and answers
+// through the callback object the game names, on a later frame, as the phone's SDK does: the
+// conversion data of an organic install, and a receipt validated for the product in its purchase data.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,20 +13,9 @@ public static class AppsFlyer
 {
     /// <summary>The conversion data that loadConversionData answers (an organic install).</summary>
     public static string ConversionData = "{\"af_status\":\"Organic\",\"media_source\":\"organic\",\"campaign\":\"\",\"is_first_launch\":\"true\"}";
-    /// <summary>While true, a receipt whose purchase data names a product is valid.</summary>
-    public static bool ValidReceipts = true;
-
-    public static string DevKey { get; private set; }
-    public static string AppID { get; private set; }
-    public static string CustomerUserID { get; private set; }
-    public static string CurrencyCode { get; private set; }
-    public static string GCMProjectNumber { get; private set; }
-    public static bool IsDebug { get; private set; }
     public static bool DeviceTrackingDisabled { get; private set; }
     /// <summary>Each rich event: "name {key=value, ...}".</summary>
     public static readonly List<string> Events = new List<string>();
-    /// <summary>The product id of each receipt sent for validation.</summary>
-    public static readonly List<string> ValidatedReceipts = new List<string>();
 
     private static string validateListener;
 
@@ -37,32 +26,26 @@ public static class AppsFlyer
 
     public static void setIsDebug(bool debug)
     {
-        IsDebug = debug;
     }
 
     public static void setAppID(string appId)
     {
-        AppID = appId;
     }
 
     public static void init(string devKey)
     {
-        DevKey = devKey;
     }
 
     public static void setGCMProjectNumber(string projectNumber)
     {
-        GCMProjectNumber = projectNumber;
     }
 
     public static void setCustomerUserID(string userId)
     {
-        CustomerUserID = userId;
     }
 
     public static void setCurrencyCode(string currencyCode)
     {
-        CurrencyCode = currencyCode;
     }
 
     public static string getAppsFlyerId()
@@ -95,12 +78,11 @@ public static class AppsFlyer
         catch (JsonException)
         {
         }
-        ValidatedReceipts.Add(productId);
         if (validateListener == null)
         {
             return;
         }
-        if (ValidReceipts && !string.IsNullOrEmpty(productId))
+        if (!string.IsNullOrEmpty(productId))
         {
             string result = JsonConvert.SerializeObject(new Dictionary<string, string>
             {
@@ -140,11 +122,6 @@ public class AppsFlyerTrackerCallbacks : MonoBehaviour
         onReceiveConversionData?.Invoke(conversionData);
     }
 
-    public void didReceiveConversionDataWithError(string error)
-    {
-        onReceiveConversionDataWithError?.Invoke(error);
-    }
-
     public void didFinishValidateReceipt(string validateResult)
     {
         onFinishValidateReceipt?.Invoke(validateResult);
@@ -153,26 +130,6 @@ public class AppsFlyerTrackerCallbacks : MonoBehaviour
     public void didFinishValidateReceiptWithError(string error)
     {
         onFinishValidateReceiptWithError?.Invoke(error);
-    }
-
-    public void onAppOpenAttribution(string validateResult)
-    {
-        onOpenAttribution?.Invoke(validateResult);
-    }
-
-    public void onAppOpenAttributionFailure(string error)
-    {
-        onOpenAttributionFailure?.Invoke(error);
-    }
-
-    public void onInAppBillingSuccess()
-    {
-        onIAPBillingSuccess?.Invoke();
-    }
-
-    public void onInAppBillingFailure(string error)
-    {
-        onIAPBillingFailure?.Invoke(error);
     }
 }
 

@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): a small working replacement; tweens really run over time.
 // This file: Tween (time, loops, callbacks, the state DOTweenCYInstruction reads), Tweener (a
-// value tween on a target), Sequence (Append/Join/AppendInterval) and the delayed call.
+// value tween on a target), Sequence (Append/AppendInterval) and the delayed call.
 using System;
 using System.Collections.Generic;
 
@@ -201,7 +201,6 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         readonly List<Tween> children = new List<Tween>();
-        float lastInsertTime;
         float seqTime;
 
         internal Sequence() : base(0f, Ease.Linear, null) { }
@@ -209,21 +208,12 @@ namespace DG.Tweening
         public Sequence Append(Tween t)
         {
             if (!Adopt(t, duration)) return this;
-            lastInsertTime = duration;
             duration += t.NestedDuration;
-            return this;
-        }
-
-        public Sequence Join(Tween t)
-        {
-            if (!Adopt(t, lastInsertTime)) return this;
-            duration = Math.Max(duration, lastInsertTime + t.NestedDuration);
             return this;
         }
 
         public Sequence AppendInterval(float interval)
         {
-            lastInsertTime = duration;
             if (interval > 0f) duration += interval;
             return this;
         }

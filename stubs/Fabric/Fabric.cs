@@ -1,8 +1,5 @@
-// Stand-in for Fabric (Fabric.Runtime, Fabric.Crashlytics, Fabric.Answers): it records what it is
-// given (initialization, the user id, custom and non-fatal exceptions, a test crash); nothing is
-// sent and nothing crashes.
-using System;
-using System.Collections.Generic;
+// Stand-in for Fabric (Fabric.Runtime, Fabric.Crashlytics, Fabric.Answers): it records that it was
+// initialized; nothing is sent and nothing crashes.
 
 namespace Fabric.Runtime
 {
@@ -21,29 +18,21 @@ namespace Fabric.Crashlytics
 {
     public static class Crashlytics
     {
-        public static string UserIdentifier { get; private set; }
-        /// <summary>Each report: "name: reason", "non-fatal" or "crash".</summary>
-        public static readonly List<string> Reports = new List<string>();
-
         public static void SetUserIdentifier(string identifier)
         {
-            UserIdentifier = identifier;
         }
 
         public static void RecordCustomException(string name, string reason, string stackTraceString)
         {
-            Reports.Add(name + ": " + reason);
         }
 
         public static void ThrowNonFatal()
         {
-            Reports.Add("non-fatal");
         }
 
-        /// <summary>On a phone the app dies; here the crash is only recorded.</summary>
+        /// <summary>On a phone the app dies; here nothing happens.</summary>
         public static void Crash()
         {
-            Reports.Add("crash");
         }
     }
 }

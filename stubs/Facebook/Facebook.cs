@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -17,7 +16,6 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
         DELETE
     }
 
@@ -25,13 +23,11 @@ namespace Facebook.Unity
     {
         string Error { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        string RawResult { get; }
         bool Cancelled { get; }
     }
 
     public interface IGraphResult : IResult
     {
-        IList<object> ResultList { get; }
         Texture2D Texture { get; }
     }
 
@@ -42,24 +38,21 @@ namespace Facebook.Unity
 
     public interface IAppRequestResult : IResult
     {
-        string RequestID { get; }
         IEnumerable<string> To { get; }
     }
 
     public interface IShareResult : IResult
     {
-        string PostId { get; }
     }
 
     public class AccessToken
     {
-        public AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions, DateTime? lastRefresh)
+        public AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
         {
             TokenString = tokenString;
             UserId = userId;
             ExpirationTime = expirationTime;
             Permissions = permissions;
-            LastRefresh = lastRefresh;
         }
 
         public static AccessToken CurrentAccessToken { get; internal set; }
@@ -67,7 +60,6 @@ namespace Facebook.Unity
         public string UserId { get; private set; }
         public DateTime ExpirationTime { get; private set; }
         public IEnumerable<string> Permissions { get; private set; }
-        public DateTime? LastRefresh { get; private set; }
     }
 
     public static class AppEventName
@@ -105,8 +97,6 @@ namespace Facebook.Unity
         };
         /// <summary>When true, the next login is cancelled by the player.</summary>
         public static bool CancelNextLogin = false;
-        /// <summary>When true, init finds the test user still logged in from an earlier session.</summary>
-        public static bool LoggedInAtInit = false;
 
         /// <summary>Each app event: "name value {key=value, ...}".</summary>
         public static readonly List<string> AppEvents = new List<string>();
@@ -124,7 +114,7 @@ namespace Facebook.Unity
         internal static void Login(IEnumerable<string> permissions)
         {
             AccessToken.CurrentAccessToken = new AccessToken(AccessTokenString, UserId, DateTime.UtcNow.AddDays(60),
-                (permissions ?? new string[0]).ToList(), DateTime.UtcNow);
+                (permissions ?? new string[0]).ToList());
         }
 
         /// <summary>The graph: me (profile), me/friends, ID/picture, me/permissions.</summary>
@@ -164,20 +154,18 @@ namespace Facebook.Unity
                     { "name", f.name },
                     { "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", PictureUrl(f.id) } } } } }
                 }).ToList();
-                Result result = new Result(new Dictionary<string, object>
+                return new Result(new Dictionary<string, object>
                 {
                     { "data", data },
                     { "summary", new Dictionary<string, object> { { "total_count", Friends.Count } } }
                 });
-                result.ResultList = data;
-                return result;
             }
             if (path == UserId + "/permissions")
             {
                 if (method == HttpMethod.DELETE)
                 {
                     AccessToken.CurrentAccessToken = new AccessToken(AccessTokenString, UserId,
-                        AccessToken.CurrentAccessToken.ExpirationTime, new string[0], DateTime.UtcNow);
+                        AccessToken.CurrentAccessToken.ExpirationTime, new string[0]);
                     return new Result(new Dictionary<string, object> { { "success", true } });
                 }
                 List<object> granted = AccessToken.CurrentAccessToken.Permissions.Select(p => (object)new Dictionary<string, object>
@@ -194,21 +182,10 @@ namespace Facebook.Unity
                 {
                     { "data", new Dictionary<string, object> { { "url", PictureUrl(id) }, { "is_silhouette", false } } }
                 });
-                result.Texture = new Texture2D(Size(query, "width"), Size(query, "height"));
+                result.Texture = new Texture2D(50, 50);
                 return result;
             }
             return Result.Failed("Unknown path components: /" + path);
-        }
-
-        private static int Size(string query, string key)
-        {
-            int value;
-            string pair = query.Split('?', '&').FirstOrDefault(p => p.StartsWith(key + "="));
-            if (pair != null && int.TryParse(pair.Substring(key.Length + 1), out value))
-            {
-                return value;
-            }
-            return 50;
         }
     }
 
@@ -217,7 +194,6 @@ namespace Facebook.Unity
         public Result(IDictionary<string, object> values)
         {
             ResultDictionary = values;
-            RawResult = JsonConvert.SerializeObject(values);
         }
 
         public static Result Failed(string error)
@@ -229,14 +205,10 @@ namespace Facebook.Unity
 
         public string Error { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
-        public string RawResult { get; set; }
         public bool Cancelled { get; set; }
-        public IList<object> ResultList { get; set; }
         public Texture2D Texture { get; set; }
         public AccessToken AccessToken { get; set; }
-        public string RequestID { get; set; }
         public IEnumerable<string> To { get; set; }
-        public string PostId { get; set; }
     }
 
     public static class FB
@@ -250,16 +222,12 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
-        /// <summary>Succeeds on a later frame; see FacebookStandIn.LoggedInAtInit.</summary>
+        /// <summary>Succeeds on a later frame.</summary>
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
             NativeMessages.Post(() =>
             {
                 IsInitialized = true;
-                if (FacebookStandIn.LoggedInAtInit && AccessToken.CurrentAccessToken == null)
-                {
-                    FacebookStandIn.Login(new[] { "public_profile" });
-                }
                 if (onInitComplete != null)
                 {
                     onInitComplete();
@@ -333,7 +301,6 @@ namespace Facebook.Unity
                     { "request", requestId },
                     { "to", string.Join(",", recipients) }
                 });
-                result.RequestID = requestId;
                 result.To = recipients;
                 if (callback != null)
                 {
@@ -374,7 +341,6 @@ namespace Facebook.Unity
             NativeMessages.Post(() =>
             {
                 Result result = new Result(new Dictionary<string, object> { { "postId", postId } });
-                result.PostId = postId;
                 if (callback != null)
                 {
                     callback(result);

@@ -1,6 +1,6 @@
 // Stand-in for the Helpshift SDK (Helpshift.HelpshiftSdk; the delegate interfaces and enums are the
-// project's own, in 002_PriroNix/src/Helpshift): it records the install, the user, the push token,
-// the metadata and each FAQ or conversation screen the game opens.
+// project's own, in 002_PriroNix/src/Helpshift): it records the push token, the metadata and each
+// FAQ or conversation screen the game opens.
 using System.Collections.Generic;
 
 namespace Helpshift
@@ -9,12 +9,6 @@ namespace Helpshift
     {
         private static HelpshiftSdk instance;
 
-        public string ApiKey { get; private set; }
-        public string DomainName { get; private set; }
-        public string AppId { get; private set; }
-        public Dictionary<string, object> InstallConfig { get; private set; }
-        public bool DelegatesRegistered { get; private set; }
-        public string UserIdentifier { get; private set; }
         public string DeviceToken { get; private set; }
         public Dictionary<string, object> MetaData { get; private set; }
         /// <summary>Each screen opened: "FAQs" or "Conversation".</summary>
@@ -31,20 +25,14 @@ namespace Helpshift
 
         public void install(string apiKey, string domainName, string appId, Dictionary<string, object> config)
         {
-            ApiKey = apiKey;
-            DomainName = domainName;
-            AppId = appId;
-            InstallConfig = new Dictionary<string, object>(config);
         }
 
         public void registerDelegates()
         {
-            DelegatesRegistered = true;
         }
 
         public void login(string identifier, string name, string email)
         {
-            UserIdentifier = identifier;
         }
 
         public void registerDeviceToken(string deviceToken)

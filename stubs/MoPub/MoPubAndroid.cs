@@ -15,7 +15,6 @@ public class MoPubAndroid : MoPubBase
 
     /// <summary>Every call made, in order, as "Method adUnitId [argument]".</summary>
     public static readonly List<string> Calls = new List<string>();
-    public static SdkConfiguration Configuration;
     public static bool BannerVisible;
 
     private static readonly HashSet<string> loaded = new HashSet<string>();
@@ -37,15 +36,8 @@ public class MoPubAndroid : MoPubBase
         }
     }
 
-    /// <summary>Whether an ad unit has a loaded ad waiting to be shown.</summary>
-    public static bool IsLoaded(string adUnitId)
-    {
-        return loaded.Contains(adUnitId);
-    }
-
     public static void InitializeSdk(SdkConfiguration configuration)
     {
-        Configuration = configuration;
         Record("InitializeSdk", configuration != null ? configuration.AdUnitId : "");
     }
 

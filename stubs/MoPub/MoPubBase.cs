@@ -6,13 +6,7 @@ public class MoPubBase
 {
     public enum AdPosition
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        Centered,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        BottomCenter
     }
 
     public class SdkConfiguration

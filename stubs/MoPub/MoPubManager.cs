@@ -1,6 +1,6 @@
 // Stand-in for the MoPub ads SDK's event hub (MoPubManager): the SDK's events, raised from a
 // MonoBehaviour's Update a frame after the call that causes them, as the phone's native side
-// answers later. FireQueuedEvents raises the waiting ones at once, for a test without frames.
+// answers later.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -33,8 +33,8 @@ public class MoPubManager : MonoBehaviour
     private static readonly List<Action> queue = new List<Action>();
     private static MoPubManager instance;
 
-    /// <summary>Raises, in order, the events waiting now (those they cause wait for the next call).</summary>
-    public static void FireQueuedEvents()
+    /// <summary>Raises, in order, the events waiting now (those they cause wait for the next frame).</summary>
+    private void Update()
     {
         Action[] due = queue.ToArray();
         queue.Clear();
@@ -51,11 +51,6 @@ public class MoPubManager : MonoBehaviour
         {
             instance = new GameObject("MoPubManager").AddComponent<MoPubManager>();
         }
-    }
-
-    private void Update()
-    {
-        FireQueuedEvents();
     }
 
     internal static void BannerLoaded(string adUnitId)

@@ -19,7 +19,6 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult
     {
-        Complete,
         Pending
     }
 
@@ -27,10 +26,7 @@ namespace UnityEngine.Purchasing
     {
         PurchasingUnavailable,
         ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
         UserCancelled,
-        PaymentDeclined,
         DuplicateTransaction,
         Unknown
     }
@@ -189,20 +185,15 @@ namespace UnityEngine.Purchasing
         public static string CurrencyCode = "USD";
         public static string PriceString = "$0.99";
 
-        /// <summary>The public key the game configured for Google Play.</summary>
-        public static string GooglePlayPublicKey { get; private set; }
         /// <summary>Each purchase asked for: "id paid" or "id cancelled".</summary>
         public static readonly List<string> Purchases = new List<string>();
         /// <summary>The transaction ids the game confirmed.</summary>
         public static readonly List<string> Confirmed = new List<string>();
-        public static int InitializeCount { get; private set; }
 
         private static int transactionCount;
 
         internal static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            InitializeCount++;
-            GooglePlayPublicKey = builder.googlePlay.publicKey;
             Product[] products = builder.definitions.Select(d => new Product(d, new ProductMetadata
             {
                 localizedPriceString = PriceString,
@@ -298,11 +289,8 @@ namespace UnityEngine.Purchasing
 
         internal class GooglePlayConfiguration : IGooglePlayConfiguration
         {
-            public string publicKey;
-
             public void SetPublicKey(string key)
             {
-                publicKey = key;
             }
         }
     }

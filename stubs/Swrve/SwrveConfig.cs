@@ -25,23 +25,11 @@ namespace SwrveUnity
     {
         public enum ImportanceLevel
         {
-            Default,
-            High,
-            Low,
-            Max,
-            Min,
-            None
+            High
         }
-
-        public string Id;
-        public string Name;
-        public ImportanceLevel Importance;
 
         public AndroidChannel(string id, string name, ImportanceLevel importance)
         {
-            Id = id;
-            Name = name;
-            Importance = importance;
         }
     }
 }

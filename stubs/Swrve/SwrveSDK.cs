@@ -1,5 +1,5 @@
 // Stand-in for the Swrve SDK object (SwrveSDK) and its IapRewards: it records the events, user
-// updates, purchases and IAPs it is given (Events, UserUpdates), serves the remote config that a live
+// updates, purchases and IAPs it is given (Events, UserProperties), serves the remote config that a live
 // campaign holds (SwrveResourceManager), calls ResourcesUpdatedCallback a frame after Init, on resume
 // and every RefreshSeconds, and shows in-app messages when a test says.
 using System;
@@ -18,7 +18,6 @@ public class SwrveSDK
         public string Type;
         public string Name;
         public Dictionary<string, string> Payload;
-        public IapRewards Rewards;
 
         public override string ToString()
         {
@@ -30,15 +29,12 @@ public class SwrveSDK
     /// <summary>Seconds between the SDK's own refreshes of campaigns and resources.</summary>
     public static float RefreshSeconds = 60f;
 
-    public int AppId;
-    public string ApiKey;
     public SwrveConfig Config;
     public bool Initialized;
 
     /// <summary>Everything sent, in order.</summary>
     public readonly List<SwrveEvent> Events = new List<SwrveEvent>();
-    /// <summary>Each UserUpdate's attributes, in order; UserProperties holds them merged.</summary>
-    public readonly List<Dictionary<string, string>> UserUpdates = new List<Dictionary<string, string>>();
+    /// <summary>The attributes of every UserUpdate, merged.</summary>
     public readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
 
     public Action ResourcesUpdatedCallback;
@@ -74,8 +70,6 @@ public class SwrveSDK
 
     public void Init(int appId, string apiKey, SwrveConfig config)
     {
-        AppId = appId;
-        ApiKey = apiKey;
         Config = config;
         Initialized = true;
         Debug.Log("[Swrve] Init " + appId);
@@ -90,18 +84,17 @@ public class SwrveSDK
 
     public void NamedEvent(string name, Dictionary<string, string> payload)
     {
-        Record("event", name, payload, null);
+        Record("event", name, payload);
     }
 
     public void UserUpdate(Dictionary<string, string> attributes)
     {
         Dictionary<string, string> copy = attributes == null ? new Dictionary<string, string>() : new Dictionary<string, string>(attributes);
-        UserUpdates.Add(copy);
         foreach (KeyValuePair<string, string> pair in copy)
         {
             UserProperties[pair.Key] = pair.Value;
         }
-        Record("user", "", copy, null);
+        Record("user", "", copy);
     }
 
     public void Purchase(string item, string currency, int cost, int quantity)
@@ -111,7 +104,7 @@ public class SwrveSDK
             { "currency", currency },
             { "cost", cost.ToString() },
             { "quantity", quantity.ToString() }
-        }, null);
+        });
     }
 
     public void Iap(int quantity, string productId, double productPrice, string currency, IapRewards rewards)
@@ -122,7 +115,7 @@ public class SwrveSDK
             { "price", productPrice.ToString(System.Globalization.CultureInfo.InvariantCulture) },
             { "currency", currency },
             { "store", "unknown" }
-        }, rewards);
+        });
     }
 
     public void IapGooglePlay(string productId, double productPrice, string currency, IapRewards rewards, string purchaseData, string dataSignature)
@@ -135,22 +128,21 @@ public class SwrveSDK
             { "store", "google" },
             { "receipt", purchaseData },
             { "signature", dataSignature }
-        }, rewards);
+        });
     }
 
     public void SendPushEngagedEvent(string pushId)
     {
-        Record("push_engaged", pushId, null, null);
+        Record("push_engaged", pushId, null);
     }
 
-    private void Record(string type, string name, Dictionary<string, string> payload, IapRewards rewards)
+    private void Record(string type, string name, Dictionary<string, string> payload)
     {
         SwrveEvent e = new SwrveEvent
         {
             Type = type,
             Name = name,
-            Payload = payload == null ? null : new Dictionary<string, string>(payload),
-            Rewards = rewards
+            Payload = payload == null ? null : new Dictionary<string, string>(payload)
         };
         Events.Add(e);
         Debug.Log("[Swrve] " + e);
@@ -164,17 +156,7 @@ public class SwrveSDK
         resourcesPending = true;
     }
 
-    /// <summary>Calls ResourcesUpdatedCallback now, if the SDK is initialized and has one.</summary>
-    public void FireResourcesUpdated()
-    {
-        resourcesPending = false;
-        lastRefresh = Time.realtimeSinceStartup;
-        if (Initialized && ResourcesUpdatedCallback != null)
-        {
-            ResourcesUpdatedCallback();
-        }
-    }
-
+    /// <summary>Calls ResourcesUpdatedCallback, if it has one, when asked for or every RefreshSeconds.</summary>
     internal void Tick(float now)
     {
         if (!Initialized)
@@ -183,16 +165,19 @@ public class SwrveSDK
         }
         if (resourcesPending || now - lastRefresh >= RefreshSeconds)
         {
-            FireResourcesUpdated();
+            resourcesPending = false;
+            lastRefresh = now;
+            if (ResourcesUpdatedCallback != null)
+            {
+                ResourcesUpdatedCallback();
+            }
         }
     }
 
     /// <summary>Shows an in-app message: the global listener gets OnShowing, then OnShow.</summary>
     public SwrveMessageFormat ShowMessage(string name)
     {
-        SwrveMessage message = new SwrveMessage { Id = Events.Count, Name = name };
-        shownFormat = new SwrveMessageFormat { Name = name, Message = message };
-        message.Formats.Add(shownFormat);
+        shownFormat = new SwrveMessageFormat();
         if (GlobalMessageListener != null)
         {
             GlobalMessageListener.OnShowing(shownFormat);
@@ -224,28 +209,22 @@ public class SwrveSDK
     }
 }
 
-/// <summary>The currencies and items that an IAP gives, as Swrve records them.</summary>
+/// <summary>The currencies and items that an IAP gives (Swrve's server reads them; nothing here does).</summary>
 public class IapRewards
 {
-    public readonly Dictionary<string, long> Currencies = new Dictionary<string, long>();
-    public readonly Dictionary<string, long> Items = new Dictionary<string, long>();
-
     public IapRewards()
     {
     }
 
     public IapRewards(string currencyName, long amount)
     {
-        AddCurrency(currencyName, amount);
     }
 
     public void AddCurrency(string name, long amount)
     {
-        Currencies[name] = amount;
     }
 
     public void AddItem(string name, long amount)
     {
-        Items[name] = amount;
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
@@ -34,13 +33,6 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> predicate;
@@ -48,18 +40,9 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
-        public virtual float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
         public event Action<AsyncOperation> completed;
         internal void Finish() { isDone = true; completed?.Invoke(this); }
     }
@@ -79,11 +62,6 @@ namespace UnityEngine
         }
 
         internal static void Stop(Coroutine c) { if (c != null) { c.done = true; running.Remove(c); } }
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in running.ToArray())
-                if (c.owner == (object)owner && c.stack.Contains(routine)) Stop(c);
-        }
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in running.ToArray())

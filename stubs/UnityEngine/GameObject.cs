@@ -42,11 +42,8 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return trans; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return selfActive; } }
         public bool activeInHierarchy { get { return !destroyed && selfActive && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); } }
-        public bool isStatic { get; set; }
-        public Scene scene { get { return default(Scene); } }
 
         public void SetActive(bool value)
         {
@@ -101,9 +98,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
         public void SendMessage(string methodName, object value)
         {
             foreach (Component c in components.ToArray())
@@ -129,12 +123,5 @@ namespace UnityEngine
 
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
-    }
-
-    public struct Scene
-    {
-        public string name { get { return "Main"; } }
-        public int buildIndex { get { return 0; } }
     }
 }

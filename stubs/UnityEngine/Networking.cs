@@ -13,7 +13,6 @@ namespace UnityEngine
     public class WWWForm
     {
         internal readonly MultipartFormDataContent content = new MultipartFormDataContent();
-        public void AddField(string fieldName, string value) { content.Add(new StringContent(value), fieldName); }
         public void AddBinaryData(string fieldName, byte[] contents, string fileName) { content.Add(new ByteArrayContent(contents), fieldName, fileName); }
     }
 }
@@ -24,8 +23,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] body;
         public byte[] data { get { return body; } }
-        public string text { get { return body == null ? null : System.Text.Encoding.UTF8.GetString(body); } }
-        public bool isDone { get; internal set; }
         public void Dispose() { }
     }
     public class DownloadHandlerBuffer : DownloadHandler { }
@@ -39,10 +36,7 @@ namespace UnityEngine.Networking
     }
     public class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { payload = data; } }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
@@ -58,18 +52,13 @@ namespace UnityEngine.Networking
         public int timeout;
         public DownloadHandler downloadHandler;
         public UploadHandler uploadHandler;
-        public bool chunkedTransfer;
         public long responseCode { get; private set; }
-        public string error { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public bool isDone { get; private set; }
         public float downloadProgress { get { return isDone ? 1f : 0f; } }
         public float uploadProgress { get { return isDone ? 1f : 0f; } }
-        public ulong downloadedBytes { get { return downloadHandler != null && downloadHandler.data != null ? (ulong)downloadHandler.data.Length : 0UL; } }
 
         public UnityWebRequest() : this(null, "GET") { }
-        public UnityWebRequest(string url) : this(url, "GET") { }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
         {
@@ -78,25 +67,9 @@ namespace UnityEngine.Networking
         }
 
         public static UnityWebRequest Get(string url) { return new UnityWebRequest(url, "GET", new DownloadHandlerBuffer(), null); }
-        public static UnityWebRequest Delete(string url) { return new UnityWebRequest(url, "DELETE"); }
-        public static UnityWebRequest Put(string url, byte[] data) { return new UnityWebRequest(url, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(data)); }
-        public static UnityWebRequest Put(string url, string data) { return Put(url, System.Text.Encoding.UTF8.GetBytes(data)); }
         public static UnityWebRequest Post(string url, WWWForm form) { return new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), null) { formContent = form.content }; }
-        public static UnityWebRequest Post(string url, string data)
-        {
-            UnityWebRequest r = new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(data)));
-            r.uploadHandler.contentType = "application/x-www-form-urlencoded";
-            return r;
-        }
 
         public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
-        public string GetRequestHeader(string name) { string v; return requestHeaders.TryGetValue(name, out v) ? v : null; }
-        public string GetResponseHeader(string name)
-        {
-            if (responseHeaders == null) return null;
-            foreach (KeyValuePair<string, string> h in responseHeaders) if (string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)) return h.Value;
-            return null;
-        }
         public Dictionary<string, string> GetResponseHeaders() { return responseHeaders; }
 
         /// <summary>The address the request really goes to: the server stand-in, with the request's path and query.</summary>
@@ -112,7 +85,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) return operation;
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             cancel = new System.Threading.CancellationTokenSource();
             if (timeout > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
             HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method ?? "GET"), Redirect(url));
@@ -139,13 +112,11 @@ namespace UnityEngine.Networking
                         foreach (var h in response.Headers.Concat(response.Content.Headers)) headers[h.Key] = string.Join(",", h.Value);
                         responseHeaders = headers;
                         responseCode = (long)response.StatusCode;
-                        if (downloadHandler != null) { downloadHandler.body = body; downloadHandler.isDone = true; }
-                        if (isHttpError) error = "HTTP/1.1 " + responseCode;
+                        if (downloadHandler != null) downloadHandler.body = body;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    error = ex is OperationCanceledException ? "Request timeout" : "Cannot connect to destination host";
                     isNetworkError = true;
                 }
                 isDone = true;
@@ -166,7 +137,6 @@ namespace UnityEngine
     {
         private readonly Networking.UnityWebRequest request;
         private byte[] content;
-        public string error { get; private set; }
 
         public WWW(string url)
         {
@@ -179,7 +149,6 @@ namespace UnityEngine
             }
             string path = uri != null && uri.IsFile ? uri.LocalPath : url;
             if (File.Exists(path)) content = File.ReadAllBytes(path);
-            else error = "File not found: " + path;
         }
 
         public bool isDone { get { return request == null || request.isDone; } }

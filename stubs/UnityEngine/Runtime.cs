@@ -14,11 +14,9 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get { return realtimeSinceStartup; } }
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-        public static float fixedDeltaTime = 0.02f;
 
         internal static void Advance(float realDelta)
         {
@@ -29,10 +27,8 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-    public enum SystemLanguage { English, Indonesian, Unknown }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { IPhonePlayer, Android }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Application
     {
@@ -43,13 +39,7 @@ namespace UnityEngine
         public static string version { get { return "1.0"; } }
         public static string productName { get { return "Airport"; } }
         public static string identifier { get { return "com.game.airport"; } }
-        public static string unityVersion { get { return "2019.4"; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static int targetFrameRate = 60;
-        public static bool runInBackground;
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string persistentDataPath
         {
             get
@@ -60,13 +50,10 @@ namespace UnityEngine
             }
         }
         public static string streamingAssetsPath { get { return Path.Combine(Path.GetDirectoryName(persistentDataPath), "StreamingAssets"); } }
-        public static string dataPath { get { return Path.GetDirectoryName(persistentDataPath); } }
-        public static string temporaryCachePath { get { return persistentDataPath; } }
         /// <summary>The URLs that the game opened, in order (no browser here).</summary>
         public static readonly List<string> openedURLs = new List<string>();
         public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
-        public static bool isQuitting { get; private set; }
-        public static void Quit() { isQuitting = true; }
+        public static void Quit() { }
         internal static void RaiseLog(string message, string stack, LogType type)
         {
             logMessageReceived?.Invoke(message, stack, type);
@@ -76,7 +63,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         private static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
@@ -84,16 +70,9 @@ namespace UnityEngine
             Application.RaiseLog(text, "", type);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception e) { Write(LogType.Exception, e); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
     }
 
     public static class PlayerPrefs
@@ -117,23 +96,19 @@ namespace UnityEngine
         public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
         public static void SetInt(string key, int value) { Values[key] = (long)value; }
-        public static void SetFloat(string key, float value) { Values[key] = (double)value; }
         public static void SetString(string key, string value) { Values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is long l ? (int)l : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { object v; return Values.TryGetValue(key, out v) && v is double d ? (float)d : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
         public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values)); }
         /// <summary>Forgets what is in memory, so the next read loads the file (a new start).</summary>
         public static void Reload() { values = null; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -147,13 +122,9 @@ namespace UnityEngine
         public static bool multiTouchEnabled = true;
         public static int touchCount { get { return touches.Length; } }
         public static Touch[] touches { get; private set; } = new Touch[0];
-        public static Touch GetTouch(int i) { return touches[i]; }
         public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && held && !wasHeld; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !held && wasHeld; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static float GetAxis(string axis) { return 0f; }
         public static void SetMouse(bool buttonHeld, Vector3 position) { nextHeld = buttonHeld; nextPosition = position; }
         internal static void BeginFrame()
         {
@@ -164,27 +135,18 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace, D, F1 }
-
     public static class Screen
     {
         public static int width = 1080;
         public static int height = 1920;
         public static float dpi = 420f;
-        public static bool fullScreen = true;
-        public static int sleepTimeout;
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class SystemInfo
     {
         public static string deviceModel { get { return "Stand-in Phone"; } }
-        public static string deviceName { get { return "stand-in"; } }
         public static string deviceUniqueIdentifier { get { return "device-" + Environment.MachineName; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static string operatingSystem { get { return "Android OS 10 / API-29"; } }
     }
 
     public static class Resources
@@ -194,8 +156,6 @@ namespace UnityEngine
         public static void Register(string path, Object asset) { assets[path] = asset; }
         public static Object Load(string path) { Object o; return assets.TryGetValue(path, out o) ? o : null; }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static Object Load(string path, Type type) { Object o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
         public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Finish(); return op; }
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for Unity's scene management (UnityEngine.SceneManagement). The project imports the
-// namespace (UnityUtility) but calls nothing in it; the one scene's Scene struct is in the engine
-// stand-in (GameObject.scene).
+// namespace (UnityUtility) but calls nothing in it, so this declares the namespace alone.
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager { }
 }

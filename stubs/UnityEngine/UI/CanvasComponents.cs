@@ -5,8 +5,8 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : MonoBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
+        public enum ScreenMatchMode { MatchWidthOrHeight }
 
         public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
         public ScreenMatchMode screenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
@@ -17,7 +17,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : MonoBehaviour
     {
-        public enum BlockingObjects { None, TwoD, ThreeD, All }
+        public enum BlockingObjects { None }
 
         public BlockingObjects blockingObjects = BlockingObjects.None;
     }

@@ -13,8 +13,6 @@ namespace UnityEngine.Events
         [NonSerialized] private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.RemoveAll(l => l == call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         /// <summary>Calls the listeners present when it starts; an exception goes to the caller.</summary>
         public void Invoke()

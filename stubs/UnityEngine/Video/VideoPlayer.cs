@@ -7,9 +7,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip, Url }
+    public enum VideoSource { Url }
 
-    public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
+    public enum VideoAudioOutputMode { AudioSource }
 
     public class VideoPlayer : Behaviour
     {
@@ -34,7 +34,6 @@ namespace UnityEngine.Video
         [NonSerialized] private Texture videoTexture;
 
         public bool isPrepared { get { return prepared; } }
-        public bool isPlaying { get { return playing; } }
 
         /// <summary>The texture the frames would go to; there once the video is prepared.</summary>
         public Texture texture { get { return videoTexture; } }
