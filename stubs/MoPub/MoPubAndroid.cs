@@ -1,20 +1,20 @@
 // Stand-in for the MoPub ads SDK's calls (MoPubAndroid, and MoPub over it): loads succeed; a shown
-// interstitial fires shown then dismissed; a shown rewarded video fires shown then closed, with its
-// received-reward event between them only when a test has set MoPub.GrantNextReward. Each event
-// comes a frame after its cause (see MoPubManager). Every call is recorded in Calls.
+// interstitial fires shown then dismissed; a shown rewarded video plays to its end: it fires shown,
+// its received-reward event, then closed (closed without the reward when a test has set
+// MoPub.CloseNextVideoEarly). Each event comes a frame after its cause (see MoPubManager). Every
+// call is recorded in Calls.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class MoPubAndroid : MoPubBase
 {
-    /// <summary>Test switch: the next rewarded video shown grants its reward (then it turns off).</summary>
-    public static bool GrantNextReward;
+    /// <summary>Test switch: the user closes the next rewarded video shown before its end (then it turns off).</summary>
+    public static bool CloseNextVideoEarly;
     public static string RewardLabel = "reward";
     public static float RewardAmount = 1f;
 
     /// <summary>Every call made, in order, as "Method adUnitId [argument]".</summary>
     public static readonly List<string> Calls = new List<string>();
-    public static SdkConfiguration Configuration;
     public static bool BannerVisible;
 
     private static readonly HashSet<string> loaded = new HashSet<string>();
@@ -36,15 +36,8 @@ public class MoPubAndroid : MoPubBase
         }
     }
 
-    /// <summary>Whether an ad unit has a loaded ad waiting to be shown.</summary>
-    public static bool IsLoaded(string adUnitId)
-    {
-        return loaded.Contains(adUnitId);
-    }
-
     public static void InitializeSdk(SdkConfiguration configuration)
     {
-        Configuration = configuration;
         Record("InitializeSdk", configuration != null ? configuration.AdUnitId : "");
     }
 
@@ -113,7 +106,7 @@ public class MoPubAndroid : MoPubBase
         });
     }
 
-    /// <summary>A loaded video fires shown; a frame later the reward (only if GrantNextReward is
+    /// <summary>A loaded video fires shown; a frame later the reward (unless CloseNextVideoEarly is
     /// set) and closed. An unloaded one fails to play.</summary>
     public static void ShowRewardedVideo(string adUnitId, string customData)
     {
@@ -128,12 +121,12 @@ public class MoPubAndroid : MoPubBase
             MoPubManager.RewardedVideoShown(adUnitId);
             MoPubManager.Later(() =>
             {
-                if (GrantNextReward)
+                if (!CloseNextVideoEarly)
                 {
-                    GrantNextReward = false;
                     Record("RewardGranted", adUnitId + " " + RewardLabel + " " + RewardAmount);
                     MoPubManager.RewardedVideoReceivedReward(adUnitId, RewardLabel, RewardAmount);
                 }
+                CloseNextVideoEarly = false;
                 MoPubManager.RewardedVideoClosed(adUnitId);
             });
         });
