@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -29,7 +27,7 @@ public sealed class HostGame : IDisposable
     public const string OfflinePopup = "Scene/Main/Canvas/PopupOfflineEarning";
     public const string Camera = "Scene/CameraRig/Main Camera";
 
-    static readonly string repoRoot = FindRepoRoot();
+    static readonly string repoRoot = Host.Scene.FindRepoRoot();
 
     readonly string dataDir = Path.Combine(Path.GetTempPath(), "host-game-" + Guid.NewGuid().ToString("N"));
     readonly Backend.Server server;
@@ -49,7 +47,7 @@ public sealed class HostGame : IDisposable
             string userData = new JObject { ["lastVersion"] = "1.0", ["currentMoney"] = money.Value, ["referralData"] = new JObject(), ["airportData"] = new JObject() }.ToString(Newtonsoft.Json.Formatting.None);
             File.WriteAllText(Path.Combine(dataDir, "PlayerPrefs.json"), new JObject { ["userData"] = userData }.ToString());
         }
-        int port = FreePort();
+        int port = ServiceGame.FreePort();
         if (withServer)
         {
             server = new Backend.Server(port);
@@ -269,24 +267,5 @@ public sealed class HostGame : IDisposable
         catch (IOException)
         {
         }
-    }
-
-    static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    static string FindRepoRoot()
-    {
-        string root = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(root, "001_Game", "Data")))
-        {
-            root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-        }
-        return root;
     }
 }
