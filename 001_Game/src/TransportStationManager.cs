@@ -191,14 +191,13 @@ public class TransportStationManager : Singleton<TransportStationManager>, Manag
   }
 
   /// <summary>
-  /// The passengers carried come from passengerInTrain, the count boarded so far. The money share
-  /// is computed before waitingPassengerCount drops, because the ratio divides by it.
+  /// The train carries one load of the waiting passengers, or all of them when fewer wait. The
+  /// money share is computed before waitingPassengerCount drops, because the ratio divides by it.
   /// </summary>
   private void FinishProcess () {
     int transportingPassenger = transportStation.transportCapacity <= waitingPassengerCount ?
       transportStation.transportCapacity :
       waitingPassengerCount;
-    transportingPassenger = passengerInTrain;
 
     // With 5 carried out of 20 waiting and 200 in the station, 50 moves into transport and 150
     // stays.
