@@ -400,12 +400,15 @@ public class Counter : BaseGameObject
             isProcessing = false;
             RefreshLoadingBar(false);
 
-            // The counter state is updated before money and station capacity are applied.
-            item.ProcessPassenger();
-            transportStationManager.AddMoneyInStation(item.ticketPrice);
-
+            // The ticket is paid and the line shrinks only when the station has room for the
+            // passenger, before the station counts the arrival.
             int processedPassengerCount = 1;
-            counterManager.ProcessedPassenger(item, processedPassengerCount);
+            if(!transportStationManager.isMax)
+            {
+                item.ProcessPassenger();
+                transportStationManager.AddMoneyInStation(item.ticketPrice);
+                counterManager.ProcessedPassenger(item, processedPassengerCount);
+            }
 
             // A processed passenger leaves the queue only if the station had room: a result below
             // 1 means one was taken. Otherwise the passenger stays at the front.
