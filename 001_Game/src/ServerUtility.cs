@@ -18,15 +18,15 @@ public class ServerUtility {
                 onError();
             } else {
                 Dictionary<string, string> headers = www.GetResponseHeaders();
-                // Falls back to local device time when the response has no Date header.
-                var currentTime = DateTime.Now;
+                // Falls back to the device's UTC time when the response has no Date header.
+                var currentTime = DateTime.UtcNow;
 
                 if (headers.ContainsKey("Date")) {
                     // The header is in RFC 1123 form in GMT, so it is parsed invariantly as UTC.
                     currentTime = DateTime.ParseExact(headers["Date"],
                         "ddd, dd MMM yyyy HH:mm:ss 'GMT'",
                         CultureInfo.InvariantCulture.DateTimeFormat,
-                        DateTimeStyles.AssumeUniversal);
+                        DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
                     Debug.Log("GetCurrentTime success " + currentTime);
                 }
 
