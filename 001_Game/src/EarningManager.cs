@@ -4,7 +4,7 @@ using UnityEngine;
 public class EarningManager : Singleton<EarningManager>, Manager
 {
     /// <summary>
-    /// Declared cap, though CalculateOfflineEarning does not apply it.
+    /// Offline time counts at most this many seconds.
     /// </summary>
     public static int OFFLINE_DURATION_CAP = 3600;
     private const int OFFLINE_EARNING_TRIGGER = 5;
@@ -44,7 +44,7 @@ public class EarningManager : Singleton<EarningManager>, Manager
         double result = 0d;
         long time = TimeManager.Instance.Now;
         long delta = time - userData.lastPlayedTime;
-        offlineTime = delta / 1000;
+        offlineTime = System.Math.Min(delta / 1000, OFFLINE_DURATION_CAP);
         if (offlineTime >= OFFLINE_EARNING_TRIGGER)
         {
             result = offlineTime * userData.moneyPerSec;
