@@ -79,8 +79,6 @@ public class UpgradeRocketPopup : Popup
     private void RefreshButton()
     {
         ActivityManager activityManager = GameManager.activityManager;
-        // The enabled state uses the previewed upgradePrice, while the click charges
-        // currentItem.upgradePrice.
         bool buttonUpgradeInteractable = activityManager.IsMoneySufficient(upgradePrice);
         bool buttonHireManagerInteractable = activityManager.IsMoneySufficient(currentItem.managerPrice);
         buttonUpgrade.interactable = buttonUpgradeInteractable;
@@ -89,8 +87,7 @@ public class UpgradeRocketPopup : Popup
 
     public void OnClickUpgradeButton()
     {
-        // Charges the item's stored price, not the previewed upgradePrice shown in the label.
-        bool success = GameManager.activityManager.Buy(currentItem.upgradePrice);
+        bool success = GameManager.activityManager.Buy(upgradePrice);
         if (success)
         {
             GameManager.rocketStationManager.UpgradeStation();

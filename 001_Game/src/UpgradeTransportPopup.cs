@@ -63,11 +63,10 @@ public class UpgradeTransportPopup : Popup
         float timeBoost = transportStationManager.GetTimeBoost(nextLevel);
         int nextCapacity = DBCalculator.GetTransportCapacity(baseData.transportCapacity, nextLevel, capacityBonus);
         float travelTime = DBCalculator.GetTransportTravelTime(baseData.transportTime, nextLevel, timeBoost) / 1000f;
-        // Unlike the rocket popup, loadingTime is added here without dividing by 1000.
-        float timePerProcess = travelTime + currentItem.loadingTime;
-        // Next-level throughput counts travel time only: capacity 20 over 5 s gives 4 per second,
-        // 240 per minute.
-        float capacityPerSec = nextCapacity / travelTime;
+        float timePerProcess = travelTime + currentItem.loadingTime / 1000f;
+        // Next-level throughput counts travel and loading time: capacity 20 over 5 s gives 4 per
+        // second, 240 per minute.
+        float capacityPerSec = nextCapacity / timePerProcess;
         float nextPassenger = (float)Math.Round(capacityPerSec * 60, 2);
         nextPassengerPerMinText.text = String.Format("{0} / min", nextPassenger);
         nextTransportCapacityText.text = nextCapacity.ToString();
@@ -92,8 +91,7 @@ public class UpgradeTransportPopup : Popup
 
     public void OnClickUpgradeButton()
     {
-        // Charges the item's stored upgrade price rather than the previewed one.
-        bool success = activityManager.Buy(currentItem.upgradePrice);
+        bool success = activityManager.Buy(upgradePrice);
         if (success)
         {
             transportStationManager.UpgradeStation();
