@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Game.Presenter;
 using UnityEngine;
 using UnityEngine.UI;
@@ -403,10 +404,11 @@ public static class TextUtility {
         return string.Format("{0:P2}", p);
     }
     public static int ParseInt(string s) {
-        // Empty input gives 0 silently; text that fails to parse is logged and also gives 0.
+        // Empty input gives 0 silently; text that fails to parse is logged and also gives 0. The
+        // tables write numbers with a '.' decimal point whatever the player's culture.
         if(s == string.Empty) return 0;
         int val = 0;
-        if(!int.TryParse(s, out val)) {
+        if(!int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out val)) {
             UnityUtility.Log("Invalid Int: " + s);
         }
         return val;
@@ -414,7 +416,7 @@ public static class TextUtility {
     public static float ParseFloat(string s) {
         if(s == string.Empty) return 0;
         float val = 0;
-        if(!float.TryParse(s, out val)) {
+        if(!float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val)) {
             UnityUtility.Log("Invalid Float: " + s);
         }
         return val;
@@ -422,7 +424,7 @@ public static class TextUtility {
     public static double ParseDouble(string s) {
         if(s == string.Empty) return 0;
         Double val = 0;
-        if(!Double.TryParse(s, out val)) {
+        if(!Double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val)) {
             UnityUtility.Log("Invalid Double: " + s);
         }
         return val;
