@@ -290,9 +290,9 @@ public class RocketStation : BaseGameObject
             if (lwp.ContainsKey(gameObjId) == false || lwp[gameObjId].canExit == false) {
                 return false;
             }
-            // The shared counter rises even on refusal, and with the >= test at most passengerCap
-            // − 1 passengers board per departure, e.g. 4 when the cap is 5.
-            if ((passengerOnRocket += 1) >= passengerCap) {
+            // The shared counter rises even on refusal; at most passengerCap passengers board per
+            // departure.
+            if ((passengerOnRocket += 1) > passengerCap) {
                 return false;
             }
             var paths = new List<Vector3>();
