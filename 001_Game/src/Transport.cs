@@ -82,7 +82,7 @@ public class Transport : BaseGameObject
         // Station times are in milliseconds; the approach ends waitDepartDuration seconds early.
         // With loadingTime 3000 and the default 0.5, the move takes 2.5 s. A loadingTime below 500
         // gives a negative duration.
-        float duration = (transportStation.loadingTime / 1000) - waitDepartDuration;
+        float duration = (transportStation.loadingTime / 1000f) - waitDepartDuration;
         transform.DOMove(startPos.position, duration).OnComplete(delegate ()
         {
             RefreshInfo(true);
@@ -119,14 +119,14 @@ public class Transport : BaseGameObject
         capacityInfo.SetActive(false);
 
         transform.DOKill();
-        float transportDuration = (transportStation.transportTime / 1000) - loadingTime;
+        float transportDuration = (transportStation.transportTime / 1000f) - loadingTime;
         float transportingDuration = travelDuration * 2;
         float waitingTransportDuration = transportDuration - transportingDuration;
         transform.position = startPos.position;
         transform.rotation = startPos.rotation;
         // Set here because OnTransportArrived reads this field later, after the train leaves the
         // railroad queue.
-        loadingPassengerDuration = transportStation.loadingTime / 1000;
+        loadingPassengerDuration = transportStation.loadingTime / 1000f;
 
         // In waypoint mode the railroad queue drives the train, and the tween sequence below is
         // skipped.
