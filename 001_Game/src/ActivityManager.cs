@@ -51,7 +51,7 @@ public class ActivityManager : Singleton<ActivityManager>, Manager
     public void AddMoney(double value, float delayVisual = 0f)
     {
         userData.currentMoney += value;
-        Util.Cap(userData.currentMoney, true);
+        userData.currentMoney = Util.Cap(userData.currentMoney, true);
         double viewMoney = Math.Round(userData.currentMoney, 2);
 
         if (delayVisual > 0f)
