@@ -94,7 +94,7 @@ public class CounterItem
         upgradePrice = Math.Round(DBCalculator.GetCounterUpgradePrice(baseData.upgradePrice, level, upgradeCoeff), 2);
         managerPrice = baseData.managerPrice;
 
-        passengerPerSec = 1f / passengerTime;
+        passengerPerSec = 1000f / passengerTime;
         moneyPerSec = passengerPerSec * ticketPrice;
     }
 

@@ -94,6 +94,7 @@ public class CounterManager : Singleton<CounterManager>, Manager
         // Writes the rebuilt list straight back so the save always mirrors listCounters.
         Save();
         UnityUtility.Invoker(onInit);
+        isInit = true;
     }
 
     public void Reset()
