@@ -64,6 +64,19 @@ public class CheckInTest
             game.WaitUntil(HostGame.TrainStation + "/passengerCountText", t => t == "1", 10);
             Assert.True(clock.Elapsed.TotalSeconds < 2.2, "check-in took " + clock.Elapsed.TotalSeconds + " s");
             Assert.Equal("25", game.Text(HostGame.TrainStation + "/moneyInStationText"));
+
+            // A full station takes nobody: however often the front passenger is checked in, nobody pays.
+            game.Restart(save => save["airportData"]["transportStation"]["waitingPassengerCount"] = 40);
+            for (int i = 0; i < 3; i++)
+            {
+                Thread.Sleep(2500);
+                game.Tap(HostGame.Lane0);
+            }
+            Thread.Sleep(3000);
+            game.Send("pause");
+            JObject airport = (JObject)game.SavedUserData()["airportData"];
+            Assert.Equal(25, (double)airport["transportStation"]["moneyInStation"]);
+            Assert.Equal(1, (int)airport["counters"][0]["processedPassenger"]);
         }
     }
 }
@@ -116,12 +129,28 @@ public class TrainTest
     [Fact]
     public void ATrainTappedAwayDeliversItsPassengersAndMoneyToTheRocketStation()
     {
-        using (HostGame game = new HostGame())
+        using (HostGame game = new HostGame(money: 200))
         {
             game.DeliverTwoPassengers();
             Assert.Equal("50", game.Text(HostGame.RocketStation + "/moneyInStationText"));
             Assert.Equal("0", game.Text(HostGame.TrainStation + "/passengerCountText"));
             Assert.Equal("TRAIN READY", game.Text(HostGame.TrainStation + "/processText"));
+
+            // The popup charges the price it shows, and previews the rate that the next level has:
+            // 11 passengers every 8 s of travel and 2 s of loading.
+            game.Tap(HostGame.TrainStation);
+            Assert.Equal("$115", game.Text(HostGame.TrainPopup + "/priceText"));
+            Assert.Equal("66 / min", game.Text(HostGame.TrainPopup + "/nextPassengerPerMinText"));
+            game.Tap(HostGame.TrainPopup + "/ButtonUpgrade");
+            Assert.Equal(85, game.Money(), 2);
+            Assert.Equal("66 / min", game.Text(HostGame.TrainPopup + "/passengerPerMinText"));
+            game.Tap(HostGame.TrainPopup + "/ButtonClose");
+
+            // With two loads waiting (none boarded before the restart), a train carries one.
+            game.Restart(save => save["airportData"]["transportStation"]["waitingPassengerCount"] = 22);
+            game.Tap(HostGame.Train);
+            game.WaitUntil(HostGame.RocketStation + "/passengerCountText", t => t == "13", 20);
+            Assert.Equal("11", game.Text(HostGame.TrainStation + "/passengerCountText"));
         }
     }
 }
@@ -131,13 +160,19 @@ public class RocketTest
     [Fact]
     public void ARocketLaunchPaysThePlayer()
     {
-        using (HostGame game = new HostGame())
+        using (HostGame game = new HostGame(money: 200))
         {
             game.DeliverTwoPassengers();
-            Assert.Equal(0, game.Money());
+            // The popup charges the price it shows.
+            game.Tap(HostGame.RocketStation);
+            Assert.Equal("$172.5", game.Text(HostGame.RocketPopup + "/priceText"));
+            game.Tap(HostGame.RocketPopup + "/ButtonUpgrade");
+            game.Tap(HostGame.RocketPopup + "/ButtonClose");
+            Assert.Equal(27.5, game.Money(), 2);
+
             game.Tap(HostGame.Rocket);
             Assert.Equal("0", game.Text(HostGame.RocketStation + "/passengerCountText"));
-            game.WaitUntil(HostGame.Hud, t => t == "<sprite=0> 50", 10);
+            game.WaitUntil(HostGame.Hud, t => t == "<sprite=0> 77.5", 10);
         }
     }
 }
@@ -147,16 +182,18 @@ public class MilestoneTest
     [Fact]
     public void TheLevelThreeMilestoneDoublesTheTicketPrice()
     {
-        using (HostGame game = new HostGame(money: 400))
+        // On an Indonesian phone (the game's second language), which writes 1,08 where the tables
+        // write 1.08: the tables read the same, the texts show a decimal comma.
+        using (HostGame game = new HostGame(money: 400, environment: "LANG=id_ID.UTF-8"))
         {
             game.BuyFirstCounter();
             game.Tap(HostGame.Counter0);
             game.Tap(HostGame.CounterPopup + "/ButtonUpgrade");
             // Level 2: 25 x 1.08. Level 3 has the bonus multiplier 2: 25 x 1.08^2 x 2, not 29.16.
             Assert.Equal("27", game.Text(HostGame.Counter0 + "/priceText"));
-            Assert.Equal("> $ 58.32", game.Text(HostGame.CounterPopup + "/nextTicketPriceText"));
+            Assert.Equal("> $ 58,32", game.Text(HostGame.CounterPopup + "/nextTicketPriceText"));
             game.Tap(HostGame.CounterPopup + "/ButtonUpgrade");
-            Assert.Equal("58.32", game.Text(HostGame.Counter0 + "/priceText"));
+            Assert.Equal("58,32", game.Text(HostGame.Counter0 + "/priceText"));
         }
     }
 }
@@ -168,7 +205,8 @@ public class OfflineEarningTest
     [Fact]
     public void BackAfterAWhileThePlayerGetsTheRocketStationsEarnings()
     {
-        using (HostGame game = new HostGame(money: 1200))
+        // On a phone east of GMT.
+        using (HostGame game = new HostGame(money: 1200, environment: "TZ=Asia/Jakarta"))
         {
             // Offline earnings come from a rocket station with a manager and money waiting.
             game.DeliverTwoPassengers();
@@ -178,6 +216,9 @@ public class OfflineEarningTest
             double money = game.Money();
 
             game.Send("pause");
+            // The game's clock, which stamps the leave time, is the server's UTC time.
+            long left = (long)game.SavedUserData()["lastPlayedTime"];
+            Assert.InRange(left - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), -5000, 5000);
             Thread.Sleep(6000);
             game.Send("resume");
             string text = game.WaitUntil(Earning, t => t.StartsWith("YOU GOT\\n"), 5);
@@ -187,11 +228,11 @@ public class OfflineEarningTest
             game.Tap(HostGame.OfflinePopup + "/ButtonClose");
             Assert.Null(game.Text(Earning));
 
-            // And after a new start.
-            game.Send("quit");
-            Thread.Sleep(6000);
-            game.Restart();
-            game.WaitUntil(Earning, t => t.StartsWith("YOU GOT\\n"), 5);
+            // And after a new start, for an hour at most: two hours away pay one (shown in thousands).
+            double perSecond = (double)game.SavedUserData()["moneyPerSec"];
+            game.Restart(save => save["lastPlayedTime"] = (long)save["lastPlayedTime"] - 7200000);
+            text = game.WaitUntil(Earning, t => t.StartsWith("YOU GOT\\n"), 5);
+            Assert.Equal(3600 * perSecond / 1000, HostGame.Amount(text.Substring("YOU GOT\\n".Length)) / 1000, 2);
         }
     }
 }

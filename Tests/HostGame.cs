@@ -25,6 +25,7 @@ public sealed class HostGame : IDisposable
     public const string Train = TrainStation + "/Trains/Train(Clone)/Body";
     public const string RocketStation = "Scene/Airport/RocketStation";
     public const string Rocket = RocketStation + "/Rockets/Rocket(Clone)/Body";
+    public const string TrainPopup = "Scene/Main/Canvas/UpgradeTransportPopup";
     public const string RocketPopup = "Scene/Main/Canvas/UpgradeRocketPopup";
     public const string OfflinePopup = "Scene/Main/Canvas/PopupOfflineEarning";
     public const string Camera = "Scene/CameraRig/Main Camera";
@@ -34,15 +35,17 @@ public sealed class HostGame : IDisposable
     readonly string dataDir = Path.Combine(Path.GetTempPath(), "host-game-" + Guid.NewGuid().ToString("N"));
     readonly Backend.Server server;
     readonly string serverUrl;
+    readonly string environment;
     readonly BlockingCollection<string> lines = new BlockingCollection<string>();
     readonly List<string> printed = new List<string>();
     Process process;
 
     /// <summary>Starts the game and waits until it plays (the HUD shows the money). With money,
     /// the player's save holds that much before the start; without the server, nothing answers at
-    /// its address.</summary>
-    public HostGame(double? money = null, bool withServer = true)
+    /// its address; an environment variable (NAME=value, e.g. TZ=Asia/Jakarta) is the phone's.</summary>
+    public HostGame(double? money = null, bool withServer = true, string environment = null)
     {
+        this.environment = environment;
         Directory.CreateDirectory(dataDir);
         if (money.HasValue)
         {
@@ -59,10 +62,19 @@ public sealed class HostGame : IDisposable
         Start();
     }
 
-    /// <summary>Quits the game and starts it again on the same save.</summary>
-    public void Restart()
+    /// <summary>Quits the game and starts it again on the same save, changed first by change.</summary>
+    public void Restart(Action<JObject> change = null)
     {
         Quit();
+        if (change != null)
+        {
+            string file = Path.Combine(dataDir, "PlayerPrefs.json");
+            JObject prefs = JObject.Parse(File.ReadAllText(file));
+            JObject userData = JObject.Parse((string)prefs["userData"]);
+            change(userData);
+            prefs["userData"] = userData.ToString(Newtonsoft.Json.Formatting.None);
+            File.WriteAllText(file, prefs.ToString());
+        }
         Start();
     }
 
@@ -82,6 +94,7 @@ public sealed class HostGame : IDisposable
         info.ArgumentList.Add(Path.Combine(repoRoot, "Host", "bin", configuration, tfm, "Host.dll"));
         info.Environment["GAME_DATA_DIR"] = dataDir;
         info.Environment["GAME_SERVER_URL"] = serverUrl;
+        if (environment != null) info.Environment[environment.Split('=')[0]] = environment.Split('=')[1];
         process = Process.Start(info);
         Process started = process;
         Task.Run(() =>
