@@ -211,4 +211,34 @@ public class FrameworkTests : IDisposable
         pending.Remove(5, 2);
         Assert.Equal(PendingInboxAction.Check, Assert.Single(pending.items).action);
     }
+
+    class Heard : PriroNix.Utilities.InputListener, PriroNix.Utilities.GestureListener
+    {
+        public readonly List<string> events = new List<string>();
+        void Add(string name, Vector2 p) { events.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1:0.##} {2:0.##}", name, p.x, p.y)); }
+        public void OnClick(Vector2 p) { Add("click", p); }
+        public void OnDoubleClick(Vector2 p) { Add("double", p); }
+        public void OnHold(Vector2 p) { Add("hold", p); }
+        public void OnStartDrag(Vector2 p) { Add("start", p); }
+        public void OnMoveDrag(Vector2 p) { Add("move", p); }
+        public void OnStopDrag(Vector2 p) { Add("stop", p); }
+        public void OnPinchGesture(Vector2 center, float value) { Add("pinch", center); }
+        public void OnSwipeGesture(Vector2 delta) { Add("swipe", delta); }
+        public void OnDragGesture(Vector2 delta) { Add("drag", delta); }
+    }
+
+    [Fact]
+    public void InputListenersHearADrag()
+    {
+        Heard heard = new Heard();
+        ADV.Input.RegisterInputListener(heard);
+        ADV.Input.RegisterGestureListener(heard);
+        Host.Program.Drag(108, 960, 324, 960);
+        List<string> events = heard.events;
+        Assert.Equal("start 108 960", events[0]);
+        // Ten moves of 21.6 px, each a 0.02 share of the screen's width.
+        Assert.Equal(10, events.FindAll(e => e == "drag 0.02 0").Count);
+        Assert.Contains("move 324 960", events);
+        Assert.Equal(new[] { "swipe 0.2 0", "stop 324 960", "click 324 960" }, events.GetRange(events.Count - 3, 3));
+    }
 }
