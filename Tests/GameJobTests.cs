@@ -151,6 +151,10 @@ public class TrainTest
             game.Tap(HostGame.Train);
             game.WaitUntil(HostGame.RocketStation + "/passengerCountText", t => t == "13", 20);
             Assert.Equal("11", game.Text(HostGame.TrainStation + "/passengerCountText"));
+
+            // Passengers the full rocket station sent back, with nobody waiting, carry no money.
+            game.Restart(save => { save["airportData"]["transportStation"]["passengerInTrain"] = 3; save["airportData"]["transportStation"]["waitingPassengerCount"] = 0; });
+            Assert.Equal("0", game.Text(HostGame.TrainStation + "/moneyInTrainText"));
         }
     }
 }
@@ -254,6 +258,10 @@ public class RestoreTest
             Assert.Equal("1", game.Text(HostGame.TrainStation + "/passengerCountText"));
             Assert.Equal("25", game.Text(HostGame.TrainStation + "/moneyInStationText"));
             Assert.Equal("", game.Text("Scene/Airport/Counters/Counter1/levelText"));
+
+            // A save from before the later counters were added keeps its counters; the rest start new.
+            game.Restart(save => ((JArray)save["airportData"]["counters"]).RemoveAt(7));
+            Assert.Equal("1", game.Text(HostGame.Counter0 + "/levelText"));
         }
     }
 }

@@ -62,14 +62,14 @@ public class CounterManager : Singleton<CounterManager>, Manager
         var counterData = GameManager.dbManager.GetCounterDB();
         var counterSaveDatas = userData.airportData.counters;
 
-        // Saved counters are matched to database rows by position, so a non-empty save must have
-        // at least as many entries as the database has rows.
+        // Saved counters are matched to database rows by position; a row past the end of the save
+        // starts as a new counter.
         for (int i = 0; i < counterData.Length; i++)
         {
             CounterItem counterItem = null;
             if (counterSaveDatas != null)
             {
-                if (counterSaveDatas.Length > 0)
+                if (counterSaveDatas.Length > i)
                 {
                     counterItem = new CounterItem(counterData[i], counterSaveDatas[i]);
                 }

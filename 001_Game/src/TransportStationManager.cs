@@ -304,8 +304,9 @@ public class TransportStationManager : Singleton<TransportStationManager>, Manag
   }
 
   public void UpdateMoneyInTrain () {
-    // The on-board money is the boarded share of the station money, and 0 when nobody is on board.
-    double value = (passengerInTrain > 0) ?
+    // The on-board money is the boarded share of the station money, and 0 when nobody is on board
+    // or waiting.
+    double value = (passengerInTrain > 0 && waitingPassengerCount > 0) ?
     ((float) passengerInTrain / (float) waitingPassengerCount) * transportStation.moneyInStation :
       0;
     transportStation.moneyInTransport = value;
