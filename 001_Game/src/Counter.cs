@@ -427,12 +427,12 @@ public class Counter : BaseGameObject
 
     public void BypassPassenger()
     {
-        if(bypassAvailable && passengerCount > 0)
+        if(bypassAvailable && passengerCount > 0 && !isProcessing)
         {
             bypassAvailable = false;
 
-            // A bypass checks in a passenger instantly and pays at once, then stays disabled for
-            // 1.5 seconds.
+            // A bypass checks in a passenger instantly and pays at once while the counter is idle,
+            // then stays disabled for 1.5 seconds.
             item.ProcessPassenger();
             activityManager.AddMoney(item.ticketPrice, 0);
             isProcessing = false;

@@ -8,9 +8,8 @@ public static class TimeUtility
 	/// <returns>Returns epoch time i.e 123123123123</returns>
 	public static long GetEpochFromCurrentDateTime()
 	{
-		// DateTime.Now is local time, so the result includes the local UTC offset; it is not a UTC
-		// epoch.
-		TimeSpan t = (DateTime.Now - new DateTime(1970, 1, 1));
+		// Seconds since 1970-01-01 UTC, whatever the device's time zone.
+		TimeSpan t = (DateTime.UtcNow - new DateTime(1970, 1, 1));
 		return (long)t.TotalSeconds;
 	}
 

@@ -93,9 +93,8 @@ public class UpgradeCounterPopup : Popup
         upgradePrice = isActive ? DBCalculator.GetCounterUpgradePrice(baseData.upgradePrice, nextLevel, upgradeCoeff) : currentItem.upgradePrice;
         double managerPrice = Math.Round(currentItem.managerPrice, 2);
 
-        // Shows "FREE" whenever free money is set, yet RefreshButton honours it only for counter
-        // 0.
-        priceText.text = GameManager.activityManager.isFreeMoney ? "FREE" : String.Format("${0}", Util.CurrencyToString(upgradePrice));
+        // Shows "FREE" only where RefreshButton honours free money: on counter 0.
+        priceText.text = GameManager.activityManager.isFreeMoney && counterIndex == 0 ? "FREE" : String.Format("${0}", Util.CurrencyToString(upgradePrice));
         priceManagerText.text = String.Format("$ {0}", Util.CurrencyToString(managerPrice));
         buttonUpgradeText.text = isActive ? "UPGRADE" : "BUY";
         priceManagerText.gameObject.SetActive(!currentItem.isAuto);
