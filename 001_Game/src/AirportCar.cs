@@ -45,7 +45,10 @@ public class AirportCar : BaseGameObject
             {
                 // Faces the car toward each leg's target when that leg starts.
                 Vector3 dir = target - transform.position;
-                transform.rotation = Quaternion.LookRotation(dir);
+                if (dir != Vector3.zero)
+                {
+                    transform.rotation = Quaternion.LookRotation(dir);
+                }
             }).SetEase(Ease.Linear));
         }
 

@@ -38,6 +38,7 @@ public class ClickController : MonoBehaviour
 
         if (Input.GetMouseButtonUp(0))
         {
+            isDragging = false;
             var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             

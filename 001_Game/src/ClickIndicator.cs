@@ -41,11 +41,21 @@ public class ClickIndicator : MonoBehaviour
         meshRenderer.material.color = defaultColor;
     }
 
+    private void OnDestroy()
+    {
+        colorSeq.Kill();
+    }
+
     void Animate()
     {
-        // Each enable waits one second, then restarts the loop from the beginning.
+        // Each enable waits one second, then restarts the loop from the beginning, unless the object
+        // was disabled meanwhile.
         DOVirtual.DelayedCall(1, () =>
         {
+            if(!isActiveAndEnabled)
+            {
+                return;
+            }
             if(colorSeq.IsPlaying())
             {
                 colorSeq.Restart(true);

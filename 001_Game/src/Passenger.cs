@@ -71,6 +71,7 @@ public class Passenger : MonoBehaviour
             var seq = DOTween.Sequence();
             for (int i = 1; i < pos.Length; i++) {
                 var currPos = pos[i];
+                var isLast = i == pos.Length - 1;
                 seq.Append
                    (transform.DOMove(currPos, durationPerPoint)
                              .SetEase(Ease.Linear)
@@ -85,7 +86,9 @@ public class Passenger : MonoBehaviour
                                       }
                                   }
                               }).OnComplete(() => {
-                                  this.transform.rotation = endPos.rotation;
+                                  if (isLast) {
+                                      this.transform.rotation = endPos.rotation;
+                                  }
 
                               }));
             }

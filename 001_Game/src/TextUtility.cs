@@ -92,7 +92,7 @@ public static class TextUtility {
     /// The day cap is 9999, so 10000 days or more wraps around.
     /// </summary>
     static readonly int[] mod = new int[] {
-        9999,
+        10000,
         24,
         60,
         60
@@ -181,7 +181,7 @@ public static class TextUtility {
         JsonUtility.FromJsonOverwrite(json, res);
     }
     public static string TripleDots(string mailTitle, int i) {
-        if(mailTitle.Length < i) return mailTitle;
+        if(mailTitle.Length <= i) return mailTitle;
         return mailTitle.Substring(0, i) + "...";  
     }
     public static object DateTimeFormatter(long l) {

@@ -402,6 +402,7 @@ namespace Game
             tex.ReadPixels(boundRect, 0, 0);
             tex.Apply();
             var bytes = tex.EncodeToPNG();
+            UnityEngine.Object.Destroy(tex);
             string filePath = Application.persistentDataPath;
             if (!System.IO.Directory.Exists(filePath))
             {
