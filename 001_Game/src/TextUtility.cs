@@ -241,9 +241,9 @@ public static class TextUtility {
     }
     public static string LikeMultiplierFormatter(double num, bool inPercent = false) {
         // Two decimals only when there is a fractional part; the value is rounded up to 0.01, so
-        // 1.234 shows "1.24x".
+        // 1.234 shows "1.24x"; the float error of num * 100 is rounded off first, so 1.1 shows "1.10x".
         string format = Math.Abs(num % 1) > double.Epsilon * 100 ? "N2" : "0";
-        string text = (Math.Ceiling(num * 100.0) / 100.0).ToString(format) + "x";
+        string text = (Math.Ceiling(Math.Round(num * 100.0, 6)) / 100.0).ToString(format) + "x";
         if (inPercent) {
             text = ((num * 100)).ToString("0") + "%";
         }
