@@ -96,44 +96,44 @@ namespace Game
 
         public static void ReplaceRotaX(this Transform rt, float newX)
         {
-            var _rotaVec = rt.rotation;
+            var _rotaVec = rt.eulerAngles;
             _rotaVec.x = newX;
-            rt.rotation = _rotaVec;
+            rt.eulerAngles = _rotaVec;
         }
 
         public static void ReplaceRotaY(this Transform rt, float newY)
         {
-            var _rotaVec = rt.rotation;
+            var _rotaVec = rt.eulerAngles;
             _rotaVec.y = newY;
-            rt.rotation = _rotaVec;
+            rt.eulerAngles = _rotaVec;
         }
 
         public static void ReplaceRotaZ(this Transform rt, float newZ)
         {
-            var _rotaVec = rt.rotation;
+            var _rotaVec = rt.eulerAngles;
             _rotaVec.z = newZ;
-            rt.rotation = _rotaVec;
+            rt.eulerAngles = _rotaVec;
         }
 
         public static void ReplaceRotaX(this RectTransform rt, float newX)
         {
-            var _rotaVec = rt.rotation;
+            var _rotaVec = rt.eulerAngles;
             _rotaVec.x = newX;
-            rt.rotation = _rotaVec;
+            rt.eulerAngles = _rotaVec;
         }
 
         public static void ReplaceRotaY(this RectTransform rt, float newY)
         {
-            var _rotaVec = rt.rotation;
+            var _rotaVec = rt.eulerAngles;
             _rotaVec.y = newY;
-            rt.rotation = _rotaVec;
+            rt.eulerAngles = _rotaVec;
         }
 
         public static void ReplaceRotaZ(this RectTransform rt, float newZ)
         {
-            var _rotaVec = rt.rotation;
+            var _rotaVec = rt.eulerAngles;
             _rotaVec.z = newZ;
-            rt.rotation = _rotaVec;
+            rt.eulerAngles = _rotaVec;
         }
 
         public static void AlterX(this RectTransform rt, float delta)
@@ -222,14 +222,14 @@ namespace Game
             return v;
         }
         /// <summary>
-        /// speed is the distance moved per call. If the target is closer than one step, it snaps to
-        /// the target, so it never overshoots. Example: pos (0,0,0), to (10,0,0), speed 2 gives
+        /// speed is the distance moved per call. If the target is no farther than one step, it snaps
+        /// to the target, so it never overshoots. Example: pos (0,0,0), to (10,0,0), speed 2 gives
         /// (2,0,0).
         /// </summary>
         public static Vector3 NextPos(this Vector3 pos, Vector3 to, float speed)
         {
             var spaceDis = Vector3.Distance(pos, to);
-            if (spaceDis < speed)
+            if (spaceDis <= speed)
             {
                 return to;
             }
