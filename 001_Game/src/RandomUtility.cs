@@ -70,9 +70,8 @@ public static class RandomUtility
     //This algorithm didn't sort element in array, but rather shaffle the possition
     public static T[] ShuffleArray<T>(T[] arr, int startingIndex = 0)
     {
-        // Seeded from the current epoch time, so calls made close together may produce the same
-        // order.
-        System.Random random = new System.Random((int)TimeUtility.GetEpochFromCurrentDateTime());
+        // Seeded from Unity's random state, so calls made close together give different orders.
+        System.Random random = new System.Random(UnityEngine.Random.Range(int.MinValue, int.MaxValue));
 
         // Each position swaps with a random one at or after it, from startingIndex on; positions
         // before startingIndex stay where they are.
@@ -88,7 +87,7 @@ public static class RandomUtility
 
     public static List<T> ShuffleList<T>(List<T> arr, int startingIndex = 0)
     {
-        System.Random random = new System.Random((int)TimeUtility.GetEpochFromCurrentDateTime());
+        System.Random random = new System.Random(UnityEngine.Random.Range(int.MinValue, int.MaxValue));
 
         for (int i = startingIndex; i < arr.Count - 1; i++)
         {
@@ -115,7 +114,7 @@ public static class RandomUtility
             sumOfProbability += probabilityArray[i];
         }
 
-        System.Random rand = new System.Random((int)TimeUtility.GetEpochFromCurrentDateTime());
+        System.Random rand = new System.Random(UnityEngine.Random.Range(int.MinValue, int.MaxValue));
         int outValue = rand.Next(1, sumOfProbability + 1);
 
         for (int i = 0; i < arrayLength; i++)
