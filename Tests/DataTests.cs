@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using Game;
+using UnityEngine;
 using Xunit;
 
 // The balance rows, the formulas that prices and times rest on, and the money text (001_Game).
@@ -72,5 +75,32 @@ public class DataTests
         Assert.Equal("1AA", Util.CurrencyToString(1e18));
         Assert.Equal("-5000", Util.CurrencyToString(-5000));
         Assert.EndsWith(Annotation.SUFFIX[Annotation.SUFFIX.Length - 1], Util.CurrencyToString(double.MaxValue));
+    }
+
+    [Fact]
+    public void LikeMultiplierTextRoundsUpToTheHundredth()
+    {
+        Assert.Equal("<sprite name=\"like\">1.10x", TextUtility.LikeMultiplierFormatter(1.1));
+        Assert.Equal("<sprite name=\"like\">1.24x", TextUtility.LikeMultiplierFormatter(1.234));
+    }
+
+    [Fact]
+    public void AlterUtilityTurnsByAnglesAndStaysPutAtZeroSpeed()
+    {
+        Transform t = new Transform();
+        t.rotation = Quaternion.LookRotation(new Vector3(1f, -1f, 0f));
+        AlterUtility.ReplaceRotaX(t, 0f);
+        Assert.True(Vector3.Distance(new Vector3(1f, 0f, 0f), t.forward) < 0.001f);
+        Vector3 at = new Vector3(1f, 2f, 3f);
+        Assert.Equal(at, at.NextPos(at, 0f));
+    }
+
+    [Fact]
+    public void DrawsAndShufflesWithinOneSecondDiffer()
+    {
+        int[] weights = { 1, 1, 1, 1 };
+        Assert.True(Enumerable.Range(0, 40).Select(i => RandomUtility.GachaGetIndexFromProbabilityArray(weights)).Distinct().Count() > 2);
+        Assert.True(Enumerable.Range(0, 10).Select(i => string.Concat(RandomUtility.ShuffleArray(new[] { 1, 2, 3, 4, 5, 6 }))).Distinct().Count() > 2);
+        Assert.True(Enumerable.Range(0, 10).Select(i => string.Concat(RandomUtility.ShuffleList(new[] { 1, 2, 3, 4, 5, 6 }.ToList()))).Distinct().Count() > 2);
     }
 }
