@@ -105,9 +105,11 @@ public class ScheduleManager : SingletonBehaviour<ScheduleManager> {
     updaters.Remove (u);
     unregUpdaters.Remove (u);
 
-    // Clearing the flag ends TickUpdater after this pass.
+    // Clearing the flag and stopping the coroutine end TickUpdater after this pass, so the next
+    // RegisterUpdater starts the only one.
     if (updaters.Count == 0) {
       isUpdaterActive = false;
+      StopCoroutine (updater);
     }
 
   }
