@@ -58,6 +58,7 @@ public class Timer {
 			remaining += Duration;
 			duration = remaining;
 			start = TimeManager.Instance.Now;
+			accelerated = 0;
 		} else {
 			duration += Duration;
 		}
@@ -79,8 +80,10 @@ public class Timer {
 	}
 
 	public void FreezeTimer(bool val) {
+		// The time run so far is kept in accelerated, and restarting from now on unfreeze keeps the
+		// frozen span from being counted.
+		if (!freeze) accelerated += TimeManager.Instance.Now - start;
 		this.freeze = val;
-		// Restarting from now on unfreeze keeps the frozen span from being counted.
 		this.start = TimeManager.Instance.Now;
 		Refresh();
 	}
