@@ -27,6 +27,10 @@ public class OverlayNotification : BaseUI{
         gameObject.SetActive(false);
     }
 
+    void OnDestroy() {
+        eventManager.onObjectNotification -= HandleNotification;
+    }
+
     void HandleNotification(OverlayNotificationType notifType, bool isShow, int index = 0){
         // Notifications with a different type or index are ignored.
         if(type == notifType && this.index == index){
