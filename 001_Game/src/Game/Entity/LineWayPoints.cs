@@ -294,9 +294,11 @@ namespace Game.Entity
 							entryPointIndex = customer.arrivedWaypoint;
 						}
 
-						if (onCustomerVisitedPoint != null)
+						// Only authored points are reported; the dense points between them have no entry.
+						int visitedPoint;
+						if (onCustomerVisitedPoint != null && originalPointIndex.TryGetValue(customer.arrivedWaypoint, out visitedPoint))
 						{
-							onCustomerVisitedPoint(customer, originalPointIndex[customer.arrivedWaypoint]);
+							onCustomerVisitedPoint(customer, visitedPoint);
 						}
 					}
 				}
