@@ -8,7 +8,7 @@ public class RotateObject : BaseGameObject
     private void Start()
     {
         Vector3 rotateAngle = new Vector3(transform.eulerAngles.x, 360f, transform.eulerAngles.z);
-        transform.DORotate(rotateAngle, rotationSpeed, RotateMode.Fast)
+        transform.DORotate(rotateAngle, rotationSpeed, RotateMode.FastBeyond360)
             .SetLoops(-1, LoopType.Incremental)
             .SetEase(Ease.Linear);
 

@@ -13,8 +13,9 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
-    /// <summary>Fast: the shortest way from the start rotation to the end rotation.</summary>
-    public enum RotateMode { Fast }
+    /// <summary>Fast: the shortest way from the start rotation to the end rotation. FastBeyond360:
+    /// the Euler angles go from start to end, so a turn beyond 360 degrees is made in full.</summary>
+    public enum RotateMode { Fast, FastBeyond360 }
 
     public static class DOTween
     {

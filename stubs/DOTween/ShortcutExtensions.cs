@@ -26,11 +26,17 @@ namespace DG.Tweening
             });
         }
 
-        /// <summary>Rotates (world) to the Euler angles endValue the shortest way.</summary>
+        /// <summary>Rotates (world) to the Euler angles endValue the shortest way (Fast), or through
+        /// the Euler angles from the start ones (FastBeyond360).</summary>
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
             return new Tweener(target, duration, () =>
             {
+                if (mode == RotateMode.FastBeyond360)
+                {
+                    Vector3 fromEuler = target.eulerAngles;
+                    return s => target.eulerAngles = Vector3.LerpUnclamped(fromEuler, endValue, s);
+                }
                 Quaternion from = target.rotation;
                 Quaternion to = Quaternion.Euler(endValue);
                 return s => target.rotation = Quaternion.SlerpUnclamped(from, to, s);
