@@ -146,7 +146,7 @@ namespace Game
 
         /// <summary>
         /// The discount ID is bought while a discount is active; FinishPurchase still finds the
-        /// item because the match uses Contains on the default ID.
+        /// item because the match takes the default or the discount ID.
         /// </summary>
         public void PurchaseIAP(IAPType iapType)
         {
@@ -472,9 +472,8 @@ namespace Game
                         for (int j = 0; j < dataCount; j++)
                         {
                             IAPDataItem data = iapItems[j];
-                            // Contains, not equality, so a discount ID that holds the default ID
-                            // as part of it still finds its item.
-                            if (data != null && productID.Contains(data.config.defaultId))
+                            // The default or the discount ID, as GetIAP matches them.
+                            if (data != null && (productID == data.config.defaultId || productID == data.config.discountId))
                             {
                                 iapData = data;
                                 break;
