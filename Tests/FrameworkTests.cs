@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Facebook.Unity;
 using PriroNix;
 using PriroNix.Inbox;
@@ -240,5 +241,83 @@ public class FrameworkTests : IDisposable
         Assert.Equal(10, events.FindAll(e => e == "drag 0.02 0").Count);
         Assert.Contains("move 324 960", events);
         Assert.Equal(new[] { "swipe 0.2 0", "stop 324 960", "click 324 960" }, events.GetRange(events.Count - 3, 3));
+    }
+
+    [Fact]
+    public void AnUpdaterRegisteredRightAfterTheLastOneLeftRunsOncePerTick()
+    {
+        ScheduleManager schedule = new GameObject("fw.schedule").AddComponent<ScheduleManager>();
+        List<int> ticks = new List<int>();
+        Action first = null;
+        first = () => schedule.UnregisterUpdater(first);
+        schedule.RegisterUpdater(first);
+        Run(() => schedule.Log().StartsWith("Updater Count : 0"));
+        schedule.RegisterUpdater(() => ticks.Add(Time.frameCount));
+        Frames(0.5);
+        UnityEngine.Object.Destroy(schedule.gameObject);
+        Assert.Equal(ticks.Distinct().Count(), ticks.Count);
+    }
+
+    [Fact]
+    public void TimersKeepTheirRunTimeAcrossAFreezeAndAnExtension()
+    {
+        long now = TimeManager.Instance.Now;
+        Timer frozen = new Timer(10000, now - 4000);
+        frozen.FreezeTimer(true);
+        Assert.Equal(6000, frozen.remaining);
+        Assert.Equal(0.4f, frozen.completion, 3);
+
+        Timer extended = new Timer(10000, now);
+        extended.ReduceDuration(4000);
+        extended.AddDuration(1000, true);
+        Assert.Equal(7000, extended.remaining);
+    }
+
+    [Fact]
+    public void ADestroyedOverlayNoLongerHearsNotifications()
+    {
+        GameObject go = new GameObject("fw.overlay");
+        OverlayNotification overlay = go.AddComponent<OverlayNotification>();
+        UnityEngine.Object.Destroy(go);
+        Frames(0.05);
+        Assert.DoesNotContain(EventManager.Instance.onObjectNotification.GetInvocationList(), d => d.Target == (object)overlay);
+    }
+
+    [Fact]
+    public void AQueueReportsOnlyItsAuthoredPoints()
+    {
+        GameObject go = new GameObject("fw.queue");
+        go.SetActive(false);
+        Transform[] points = new Transform[2];
+        for (int i = 0; i < 2; i++)
+        {
+            points[i] = new GameObject("Point" + i, typeof(MeshRenderer)).transform;
+            points[i].position = new Vector3(0f, 0f, 3f * i);
+        }
+        Game.Entity.LineWayPoints line = go.AddComponent<Game.Entity.LineWayPoints>();
+        line.wayPointQueues = points;
+        go.SetActive(true);
+        List<int> visited = new List<int>();
+        line.onCustomerVisitedPoint = (c, index) => visited.Add(index);
+        Transform walker = new GameObject("fw.walker").transform;
+        walker.position = new Vector3(0f, 0f, 2.1f);
+        line.EnqueueCustomer(walker);
+        foreach (Transform t in new[] { go.transform, points[0], points[1], walker })
+        {
+            UnityEngine.Object.Destroy(t.gameObject);
+        }
+        line.MoveCustomers(0.02f);
+        Assert.Empty(visited);
+    }
+
+    [Fact]
+    public void ASpinningObjectTurns()
+    {
+        GameObject spinner = new GameObject("fw.spinner");
+        spinner.AddComponent<RotateObject>();
+        Frames(0.3);
+        float y = spinner.transform.eulerAngles.y;
+        UnityEngine.Object.Destroy(spinner);
+        Assert.InRange(y, 5f, 355f);
     }
 }
