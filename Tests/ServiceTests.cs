@@ -408,6 +408,8 @@ public class ServiceTests
         int amount = support.iapHandler.iapItems[0].config.amount;
         int testVal = user.testVal;
         int confirmed = StandInStore.Confirmed.Count;
+        IAPConfig pack = support.iapHandler.iapItems[0].config;
+        string discountId = pack.discountId;
         StandInStore.PayNextPurchases = true;
         try
         {
@@ -423,10 +425,20 @@ public class ServiceTests
             support.iapHandler.PurchaseIAP(IAPType.IAPType2);
             ServiceGame.Run(() => user.adsRemoved);
             Assert.Equal(1, ADV.Save.GetInteger("iappack_noncons_02"));
+
+            // A discount sold under a store ID that does not hold the default ID rewards its own pack.
+            pack.isDiscount = true;
+            pack.discountId = "iappack_nonrenewsub_02_sale";
+            testVal = user.testVal;
+            support.iapHandler.PurchaseIAP(IAPType.IAPType1);
+            ServiceGame.Run(() => user.testVal != testVal);
+            Assert.Equal(testVal + amount, user.testVal);
         }
         finally
         {
             StandInStore.PayNextPurchases = false;
+            pack.isDiscount = false;
+            pack.discountId = discountId;
         }
         game.Idle();
         Assert.Equal(user.testVal, ADV.Save.GetData<UserData>(Parameter.USERDATA_KEY).testVal);
