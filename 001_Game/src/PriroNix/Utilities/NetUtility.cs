@@ -76,7 +76,8 @@ namespace PriroNix.Utilities {
                     chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                     // Online revocation lookup may wait up to one minute.
                     chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreCertificateAuthorityRevocationUnknown
+                        | X509VerificationFlags.IgnoreEndRevocationUnknown;
 
                     bool chainIsValid = chain.Build((X509Certificate2)certificate);
 
