@@ -239,7 +239,12 @@ namespace Game.Scripts.Utility
         {
             WebClient wc = (WebClient) sender;
 
-            var sp = webClients[wc];
+            DownloadSpec sp;
+            // A client dropped by CancelAll has no entry left, so its late completion is ignored.
+            if (!webClients.TryGetValue(wc, out sp))
+            {
+                return;
+            }
             // The client is marked idle before the callbacks run, so a DownloadFile call made from
             // inside a callback can reuse it.
             webClients[wc] = null;
