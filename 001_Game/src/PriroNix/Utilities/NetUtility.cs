@@ -170,8 +170,9 @@ namespace PriroNix.Utilities {
                 spec.onComplete(spec, e);
             }
 
-            // A freed client takes the next queued spec at once, keeping the pool busy.
-            if (downloadQueue.Count > 0) {
+            // A freed client takes the next queued spec at once, keeping the pool busy, unless a
+            // callback above has already started a download on it.
+            if (downloadQueue.Count > 0 && webClients[wc] == null) {
                 DownloadSpec specNext = downloadQueue[0];
                 webClients[wc] = specNext;
                 downloadQueue.RemoveAt(0);

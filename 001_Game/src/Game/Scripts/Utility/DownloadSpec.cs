@@ -259,8 +259,9 @@ namespace Game.Scripts.Utility
                 sp.onComplete(sp, e);
             }
 
-            // The next queued spec starts on the same client in first-in order.
-            if (downloadQueue.Count > 0)
+            // The next queued spec starts on the same client in first-in order, unless a callback
+            // above has already started a download on it.
+            if (downloadQueue.Count > 0 && webClients[wc] == null)
             {
                 var next = downloadQueue[0];
                 webClients[wc] = next;
