@@ -29,6 +29,7 @@ namespace Game.Entity
 		[Header("First index to start queueing")]
 		public int entryPointIndex = 1;
 		int originalEntryPointIndex = 1;
+		bool entryPointMapped;
 		public bool overrideEntryPointWhenNearestExists = true;
 			
 		[Header("Waypoint's speed")]
@@ -64,15 +65,17 @@ namespace Game.Entity
 
 		/// <summary>
 		/// Links the most recently added dense waypoint to authored point idx and moves the entry
-		/// index along if idx was the entry.
+		/// index along if idx was the entry; it moves once, so a later authored index equal to the
+		/// new dense entry index does not move it again.
 		/// </summary>
 		void CreateReverseIndex(int idx)
 		{
 			int revIdx = waypoints.Count - 1;
 			originalPointIndex[revIdx] = idx;
-			if (idx == entryPointIndex)
+			if (idx == entryPointIndex && !entryPointMapped)
 			{
 				originalEntryPointIndex = entryPointIndex = revIdx;
+				entryPointMapped = true;
 			}
 		}
 
@@ -99,7 +102,8 @@ namespace Game.Entity
 					float distance = AlterUtility.EstimatedBezierDistance(posa, tr.position, tar);
 					estTotalDistance += distance;
 					// Samples are spaced about distancePerQueuer apart along the curve; e.g. a
-					// curve of length 4 with spacing 1 gives samples at 25%, 50%, 75%.
+					// curve of length 4 with spacing 1 gives samples at 25%, 50%, 75%, then the end
+					// point itself.
 					float percPerQ = distancePerQueuer / distance;
 					float perc = percPerQ;
 					bool discard = false;
@@ -117,6 +121,7 @@ namespace Game.Entity
 					}
 
 					posa = tar;
+					waypoints.Add(tar);
 					CreateReverseIndex(++i);
 				}
 				else
