@@ -82,7 +82,7 @@ public class Timer {
 	public void FreezeTimer(bool val) {
 		// The time run so far is kept in accelerated, and restarting from now on unfreeze keeps the
 		// frozen span from being counted.
-		if (!freeze) accelerated += TimeManager.Instance.Now - start;
+		if(!freeze) { accelerated += TimeManager.Instance.Now - start; }
 		this.freeze = val;
 		this.start = TimeManager.Instance.Now;
 		Refresh();
