@@ -76,7 +76,8 @@ namespace PriroNix.Utilities {
                     chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                     // Online revocation lookup may wait up to one minute.
                     chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreCertificateAuthorityRevocationUnknown
+                        | X509VerificationFlags.IgnoreEndRevocationUnknown;
 
                     bool chainIsValid = chain.Build((X509Certificate2)certificate);
 
@@ -169,8 +170,9 @@ namespace PriroNix.Utilities {
                 spec.onComplete(spec, e);
             }
 
-            // A freed client takes the next queued spec at once, keeping the pool busy.
-            if (downloadQueue.Count > 0) {
+            // A freed client takes the next queued spec at once, keeping the pool busy, unless a
+            // callback above has already started a download on it.
+            if (downloadQueue.Count > 0 && webClients[wc] == null) {
                 DownloadSpec specNext = downloadQueue[0];
                 webClients[wc] = specNext;
                 downloadQueue.RemoveAt(0);

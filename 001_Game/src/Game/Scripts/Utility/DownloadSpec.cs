@@ -239,7 +239,12 @@ namespace Game.Scripts.Utility
         {
             WebClient wc = (WebClient) sender;
 
-            var sp = webClients[wc];
+            DownloadSpec sp;
+            // A client dropped by CancelAll has no entry left, so its late completion is ignored.
+            if (!webClients.TryGetValue(wc, out sp))
+            {
+                return;
+            }
             // The client is marked idle before the callbacks run, so a DownloadFile call made from
             // inside a callback can reuse it.
             webClients[wc] = null;
@@ -254,8 +259,9 @@ namespace Game.Scripts.Utility
                 sp.onComplete(sp, e);
             }
 
-            // The next queued spec starts on the same client in first-in order.
-            if (downloadQueue.Count > 0)
+            // The next queued spec starts on the same client in first-in order, unless a callback
+            // above has already started a download on it.
+            if (downloadQueue.Count > 0 && webClients[wc] == null)
             {
                 var next = downloadQueue[0];
                 webClients[wc] = next;
