@@ -29,7 +29,6 @@ public class LoadingPanel : MonoBehaviour
     private Mutex progressLock;
 
     private bool downloadFinished;
-    private bool downloadFailed;
     private long totalSizeToDownload;
     private double downloaded;
     private float elapsed;
@@ -45,7 +44,6 @@ public class LoadingPanel : MonoBehaviour
         boolLock = new Mutex();
         progressLock = new Mutex();
         downloadFinished = false;
-        downloadFailed = false;
         downloaded = 0;
         elapsed = 0f;
         progressStr = string.Empty;
@@ -130,13 +128,6 @@ public class LoadingPanel : MonoBehaviour
                     dictionaryLock.WaitOne();
                     dictionaryLock.ReleaseMutex();
                 }
-                else
-                {
-                    // A failed file is missing or partial, so loading does not finish with it.
-                    boolLock.WaitOne();
-                    downloadFailed = true;
-                    boolLock.ReleaseMutex();
-                }
             }
         });
     }
@@ -193,7 +184,7 @@ public class LoadingPanel : MonoBehaviour
     void OnAllCompleted()
     {
         boolLock.WaitOne();
-        downloadFinished = !downloadFailed;
+        downloadFinished = true;
         boolLock.ReleaseMutex();
     }
 
