@@ -54,6 +54,7 @@ namespace UnityEngine.Networking
         public UploadHandler uploadHandler;
         public long responseCode { get; private set; }
         public bool isNetworkError { get; private set; }
+        public bool isHttpError { get { return responseCode >= 400; } }
         public bool isDone { get; private set; }
         public float downloadProgress { get { return isDone ? 1f : 0f; } }
         public float uploadProgress { get { return isDone ? 1f : 0f; } }

@@ -71,8 +71,9 @@ namespace PriroNix.Utilities
 
         public void Finish()
         {
-            // A network error is checked before isDone, because a request that fails is also done.
-            if (www.isNetworkError)
+            // A network error or an HTTP error status (400 and up) is checked before isDone,
+            // because a request that fails is also done.
+            if (www.isNetworkError || www.isHttpError)
             {
                 Util.SafeInvoke(onFailure);
             }
