@@ -1,5 +1,6 @@
 // Stand-in for Unity's video player (UnityEngine.Video): it holds its settings and plays on the real
 // clock with nothing decoded or shown. Prepare is done on the next frame (isPrepared, a texture);
+// a local file that is not there cannot be prepared: errorReceived fires instead, as in Unity;
 // a playing video ends after VideoPlayer.videoLength seconds, when loopPointReached fires and
 // playback stops, as a video that does not loop does in Unity.
 using System;
@@ -14,11 +15,13 @@ namespace UnityEngine.Video
     public class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
+        public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
         /// <summary>How long every video lasts here, in seconds: no file is read to learn its length.</summary>
         public static double videoLength = 1.0;
 
         public event EventHandler loopPointReached;
+        public event ErrorEventHandler errorReceived;
 
         public bool playOnAwake = true;
         public VideoSource source;
@@ -72,6 +75,13 @@ namespace UnityEngine.Video
             if (preparing)
             {
                 preparing = false;
+                Uri uri;
+                bool remote = Uri.TryCreate(url, UriKind.Absolute, out uri) && !uri.IsFile;
+                if (!remote && !System.IO.File.Exists(uri != null ? uri.LocalPath : url))
+                {
+                    errorReceived?.Invoke(this, "Cannot read file " + url);
+                    return;
+                }
                 prepared = true;
                 videoTexture = new Texture { name = "VideoTexture" };
                 return;

@@ -12,6 +12,7 @@ namespace PriroNix.Video
 		AudioSource audioSource;
 
 		OnVideoFinished onVideoFinished;
+		string videoError;
 		
 	    public VideoManager()
 	    {
@@ -25,9 +26,11 @@ namespace PriroNix.Video
 	    public IEnumerator PlayVideo(GameObject parent, string url, RawImage image, OnVideoFinished inOnVideoFinished)
 	    {
 			onVideoFinished = inOnVideoFinished;
+			videoError = null;
 
 			if (videoPlayer == null) {
 				videoPlayer = parent.AddComponent<VideoPlayer> ();
+				videoPlayer.errorReceived += OnVideoError;
 			}
 			if (audioSource == null) {
 				audioSource = parent.AddComponent<AudioSource> ();
@@ -44,10 +47,13 @@ namespace PriroNix.Video
 			videoPlayer.SetTargetAudioSource(0, audioSource);
 			
 			videoPlayer.Prepare();
+			videoPlayer.loopPointReached -= OnVideoReachEnd;
 			videoPlayer.loopPointReached += OnVideoReachEnd;
 			
 			while (!videoPlayer.isPrepared)
 			{
+				// An unreachable url or a format that cannot be prepared ends the wait.
+				if (videoError != null) yield break;
 			    yield return null;
 			}
 			
@@ -79,6 +85,13 @@ namespace PriroNix.Video
 		{
 			onVideoFinished();
 			videoPlayer.loopPointReached -= OnVideoReachEnd;
+		}
+
+		void OnVideoError(VideoPlayer videoPlayer, string message)
+		{
+			videoError = message;
+			Debug.LogError("Video error: " + message);
+			OnVideoReachEnd(videoPlayer);
 		}
 	}
 }
