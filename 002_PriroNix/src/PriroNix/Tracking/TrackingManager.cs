@@ -389,9 +389,8 @@ namespace PriroNix.Tracking
 
                 iapPayload.Clear();
                 iapPayload["af_currency"] = currencyCode;
-                // Revenue uses the current culture's decimal format, e.g. 4.99 may become "4,99"
-                // on some devices.
-                iapPayload["af_revenue"] = revenue.ToString();
+                // Revenue is written with a point whatever the device's culture, e.g. "4.99".
+                iapPayload["af_revenue"] = revenue.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 iapPayload["af_quantity"] = "1";
                 // The rich event is named after the product ID, not a fixed purchase event name.
                 TrackAppsflyerRichEvent(productID, iapPayload);
@@ -545,7 +544,7 @@ namespace PriroNix.Tracking
 
         private void OnIAPBillingSuccess()
         {
-            if (AppConfig.Instance.isTrackingEnabled)
+            if (AppConfig.Instance.isTrackingEnabled && toValidateIAPIds.Count > 0)
             {
                 // Fallback get product ID from the queue for validation result
                 var productID = toValidateIAPIds[0];
