@@ -294,6 +294,7 @@ namespace PriroNix.Advertising
 		/// The caller gets only the error message, not the ad unit id.
 		/// </summary>
 		void OnRewardedVideoFailedToPlay(string adUnitId, string errorMsg) {
+			rewardedVideo.available = false;
 			onRewardedVideoFailedToPlay.Invoke (errorMsg);
 			showingAds = false;
 		}
