@@ -10,6 +10,7 @@ namespace PriroNix.Inbox {
 		}
 
 		public void AddGiftFrom(InboxGift gift) {
+			hasGift = hasGift || gift.hasGift;
 			gem += gift.gem;
 			money += gift.money;
 			timewarp += gift.timewarp;
