@@ -417,6 +417,13 @@ public class ServiceTests
             Assert.True(SwrveHas("buyIAP") && SwrveHas("IAP_iappack_cons_02"));
             Assert.Contains(Swrve.Events, e => e.Type == "iap" && e.Name == "iappack_cons_02" && e.Payload["store"] == "google");
             ServiceGame.Run(() => SwrveHas("appsflyer_IAP_iappack_cons_02_valid"));
+
+            // On a phone whose decimal separator is a comma the revenue still goes with a point.
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("id-ID");
+            try { ADV.Tracking.TrackAppsflyerIAPValid("iappack_cons_02"); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+            Assert.Contains("af_revenue=0.99,", AppsFlyer.Events.Last());
             Assert.True(support.trackingHandler.trackingData.boughtFirstIAP);
 
             // A non-consumable is granted and remembered as owned.
@@ -737,8 +744,19 @@ public class ServiceTests
         ServiceGame.Run(() => answer != null);
         Assert.Contains("timestamp", answer);
 
-        // A video plays to its end.
+        // A download or an upload that the server answers with an error status (404) fails.
+        string downloaded = null, uploaded = null;
+        ADV.Web.DownloadFile(game.ServerUrl + "/missing.bin", 5f, data => downloaded = "ok", p => { }, () => downloaded = "failed");
+        ADV.Web.UploadFile(game.ServerUrl + "/upload", "file", new byte[] { 1 }, "a.bin", 5f, () => uploaded = "ok", p => { }, () => uploaded = "failed");
+        ServiceGame.Run(() => downloaded != null && uploaded != null);
+        Assert.Equal("failed", downloaded);
+        Assert.Equal("failed", uploaded);
+
+        // A video that cannot be prepared (no such file) ends, and one that can plays to its end.
         bool finished = false;
+        game.Main.StartCoroutine(ADV.Video.PlayVideo(game.Main.gameObject, Path.Combine(Application.persistentDataPath, "missing.mp4"), null, () => finished = true));
+        ServiceGame.Run(() => finished);
+        finished = false;
         RawImage screen = new GameObject("VideoScreen").AddComponent<RawImage>();
         game.Main.StartCoroutine(ADV.Video.PlayVideo(game.Main.gameObject, "http://videos.example/a.mp4", screen, () => finished = true));
         ServiceGame.Run(() => finished);
