@@ -223,7 +223,12 @@ namespace Game.Scripts.Utility
         {
             WebClient wc = (WebClient) sender;
 
-            var sp = webClients[wc];
+            DownloadSpec sp;
+            // A client dropped by CancelAll has no entry left, so its late progress is ignored.
+            if (!webClients.TryGetValue(wc, out sp))
+            {
+                return;
+            }
             if (sp.onProgress != null)
             {
                 sp.onProgress(sp, e.BytesReceived, e.TotalBytesToReceive);
