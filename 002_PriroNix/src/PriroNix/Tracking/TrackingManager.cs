@@ -76,8 +76,8 @@ namespace PriroNix.Tracking
             // queue to keep track of what product we're trying to validate for validation verification
             toValidateIAPIds = new List<string>();
 
-            // The threaded log event can fire off the main thread, so ErrorHandler may write to
-            // the Helpshift dictionaries while a Helpshift call reads them.
+            // The threaded log event can fire off the main thread, so ErrorHandler and the
+            // Helpshift calls lock the Helpshift dictionaries.
             Application.logMessageReceivedThreaded += ErrorHandler;
 
             // Fabric prefabs and initialization only run when the player has allowed analytics;
@@ -161,12 +161,15 @@ namespace PriroNix.Tracking
                     break;
 
                 case LogType.Exception:
-                    // attach a custom field to all issues for tracking
-                    helpshiftCustomIssueFields["exception"] = new string[] { "sl", condition };
-                    helpshiftCustomIssueFields["stack_trace"] = new string[] { "ml", stackTrace };
-                    // Only the latest exception is kept, since each one overwrites the same two
-                    // keys.
-                    helpshiftConfigMap["hs-custom-issue-field"] = helpshiftCustomIssueFields;
+                    lock (helpshiftConfigMap)
+                    {
+                        // attach a custom field to all issues for tracking
+                        helpshiftCustomIssueFields["exception"] = new string[] { "sl", condition };
+                        helpshiftCustomIssueFields["stack_trace"] = new string[] { "ml", stackTrace };
+                        // Only the latest exception is kept, since each one overwrites the same two
+                        // keys.
+                        helpshiftConfigMap["hs-custom-issue-field"] = helpshiftCustomIssueFields;
+                    }
                     break;
 
                 default:
@@ -473,22 +476,31 @@ namespace PriroNix.Tracking
 
         public void UpdateHelpshiftMetaData(Dictionary<string, object> customMap, bool paidUser)
         {
-            SetConfigMap(customMap, paidUser);
-            helpshift.updateMetaData(helpshiftConfigMap);
+            lock (helpshiftConfigMap)
+            {
+                SetConfigMap(customMap, paidUser);
+                helpshift.updateMetaData(helpshiftConfigMap);
+            }
         }
 
         public void ShowFAQs(Dictionary<string, object> customMap, bool paidUser)
         {
-            SetConfigMap(customMap, paidUser);
-            helpshift.showFAQs(helpshiftConfigMap);
-            helpshiftCustomIssueFields.Clear();
+            lock (helpshiftConfigMap)
+            {
+                SetConfigMap(customMap, paidUser);
+                helpshift.showFAQs(helpshiftConfigMap);
+                helpshiftCustomIssueFields.Clear();
+            }
         }
 
         public void ShowConversations(Dictionary<string, object> customMap, bool paidUser)
         {            
-            SetConfigMap(customMap, paidUser);
-            helpshift.showConversation(helpshiftConfigMap);
-            helpshiftCustomIssueFields.Clear();
+            lock (helpshiftConfigMap)
+            {
+                SetConfigMap(customMap, paidUser);
+                helpshift.showConversation(helpshiftConfigMap);
+                helpshiftCustomIssueFields.Clear();
+            }
         }
 
         private void SetConfigMap(Dictionary<string, object> customMap, bool paidUser)
