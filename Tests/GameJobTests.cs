@@ -90,7 +90,7 @@ public class CounterPopupTest
     {
         using (HostGame game = new HostGame(money: 400))
         {
-            game.Tap(HostGame.Counter0);
+            game.OpenPopup(HostGame.Counter0, Popup);
             Assert.Equal("FREE", game.Text(Popup + "/priceText"));
             game.Tap(Popup + "/ButtonUpgrade");
             Assert.Equal("UPGRADE", game.Text(Popup + "/ButtonUpgrade/Label"));
@@ -115,7 +115,7 @@ public class CounterPopupTest
             Assert.Equal("BUY", game.Text(Popup + "/ButtonUpgrade/Label"));
             game.Tap(Popup + "/ButtonPrevious");
             Assert.Equal("Mercury lvl 2", game.Text(Popup + "/planetNameText"));
-            game.Tap(Popup + "/ButtonClose");
+            game.ClosePopup(Popup);
             Assert.Null(game.Text(Popup + "/planetNameText"));
 
             // The manager checks passengers in with no tap.
@@ -138,13 +138,13 @@ public class TrainTest
 
             // The popup charges the price it shows, and previews the rate that the next level has:
             // 11 passengers every 8 s of travel and 2 s of loading.
-            game.Tap(HostGame.TrainStation);
+            game.OpenPopup(HostGame.TrainStation, HostGame.TrainPopup);
             Assert.Equal("$115", game.Text(HostGame.TrainPopup + "/priceText"));
             Assert.Equal("66 / min", game.Text(HostGame.TrainPopup + "/nextPassengerPerMinText"));
             game.Tap(HostGame.TrainPopup + "/ButtonUpgrade");
             Assert.Equal(85, game.Money(), 2);
             Assert.Equal("66 / min", game.Text(HostGame.TrainPopup + "/passengerPerMinText"));
-            game.Tap(HostGame.TrainPopup + "/ButtonClose");
+            game.ClosePopup(HostGame.TrainPopup);
 
             // With two loads waiting (none boarded before the restart), a train carries one.
             game.Restart(save => save["airportData"]["transportStation"]["waitingPassengerCount"] = 22);
@@ -168,10 +168,10 @@ public class RocketTest
         {
             game.DeliverTwoPassengers();
             // The popup charges the price it shows.
-            game.Tap(HostGame.RocketStation);
+            game.OpenPopup(HostGame.RocketStation, HostGame.RocketPopup);
             Assert.Equal("$172.5", game.Text(HostGame.RocketPopup + "/priceText"));
             game.Tap(HostGame.RocketPopup + "/ButtonUpgrade");
-            game.Tap(HostGame.RocketPopup + "/ButtonClose");
+            game.ClosePopup(HostGame.RocketPopup);
             Assert.Equal(27.5, game.Money(), 2);
 
             game.Tap(HostGame.Rocket);
@@ -191,7 +191,7 @@ public class MilestoneTest
         using (HostGame game = new HostGame(money: 400, environment: "LANG=id_ID.UTF-8"))
         {
             game.BuyFirstCounter();
-            game.Tap(HostGame.Counter0);
+            game.OpenPopup(HostGame.Counter0, HostGame.CounterPopup);
             game.Tap(HostGame.CounterPopup + "/ButtonUpgrade");
             // Level 2: 25 x 1.08. Level 3 has the bonus multiplier 2: 25 x 1.08^2 x 2, not 29.16.
             Assert.Equal("27", game.Text(HostGame.Counter0 + "/priceText"));
@@ -214,9 +214,9 @@ public class OfflineEarningTest
         {
             // Offline earnings come from a rocket station with a manager and money waiting.
             game.DeliverTwoPassengers();
-            game.Tap(HostGame.RocketStation);
+            game.OpenPopup(HostGame.RocketStation, HostGame.RocketPopup);
             game.Tap(HostGame.RocketPopup + "/ButtonHireManager");
-            game.Tap(HostGame.RocketPopup + "/ButtonClose");
+            game.ClosePopup(HostGame.RocketPopup);
             double money = game.Money();
 
             game.Send("pause");

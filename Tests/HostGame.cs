@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -215,10 +216,34 @@ public sealed class HostGame : IDisposable
     /// <summary>Buys the first counter: it opens as free in its popup.</summary>
     public void BuyFirstCounter()
     {
-        Tap(Counter0);
+        OpenPopup(Counter0, CounterPopup);
         Assert.Equal("BUY", Text(CounterPopup + "/ButtonUpgrade/Label"));
         Tap(CounterPopup + "/ButtonUpgrade");
-        Tap(CounterPopup + "/ButtonClose");
+        ClosePopup(CounterPopup);
+    }
+
+    /// <summary>Taps a counter or a station and waits until its popup shows: a popup opens once
+    /// the camera has moved there, and closes once the camera is back.</summary>
+    public void OpenPopup(string path, string popup)
+    {
+        Tap(path);
+        WaitForPopup(popup, true);
+    }
+
+    public void ClosePopup(string popup)
+    {
+        Tap(popup + "/ButtonClose");
+        WaitForPopup(popup, false);
+    }
+
+    void WaitForPopup(string popup, bool shown)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (Look().Keys.Any(path => path.StartsWith(popup + "/", StringComparison.Ordinal)) != shown)
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < 5, popup + (shown ? " not shown" : " still shown") + " after 5 s");
+            System.Threading.Thread.Sleep(100);
+        }
     }
 
     /// <summary>Checks in the passenger at the front of the first counter's queue: a tap starts it,

@@ -65,12 +65,10 @@ public class SmoothCam : MonoBehaviour
     {
         isCounterView = false;
         
-        camParent.DOMove(previousCamParentPos, zoomSpeed, false).SetEase(Ease.InOutCubic);
+        camParent.DOMove(previousCamParentPos, zoomSpeed, false).SetEase(Ease.InOutCubic).OnComplete(() => onFinish.Invoke());
         camParent.DOLocalRotate(Vector3.zero, zoomSpeed, RotateMode.Fast).SetEase(Ease.InOutCubic);
 
         transform.DOLocalRotate(defaultCamRotation, zoomSpeed, RotateMode.Fast).SetEase(Ease.InOutCubic);
-
-        onFinish.Invoke();
     }
 
     public void FocusOnCounter(Action onFinish, int index)
@@ -85,11 +83,9 @@ public class SmoothCam : MonoBehaviour
 
         Transform counterTarget = GameManager.counterManager.GetCamFocusTransform(index);
 
-        camParent.DOMove(counterTarget.position, zoomSpeed, false).SetEase(Ease.InOutCubic);
+        camParent.DOMove(counterTarget.position, zoomSpeed, false).SetEase(Ease.InOutCubic).OnComplete(() => onFinish.Invoke());
 
         transform.DOLocalRotate(counterTarget.eulerAngles, zoomSpeed, RotateMode.Fast).SetEase(Ease.InOutCubic);
-
-        onFinish.Invoke();
     }
 
     public void GoToCounter(Action onFinish, int index)
@@ -109,10 +105,8 @@ public class SmoothCam : MonoBehaviour
 
         Transform transportTarget = GameManager.transportStationManager.GetCamFocusTransform();
 
-        camParent.DOMove(transportTarget.position, zoomSpeed, false).SetEase(Ease.InOutCubic);
+        camParent.DOMove(transportTarget.position, zoomSpeed, false).SetEase(Ease.InOutCubic).OnComplete(() => onFinish.Invoke());
         transform.DOLocalRotate(transportTarget.eulerAngles, zoomSpeed, RotateMode.Fast).SetEase(Ease.InOutCubic);
-
-        onFinish.Invoke();
     }
 
     public void FocusOnRocketStation(Action onFinish)
@@ -121,9 +115,7 @@ public class SmoothCam : MonoBehaviour
 
         Transform rocketTarget = GameManager.rocketStationManager.GetCamFocusTransform();
 
-        camParent.DOMove(rocketTarget.position, zoomSpeed, false).SetEase(Ease.InOutCubic);
+        camParent.DOMove(rocketTarget.position, zoomSpeed, false).SetEase(Ease.InOutCubic).OnComplete(() => onFinish.Invoke());
         transform.DOLocalRotate(rocketTarget.eulerAngles, zoomSpeed, RotateMode.Fast).SetEase(Ease.InOutCubic);
-
-        onFinish.Invoke();
     }
 }
