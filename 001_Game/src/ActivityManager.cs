@@ -118,8 +118,8 @@ public class ActivityManager : Singleton<ActivityManager>, Manager
         if (oPerSec > 0 && tStation > 0 && oPerSec > 0)
         {
             // eff = (t/origin * r/t) / origin/counter
-            float effectivenessResult = ((tStation / oPerSec) * (rStation / tStation));
-            resultEffectiveness = (float)Math.Round(effectivenessResult, 2);
+            float effectiveness = ((tStation / oPerSec) * (rStation / tStation));
+            resultEffectiveness = (float)Math.Round(effectiveness, 2);
         }
 
         UnityUtility.Invoker(onUpdateEffectiveness, resultEffectiveness);

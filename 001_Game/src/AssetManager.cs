@@ -100,14 +100,14 @@ public class AssetManager : Singleton<AssetManager>
         }
     }
 
-    public void LoadBundle(string s)
+    public void LoadBundle(string bundleName)
     {
-        ADV.Asset.LoadBundle(s, GetCachedAssetPath(AssetType.AssetBundle, s));
+        ADV.Asset.LoadBundle(bundleName, GetCachedAssetPath(AssetType.AssetBundle, bundleName));
     }
 
-    public void UnloadBundle(string s)
+    public void UnloadBundle(string bundleName)
     {
-        ADV.Asset.UnloadBundle(s, false);
+        ADV.Asset.UnloadBundle(bundleName, false);
     }
 
     /// <summary>

@@ -200,8 +200,8 @@ public class Counter : BaseGameObject
         {
             Passenger p = passengerManager.GetFreePassenger(this);
             // The queue number is the count before adding, so the first passenger gets 0.
-            int queueNumer = listPassenger.Count();
-            p.SetQueueNumber(queueNumer);
+            int queueNumber = listPassenger.Count();
+            p.SetQueueNumber(queueNumber);
             MovePassenger(p);
 
             listPassenger.Add(p);
@@ -273,16 +273,16 @@ public class Counter : BaseGameObject
 			LineWayPoints lwp = WaypointsManager.i.counterWaypoints[index];
 
 			Vector4 posDur = PosAndDur(p);
-			Transform ptr = p.transform;
+			Transform passengerTransform = p.transform;
 			// A fresh arrival starts at the spawn point; during Init passengers are already
 			// placed, so they keep their position.
 			if (!fromCurrentPos)
 			{
-				ptr.position = spawnPosition.transform.position;
+				passengerTransform.position = spawnPosition.transform.position;
 			}
 			p.Show();
 			p.lineWayPoints = lwp;
-			lwp.EnqueueCustomer(ptr);
+			lwp.EnqueueCustomer(passengerTransform);
 			return;
 		}
 
@@ -315,8 +315,8 @@ public class Counter : BaseGameObject
 		int custId = p.gameObject.GetInstanceID();
 		// Only a checked-in passenger that has reached waypoint 0 of its lane is handed to the
 		// nearest escalator lane; otherwise nothing moves and false is returned.
-		bool exited = p.lineWayPoints.CustomerCanExit(custId);
-		if(p.isCheckedIn && exited)
+		bool canExit = p.lineWayPoints.CustomerCanExit(custId);
+		if(p.isCheckedIn && canExit)
 		{
 			p.lineWayPoints.DequeueCustomer(custId);
 			p.lineWayPoints = WaypointsManager.i.FindNearestEscalator(p.transform.position);
@@ -326,10 +326,10 @@ public class Counter : BaseGameObject
 
 			// The escalator lane's refId must be a counter id registered in byId, or the lookup
 			// throws.
-			var nextC = byId[lwp.refId];
-			if (!nextC.isProcessing)
+			var nextCounter = byId[lwp.refId];
+			if (!nextCounter.isProcessing)
 			{
-				nextC.AutoProcessPassenger();
+				nextCounter.AutoProcessPassenger();
 			}
 
 

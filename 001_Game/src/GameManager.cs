@@ -50,9 +50,9 @@ public class GameManager : Singleton<GameManager>
             dbManager.Init(() => {
                 // SyncTime callback
                 SyncTime(() => {
-                    var currentDate = GetLocalServerTime(); ;
+                    var currentTime = GetLocalServerTime();
 
-                    timeManager.Init(currentDate);
+                    timeManager.Init(currentTime);
                     milestoneManager.Init(this);
 
                     // Counters must init after milestones since their coefficients query milestone

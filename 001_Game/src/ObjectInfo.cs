@@ -21,15 +21,15 @@ public class ObjectInfo : MonoBehaviour
 
     private void Animate()
     {
-        Sequence _seq = DOTween.Sequence();
-        _seq.Append(
+        Sequence seq = DOTween.Sequence();
+        seq.Append(
             transform.DOLocalMove(toPos,duration)
         );
-        _seq.Append(
+        seq.Append(
             transform.DOLocalMove(startPos,duration)
         );
         // -1 means infinite loops in DOTween.
-        _seq.SetLoops(-1);
-        _seq.Play();
+        seq.SetLoops(-1);
+        seq.Play();
     }
 }

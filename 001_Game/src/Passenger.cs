@@ -161,26 +161,26 @@ public class Passenger : MonoBehaviour
     private void OnTriggerEnter(Collider other) {
         if (lineWayPoints == null) return;
         var target       = other.gameObject;
-        var lwp          = lineWayPoints.customerById;
+        var customerById = lineWayPoints.customerById;
         var otherId      = target.GetInstanceID();
         var thisId       = this.gameObject.GetInstanceID();
-        if (lwp.ContainsKey(otherId)
-            && lwp.ContainsKey(thisId))
+        if (customerById.ContainsKey(otherId)
+            && customerById.ContainsKey(thisId))
         {
-            lwp[thisId].collidedWith.Add(otherId);
+            customerById[thisId].collidedWith.Add(otherId);
         }
         return;
     }
     private void OnTriggerExit(Collider other) {
         if (lineWayPoints == null) return;
         var target       = other.gameObject;
-        var lwp          = lineWayPoints.customerById;
+        var customerById = lineWayPoints.customerById;
         var otherId      = target.GetInstanceID();
         var thisId       = this.gameObject.GetInstanceID();
-        if (lwp.ContainsKey(otherId)
-            && lwp.ContainsKey(thisId))
+        if (customerById.ContainsKey(otherId)
+            && customerById.ContainsKey(thisId))
         {
-            lwp[thisId].collidedWith.Remove(otherId);
+            customerById[thisId].collidedWith.Remove(otherId);
         }
         return;
     }

@@ -285,9 +285,9 @@ public class RocketStation : BaseGameObject
     /// </summary>
     public bool MovePassengerToRocket(Passenger p, float delay) {
         if (Game.Entity.WaypointsManager.i.use) {
-            var lwp = p.lineWayPoints.customerById;
+            var customerById = p.lineWayPoints.customerById;
             var gameObjId = p.gameObject.GetInstanceID();
-            if (lwp.ContainsKey(gameObjId) == false || lwp[gameObjId].canExit == false) {
+            if (customerById.ContainsKey(gameObjId) == false || customerById[gameObjId].canExit == false) {
                 return false;
             }
             // The shared counter rises even on refusal; at most passengerCap passengers board per
@@ -304,11 +304,11 @@ public class RocketStation : BaseGameObject
             });
             return true;
         }
-        var paths2 = new List<Vector3>();
-        paths2.Add(p.transform.position);
-        paths2.Add(this.passengerBoardingPos.position);
-        paths2.Add(this.passengerRocketPos.position);
-        p.Move(paths2.ToArray(), this.passengerRocketPos, 0.3f, true, () => {
+        var boardingPaths = new List<Vector3>();
+        boardingPaths.Add(p.transform.position);
+        boardingPaths.Add(this.passengerBoardingPos.position);
+        boardingPaths.Add(this.passengerRocketPos.position);
+        p.Move(boardingPaths.ToArray(), this.passengerRocketPos, 0.3f, true, () => {
             this.listPassenger.Remove(p);
             this.passengerManager.PutPassenger(p);   
         });
@@ -427,8 +427,8 @@ public class RocketStation : BaseGameObject
         }
         else {
             // remaining is in milliseconds; the integer cast truncates, so 2900 shows "2s".
-            var convert = (int)(timer.remaining/1000);
-            processText.text = string.Format("{0}s", convert);
+            var seconds = (int)(timer.remaining/1000);
+            processText.text = string.Format("{0}s", seconds);
         }
         return;
     }

@@ -62,10 +62,10 @@ public class RocketStationManager : Singleton<RocketStationManager>, Manager {
     this.gameManager = gameManager;
     userData = gameManager.userData;
 
-    var userDataRockStation = userData.airportData.rocketStation;
+    var userDataRocketStation = userData.airportData.rocketStation;
     var dbRocketStation = GameManager.dbManager.GetRocketStationDB ();
-    if (userDataRockStation != null)
-      rocketStation = new RocketStationItem (dbRocketStation, userDataRockStation);
+    if (userDataRocketStation != null)
+      rocketStation = new RocketStationItem (dbRocketStation, userDataRocketStation);
     else
       rocketStation = new RocketStationItem (dbRocketStation);
 

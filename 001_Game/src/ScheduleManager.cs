@@ -65,12 +65,12 @@ public class ScheduleManager : SingletonBehaviour<ScheduleManager> {
       // The loop walks backwards, so RemoveTimer can drop entries without skipping any. A timer is
       // removed before its callback runs, so the callback can register the same timer again.
       for (var i = timers.Count - 1; i >= 0; i--) {
-        Timer _t = timers[i];
-        Action act = timerMap[_t];
-        if (unregTimers.Contains (_t)) {
-          RemoveTimer (_t);
-        } else if (_t.Refresh ()) {
-          RemoveTimer (_t);
+        Timer t = timers[i];
+        Action act = timerMap[t];
+        if (unregTimers.Contains (t)) {
+          RemoveTimer (t);
+        } else if (t.Refresh ()) {
+          RemoveTimer (t);
           act.SafeInvoke ();
         }
       }
@@ -249,15 +249,15 @@ public class ScheduleManager : SingletonBehaviour<ScheduleManager> {
   /// <summary>
   /// These actions run every frame through Update and are never removed. A duplicate is ignored.
   /// </summary>
-  private List<Action> frameUdpates = new List<Action> ();
+  private List<Action> frameUpdates = new List<Action> ();
   public void AddFrameUpdater (Action a) {
-    if (!frameUdpates.Contains (a))
-      frameUdpates.Add (a);
+    if (!frameUpdates.Contains (a))
+      frameUpdates.Add (a);
   }
 
   private void Update () {
-    for (int i = 0, j = frameUdpates.Count; i < j; i++) {
-      frameUdpates[i].SafeInvoke ();
+    for (int i = 0, j = frameUpdates.Count; i < j; i++) {
+      frameUpdates[i].SafeInvoke ();
     }
   }
   #endregion

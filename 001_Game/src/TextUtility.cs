@@ -434,25 +434,25 @@ public static class TextUtility {
         if(text == string.Empty) {
             throw new Exception("Failed loading " + fileName + ": file not found?");
         }
-        string[] cols = text.Split('\n');
+        string[] rows = text.Split('\n');
         string[] mainIndex = new string[] {};
-        foreach(string col in cols) {
-            string[] rows = col.Split('\t');
+        foreach(string row in rows) {
+            string[] cells = row.Split('\t');
             // A row needs at least two cells, so blank lines and single-cell lines are skipped.
-            if(rows.Length <= 1) continue; //prevents blankline
+            if(cells.Length <= 1) continue; //prevents blankline
             // A row starting with firstCell becomes the header for the rows after it, so a file
             // can switch headers partway through. Rows before any header are checked against an
             // empty header.
-            if(rows[0] == firstCell) {
-                mainIndex = rows;
+            if(cells[0] == firstCell) {
+                mainIndex = cells;
             } else {
                 // Extra cells are allowed; only rows shorter than the header are rejected.
-                if(rows.Length < mainIndex.Length) {
+                if(cells.Length < mainIndex.Length) {
                     UnityUtility.Log(string.Join("|", mainIndex));
-                    UnityUtility.Log(string.Join("|", rows));
-                    throw new Exception("Failed loading " + fileName + ": cells count mismatch: " + rows.Length);
+                    UnityUtility.Log(string.Join("|", cells));
+                    throw new Exception("Failed loading " + fileName + ": cells count mismatch: " + cells.Length);
                 }
-                parseFunc(mainIndex, rows);
+                parseFunc(mainIndex, cells);
             }
         }
     }

@@ -212,11 +212,8 @@ public class Transport : BaseGameObject
         }
     }
 
-    /// <summary>
-    /// Despite the local name, the capacity info shows whenever the train is not transporting.
-    /// </summary>
     public void NotifyClick() {
-        bool isMax = !isTransporting;
-        capacityInfo.SetActive(isMax);
+        bool isActive = !isTransporting;
+        capacityInfo.SetActive(isActive);
     }
 }

@@ -364,9 +364,9 @@ public class TransportStation : BaseGameObject {
     public void RefreshMoneyInTrain()
     {
         double money = item.moneyInTransport;
-        string moneyInStation = money.ToString();
-        moneyInTrainText.text = moneyInStation;
-        moneyInTrainOutlineText.text = moneyInStation;
+        string moneyInTrain = money.ToString();
+        moneyInTrainText.text = moneyInTrain;
+        moneyInTrainOutlineText.text = moneyInTrain;
     }
 
     public void RefreshStationInfo() {

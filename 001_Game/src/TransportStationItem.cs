@@ -111,8 +111,8 @@ public class TransportStationItem
         // This is the average money per waiting passenger, taken as 0 when the station holds no
         // money. For example, 100 money and 20 waiting gives 5, so at 2 passengers per second the
         // rate is 10 per second.
-        double anotherMoney = moneyInStation > 0 ? moneyInStation / waitingPassengerCount : 0;
-        moneyPerSec = passengerTransportedPerSec * anotherMoney;
+        double avgMoney = moneyInStation > 0 ? moneyInStation / waitingPassengerCount : 0;
+        moneyPerSec = passengerTransportedPerSec * avgMoney;
     }
 
     public void Upgrade()

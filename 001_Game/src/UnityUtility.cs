@@ -102,9 +102,9 @@ public static class UnityUtility
             }
         }
 
-        Sprite sprite2 = Resources.Load<Sprite>("Sprites/" + sprite_name);
-        spriteCache[sprite_path] = sprite2; //cache the sprite for next time
-        if (sprite2 == null) {
+        Sprite resourceSprite = Resources.Load<Sprite>("Sprites/" + sprite_name);
+        spriteCache[sprite_path] = resourceSprite; //cache the sprite for next time
+        if (resourceSprite == null) {
             Log("Sprite not found on Resources: " + sprite_name);
         }
         return spriteCache[sprite_path];

@@ -54,13 +54,12 @@ public static class Util
     /// </summary>
     public static long ToTimeStamp(this string s)
     {
-        DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0);
-        DateTime dt2;
-        dt2 = new DateTime();
+        DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0);
+        DateTime parsed;
         // Both dates have unspecified kind, so no time-zone shift is applied to the difference.
-        if (DateTime.TryParseExact(s, new string[]{ "dd/MM/yyyy HH:mm:ss", "d/M/yyyy HH:mm:ss", "dd/M/yyyy HH:mm:ss", "d/MM/yyyy HH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt2))
+        if (DateTime.TryParseExact(s, new string[]{ "dd/MM/yyyy HH:mm:ss", "d/M/yyyy HH:mm:ss", "dd/M/yyyy HH:mm:ss", "d/MM/yyyy HH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
         {     
-            TimeSpan span = dt2 - dt;
+            TimeSpan span = parsed - epoch;
             return (long)span.TotalMilliseconds;
         }
         return 0;

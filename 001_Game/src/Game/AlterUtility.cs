@@ -283,11 +283,11 @@ namespace Game
         /// </summary>
         public static void MoveWorldPosNonY(this Transform t, Vector3 to, float speed)
         {
-            var thisY = t.position;
-            var ori = t.position.y;
-            thisY = thisY.NextPos(to, speed);
-            thisY.y = ori;
-            t.position = thisY;
+            var pos = t.position;
+            var originalY = t.position.y;
+            pos = pos.NextPos(to, speed);
+            pos.y = originalY;
+            t.position = pos;
         }
     }
 }

@@ -243,8 +243,8 @@ namespace Game
                 int count = 3;
                 for (int i = 0; i < count; i++)
                 {
-                    IAPConfig iapConifg = gameConfig.iapConfigs[i];
-                    IAPType type = iapConifg.iapType.ToEnum<IAPType>();
+                    IAPConfig iapConfig = gameConfig.iapConfigs[i];
+                    IAPType type = iapConfig.iapType.ToEnum<IAPType>();
                     iapItems[(int)type] = new IAPDataItem();
 
                     // Placeholder prices are shown until SyncProducts copies in the store's
@@ -252,7 +252,7 @@ namespace Game
                     iapItems[(int)type].normalPrice = "$1.99";
                     iapItems[(int)type].discountPrice = "$1.99";
 
-                    SetIAPDataItem(iapConifg, type);
+                    SetIAPDataItem(iapConfig, type);
                 }
 
                 iapProducts.Clear();
@@ -506,8 +506,8 @@ namespace Game
                             {
                                 // Bonus is rounded down. Example: amount 100 with extraPercentage
                                 // 15 gives 115; amount 7 with 15 gives floor(1.05) = 1, so 8.
-                                float calculate = extraPercentage * 0.01f * rewardAmount;
-                                extraPercentage = Mathf.FloorToInt(calculate);
+                                float bonus = extraPercentage * 0.01f * rewardAmount;
+                                extraPercentage = Mathf.FloorToInt(bonus);
                                 rewardAmount += extraPercentage;
                             }
 

@@ -268,8 +268,8 @@ namespace Game
 
         public void OnBackButtonPressed(string val)
         {
-            bool alertClosed = val == "1" ? true : false;
-            if (alertClosed == true)
+            bool pressed = val == "1" ? true : false;
+            if (pressed == true)
             {
                 gameSupport.nativeWrapper.ShowAlert("Android", "Pressed back button");
             }

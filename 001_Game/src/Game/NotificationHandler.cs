@@ -84,23 +84,23 @@ namespace Game
             // 259200 s for the third-day reminder.
             double dayInSecond = 86400;
 
-            string longOverdueText = PriroNix.ADV.Copy.GetCopy("STR_PN_1DAY(S)");
-            string lateText = PriroNix.ADV.Copy.GetCopy("STR_PN_3DAY(S)");
-            string needPractiseText = PriroNix.ADV.Copy.GetCopy("STR_PN_5DAY(S)");
-            string repeatedlyText = PriroNix.ADV.Copy.GetCopy("STR_PN_7DAY(S)");
-            string practiseDailyText = PriroNix.ADV.Copy.GetCopy("STR_PN_14DAY(S)");
-            string practiseToImproveText = PriroNix.ADV.Copy.GetCopy("STR_PN_30DAY(S)");
+            string day1Text = PriroNix.ADV.Copy.GetCopy("STR_PN_1DAY(S)");
+            string day3Text = PriroNix.ADV.Copy.GetCopy("STR_PN_3DAY(S)");
+            string day5Text = PriroNix.ADV.Copy.GetCopy("STR_PN_5DAY(S)");
+            string day7Text = PriroNix.ADV.Copy.GetCopy("STR_PN_7DAY(S)");
+            string day14Text = PriroNix.ADV.Copy.GetCopy("STR_PN_14DAY(S)");
+            string day30Text = PriroNix.ADV.Copy.GetCopy("STR_PN_30DAY(S)");
             
 
             // Pre-incremented, so the reminders get ids 1 to 6 in order of their delay.
             int notifID = 0;
 
-            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 1, title: productTitle, message: longOverdueText, delayInSecond: (dayInSecond));
-            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 1, title: productTitle, message: lateText, delayInSecond: (dayInSecond * 3));
-            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 1, title: productTitle, message: needPractiseText, delayInSecond: (dayInSecond * 5));
-            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 2, title: productTitle, message: repeatedlyText, delayInSecond: (dayInSecond * 7));
-            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 2, title: productTitle, message: practiseDailyText, delayInSecond: (dayInSecond * 14));
-            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 2, title: productTitle, message: practiseToImproveText, delayInSecond: (dayInSecond * 30));
+            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 1, title: productTitle, message: day1Text, delayInSecond: (dayInSecond));
+            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 1, title: productTitle, message: day3Text, delayInSecond: (dayInSecond * 3));
+            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 1, title: productTitle, message: day5Text, delayInSecond: (dayInSecond * 5));
+            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 2, title: productTitle, message: day7Text, delayInSecond: (dayInSecond * 7));
+            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 2, title: productTitle, message: day14Text, delayInSecond: (dayInSecond * 14));
+            PriroNix.ADV.Notif.AddLocalNotification(++notifID, titleID: 2, title: productTitle, message: day30Text, delayInSecond: (dayInSecond * 30));
             // The AddLocalNotification calls above only queue entries; nothing is scheduled until
             // this call.
             PriroNix.ADV.Notif.ScheduleLocalNotifications();

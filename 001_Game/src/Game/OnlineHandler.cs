@@ -104,7 +104,7 @@ namespace Game
             if (main.internetAvailable)
             {
                 // Cloud save is keyed by the Facebook user id.
-                string userID = (CheckFBLoggedIn());
+                string userID = GetFBUserID();
 
                 PriroNix.ADV.Online.UploadCloudSave(data, previewData, userID, OnUploadFinished);
             }   
@@ -118,7 +118,7 @@ namespace Game
         {
             if (main.internetAvailable)
             {
-                string userID = (CheckFBLoggedIn());
+                string userID = GetFBUserID();
                 // An empty custom version is sent; what the backend does with it is decided by the
                 // framework.
                 string customVersion = string.Empty;
@@ -135,7 +135,7 @@ namespace Game
         {
             if (main.internetAvailable)
             {
-                string userID = CheckFBLoggedIn();
+                string userID = GetFBUserID();
                 // Asks for at most five stored versions.
                 int limit = 5;
 
@@ -163,7 +163,7 @@ namespace Game
         {
             if(main.internetAvailable)
             {
-                string userID = CheckFBLoggedIn();
+                string userID = GetFBUserID();
                 PriroNix.ADV.Online.ServerGetCloudList(userID, OnServerGetCloudListFinished);
             }
             else
@@ -258,7 +258,7 @@ namespace Game
         {
             if (main.internetAvailable)
             {
-                string userID = CheckFBLoggedIn();
+                string userID = GetFBUserID();
 
                 PriroNix.ADV.Online.ServerUpdateIAPReceipt(userID, receiptWrapper, OnServerUpdateIAPReceiptFinished);
             }
@@ -284,7 +284,7 @@ namespace Game
         {
             if(main.internetAvailable)
             {
-                string userID = CheckFBLoggedIn();
+                string userID = GetFBUserID();
                 string countryCode = gameSupport.nativeWrapper.GetCountryCode();
 
                 PriroNix.ADV.Online.ServerGetLeaderboard(userID, countryCode, limit, OnServerGetLeaderboardFinished);
@@ -299,7 +299,7 @@ namespace Game
         {
             if(main.internetAvailable)
             {
-                string userID = CheckFBLoggedIn();
+                string userID = GetFBUserID();
                 string countryCode = gameSupport.nativeWrapper.GetCountryCode();
                 string name = gameSupport.fbHandler.GetUserFullName();
 
@@ -381,7 +381,7 @@ namespace Game
             if (main.internetAvailable)
             {
                 bool gdprEnabled = ADV.GDPR.data.facebookEnabled;
-                string userID = (CheckFBLoggedIn());
+                string userID = GetFBUserID();
 
                 ADV.Online.ServerUpdateGDPRFacebook(gdprEnabled, userID, OnServerUpdateGDPRFacebookFinished);
             }
@@ -395,7 +395,7 @@ namespace Game
         {
             if (main.internetAvailable)
             {
-                string userID = (CheckFBLoggedIn());
+                string userID = GetFBUserID();
 
                 ADV.Online.ServerLogError(userID, version, errorName, stackTrace, OnServerLogErrorFinished);
             }
@@ -687,7 +687,7 @@ namespace Game
         /// <summary>
         /// The profile id while the user is logged in, else an empty id.
         /// </summary>
-        private string CheckFBLoggedIn()
+        private string GetFBUserID()
         {
             bool isLoggedIn = gameSupport.fbHandler.IsLoggedIn();
             string userID = isLoggedIn ? gameSupport.fbHandler.profile.userID : string.Empty;

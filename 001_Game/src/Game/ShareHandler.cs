@@ -61,16 +61,16 @@ namespace Game
         public void UpdateHelpshiftMetaData ()
         {
             // Default meta data for all platforms
-            string plaformName = string.Empty;
+            string platformName = string.Empty;
 
-            plaformName = "Android";
+            platformName = "Android";
 
 
             
 
             customMetaDataMap.Clear();
             customMetaDataMap["Product"] = Application.productName;
-            customMetaDataMap["Platform"] = plaformName;
+            customMetaDataMap["Platform"] = platformName;
             customMetaDataMap["Version"] = Application.version;
             customMetaDataMap["SwrveID"] = gameSupport.swrveHandler.GetSwrveUserID();
 

@@ -199,11 +199,11 @@ namespace Game
             gameSupport.notificationHandler.ParseDeepLinkData(customAction, false);
         }
 
-        private bool GetValueFor(SwrveUnity.ResourceManager.SwrveResource resource, string attributeName, bool valueToCheck)
+        private bool GetValueFor(SwrveUnity.ResourceManager.SwrveResource resource, string attributeName, bool defaultValue)
         {
-            // The attribute is stored as 0 or 1; the default is valueToCheck. Any other stored
+            // The attribute is stored as 0 or 1; the default is defaultValue. Any other stored
             // number reads as false.
-            int val = resource.GetAttribute<int>(attributeName, (valueToCheck ? 1 : 0));
+            int val = resource.GetAttribute<int>(attributeName, (defaultValue ? 1 : 0));
             bool res = (val == 1 ? true : false);
 
             return res;

@@ -154,7 +154,7 @@ namespace Game
                 TrackSwrveVirtualItem( item_id, virtualItemCurrency, cost, quantity );
 
             string eventName = string.Format( "player_spendVCurrency_{0}", item_id );
-            TrackSwrveEvent_( eventName, trackingItem.payload );
+            TrackSwrveEvent( eventName, trackingItem.payload );
             ADV.Tracking.
                 TrackAppsflyerRichEvent( eventName, trackingItem.payload );
 
@@ -168,7 +168,7 @@ namespace Game
             TrackingItem trackingItem = GetTrackingItem( TrackingType.InitiatePurchase );
             FillPayloadIAP( trackingItem.payload, iapData );
 
-            TrackSwrveEvent_( trackingItem.eventName, trackingItem.payload );
+            TrackSwrveEvent( trackingItem.eventName, trackingItem.payload );
             ADV.Tracking.
                 TrackAppsflyerRichEvent( trackingItem.eventName, trackingItem.payload );
 
@@ -196,11 +196,11 @@ namespace Game
             FillPayloadBasic( trackingItem.payload );
             FillPayloadIAP( trackingItem.payload, iapData );
             
-            TrackSwrveEvent_( trackingItem.eventName, trackingItem.payload );
+            TrackSwrveEvent( trackingItem.eventName, trackingItem.payload );
             ADV.Tracking.
                 TrackAppsflyerRichEvent( trackingItem.eventName, trackingItem.payload );
 
-            TrackSwrveEvent_( iapEventName, trackingItem.payload );
+            TrackSwrveEvent( iapEventName, trackingItem.payload );
             ADV.Tracking.
                 TrackAppsflyerRichEvent( iapEventName, trackingItem.payload );
 
@@ -215,7 +215,7 @@ namespace Game
             FillPayloadIAP( trackingItem.payload, iapData );
 
             string eventName = string.Format( "IAP_{0}_Cancelled", iapData.GetCurrentId() );
-            TrackSwrveEvent_( eventName, trackingItem.payload );
+            TrackSwrveEvent( eventName, trackingItem.payload );
             ADV.Tracking.
                 TrackAppsflyerRichEvent( eventName, trackingItem.payload );
 
@@ -234,10 +234,10 @@ namespace Game
             // Counts whole days from the install timestamp, e.g. 200000 s after install gives 2
             // days, which matches no milestone. A retention event fires only in sessions that
             // start on exactly day 1, 3, 7, 14, 30, 60 or 90.
-            long dailySinceInstall = trackingData.GetCurrentTime() - trackingData.installTime;
-            if( dailySinceInstall > 0L )
+            long secondsSinceInstall = trackingData.GetCurrentTime() - trackingData.installTime;
+            if( secondsSinceInstall > 0L )
             {
-                int daysSinceInstall = (int)(dailySinceInstall / 86400L);
+                int daysSinceInstall = (int)(secondsSinceInstall / 86400L);
 
                 // track daily session since install.
                 int[] trackDays = {
@@ -276,7 +276,7 @@ namespace Game
             TrackingItem trackingItem = GetTrackingItem( TrackingType.GameplayReady );
             FillPayloadBasic( trackingItem.payload );
 
-            TrackSwrveEvent_( trackingItem.eventName, trackingItem.payload );
+            TrackSwrveEvent( trackingItem.eventName, trackingItem.payload );
         }
 
         public void TrackSessionEnd()
@@ -292,7 +292,7 @@ namespace Game
                 TrackingItem trackingItem = GetTrackingItem( TrackingType.FirstSession );
                 FillPayloadBasic( trackingItem.payload );
 
-                TrackSwrveEvent_( trackingItem.eventName, trackingItem.payload );
+                TrackSwrveEvent( trackingItem.eventName, trackingItem.payload );
 
                 trackingData.sentFirstSession = true;
             }
@@ -316,7 +316,7 @@ namespace Game
             trackingItemUnlockLevel.payload["score"] = score.ToString();
             trackingItemUnlockLevel.payload["levelOrder"] = level.ToString();
 
-            TrackSwrveEvent_( unlockLevelEventName, trackingItemUnlockLevel.payload );
+            TrackSwrveEvent( unlockLevelEventName, trackingItemUnlockLevel.payload );
             ADV.Tracking.
                 TrackAppsflyerRichEvent( unlockLevelEventName, trackingItemUnlockLevel.payload );
                 
@@ -359,15 +359,15 @@ namespace Game
                     }
                 }
 
-                string level_ = level.ToString();
+                string levelText = level.ToString();
                 string orderVideo = trackingData.watchVideoCount.ToString();
                 
                 FillPayloadBasic( trackingItem.payload );
-                trackingItem.payload["fb_level"] = level_;
+                trackingItem.payload["fb_level"] = levelText;
                 trackingItem.payload["orderVideo"] = orderVideo;
 
                 eventNameFB = "watchVideoRewarded";
-                trackingItemFB.payload["level"] = level_;
+                trackingItemFB.payload["level"] = levelText;
                 trackingItemFB.payload["orderVideo"] = orderVideo;
             }
             else if( trackingType == TrackingType.WatchInterstitial )
@@ -385,14 +385,14 @@ namespace Game
                     }
                 }
 
-                string level_ = level.ToString();
+                string levelText = level.ToString();
                 string orderInterstitial = trackingData.watchInterstitialCount.ToString();
 
-                trackingItem.payload["fb_level"] = level_;
+                trackingItem.payload["fb_level"] = levelText;
                 trackingItem.payload["orderInterstitial"] = orderInterstitial;
 
                 eventNameFB = "watchInterstitial";
-                trackingItemFB.payload["level"] = level_;
+                trackingItemFB.payload["level"] = levelText;
                 trackingItemFB.payload["orderInterstitial"] = orderInterstitial;
             }            
 
@@ -420,7 +420,7 @@ namespace Game
             trackingItem.payload["tutorialOrder"] = tutorialOrder.ToString();
             trackingItem.payload["tutorialName"] = tutorialName;
 
-            TrackSwrveEvent_( trackingItem.eventName, trackingItem.payload );
+            TrackSwrveEvent( trackingItem.eventName, trackingItem.payload );
             ADV.Tracking.
                 TrackAppsflyerRichEvent( "af_tutorial_completion", trackingItem.payload );
 
@@ -434,7 +434,7 @@ namespace Game
         /// <summary>
         /// All Swrve sends go through here so that sendTrackEventOrder counts them.
         /// </summary>
-        private void TrackSwrveEvent_( string eventName, Dictionary<string, string> payload )
+        private void TrackSwrveEvent( string eventName, Dictionary<string, string> payload )
         {
             ADV.Tracking.TrackSwrveEvent( eventName, payload );
             trackingData.sendTrackEventOrder += 1;
@@ -529,7 +529,7 @@ namespace Game
 
         private void TrackGeneric( string eventName, Dictionary<string, string> payload )
         {
-            TrackSwrveEvent_( eventName, payload );
+            TrackSwrveEvent( eventName, payload );
             ADV.Tracking.
                 TrackAppsflyerRichEvent( eventName, payload );
 

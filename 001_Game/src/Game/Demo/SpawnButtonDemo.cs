@@ -40,18 +40,18 @@ namespace Game.Demo
                     {
                         // find one with minimum distance
 
-                        float result = float.MaxValue;
+                        float minScore = float.MaxValue;
                         int i = 0;
                         int minI = 0;
                         foreach (var waypoint in escalatorWaypoints)
                         {
                             // The score is the distance to the entry point plus the queue length,
                             // so shorter queues win when distances are close.
-                            float resVal = Vector3.Distance(waypoint.waypoints[waypoint.entryPointIndex],
+                            float score = Vector3.Distance(waypoint.waypoints[waypoint.entryPointIndex],
                                                customer.tr.position) + waypoint.customers.Count;
-                            if (resVal < result)
+                            if (score < minScore)
                             {
-                                result = resVal;
+                                minScore = score;
                                 minI = i;
                             }
 
@@ -114,10 +114,10 @@ namespace Game.Demo
             // Picks a counter at random; this needs at least one counter child.
             int counterIndex = RandomUtility.Int(0, counterWaypoints.Count);
             // The passing true keeps the prefab's world position when it is parented.
-            GameObject gameObject = Instantiate(passengerPrefab, waypointsContainer.transform, true);
-            gameObject.GetComponent<PassengerDemo>().lineWayPoints = counterWaypoints[counterIndex];
-            gameObject.name = "Passenger" + gameObject.GetInstanceID();
-            counterWaypoints[counterIndex].EnqueueCustomer(gameObject.transform, 1);
+            GameObject passenger = Instantiate(passengerPrefab, waypointsContainer.transform, true);
+            passenger.GetComponent<PassengerDemo>().lineWayPoints = counterWaypoints[counterIndex];
+            passenger.name = "Passenger" + passenger.GetInstanceID();
+            counterWaypoints[counterIndex].EnqueueCustomer(passenger.transform, 1);
         }
     }
 }

@@ -77,7 +77,7 @@ namespace Game.Scripts.Utility
             webClients.Clear();
         }
 
-        public static void InitSslCallbackAndCancellationToken()
+        public static void InitSslCallback()
         {
             // Sets the process-wide validation callback once, which affects every WebRequest in
             // the app.
@@ -155,7 +155,7 @@ namespace Game.Scripts.Utility
 
         public static void DownloadFile(DownloadSpec ds)
         {
-            InitSslCallbackAndCancellationToken();
+            InitSslCallback();
 
             // Sized on first use as the core count minus one, and at least 1, so 4 cores give 3
             // clients.
