@@ -5,14 +5,14 @@ public class DBCalculator
 {
     public static float GetCounterPassengerTime(float baseValue, int level)
     {
-        double coeff = Math.Pow(0.98d, (double) (level - 1));
+        double coeff = Math.Pow(0.98d, level - 1);
         float result = (float) (baseValue * coeff);
         return result;
     }
 
     public static int GetCounterCapacity(int baseValue, int level)
     {
-        double coeff = Math.Pow(1d, (double) (level - 1));
+        double coeff = Math.Pow(1d, level - 1);
         int result = (int) (baseValue * coeff);
         return result;
     }
@@ -20,7 +20,7 @@ public class DBCalculator
     public static float GetCounterProcessTime(float baseValue, float timeMultiplier)
     {
         float result = baseValue * timeMultiplier;
-        result = (float) Math.Round((double) result, 2);
+        result = (float) Math.Round(result, 2);
 
         return result;
     }
@@ -28,7 +28,7 @@ public class DBCalculator
     public static double GetCounterTicketPrice(double baseValue, int level, double ticketCoeff,
         double bonusMultiplier)
     {
-        double coeff = Math.Pow(ticketCoeff, (double) (level - 1));
+        double coeff = Math.Pow(ticketCoeff, level - 1);
         double result = baseValue * coeff * bonusMultiplier;
 
         return result;
@@ -36,7 +36,7 @@ public class DBCalculator
 
     public static double GetCounterUpgradePrice(double baseValue, int level, double upgradeCoeff)
     {
-        double coeff = Math.Pow(upgradeCoeff, (double) (level - 1));
+        double coeff = Math.Pow(upgradeCoeff, level - 1);
         double result = baseValue * coeff;
         result = Math.Round(result, 2);
 
@@ -45,7 +45,7 @@ public class DBCalculator
 
     public static int GetTransportStationCapacity(int baseValue, int level)
     {
-        double coeff = Math.Pow(1d, (double) (level - 1));
+        double coeff = Math.Pow(1d, level - 1);
         int result = (int) (baseValue * coeff);
         return result;
     }
@@ -59,25 +59,25 @@ public class DBCalculator
 
     public static float GetTransportTravelTime(float baseValue, int level, float timeBoost)
     {
-        double coeff = Math.Pow(1d, (double) (level - 1));
+        double coeff = Math.Pow(1d, level - 1);
         float result = (float) (baseValue * coeff) - timeBoost;
-        result = (float) Math.Round((double) result, 2);
+        result = (float) Math.Round(result, 2);
 
         return result;
     }
 
     public static float GetTransportLoadTime(float baseValue, int level)
     {
-        double coeff = Math.Pow(1d, (double) (level - 1));
+        double coeff = Math.Pow(1d, level - 1);
         float result = (float) (baseValue * coeff);
-        result = (float) Math.Round((double) result, 2);
+        result = (float) Math.Round(result, 2);
 
         return result;
     }
 
     public static double GetTransportUpgradePrice(double baseValue, int level, double upgradeCoeff)
     {
-        double coeff = Math.Pow(upgradeCoeff, (double) (level - 1));
+        double coeff = Math.Pow(upgradeCoeff, level - 1);
         double result = baseValue * coeff;
 
         return result;
@@ -85,7 +85,7 @@ public class DBCalculator
 
     public static int GetRocketStationCapacity(int baseValue, int level)
     {
-        double coeff = Math.Pow(1d, (double) (level - 1));
+        double coeff = Math.Pow(1d, level - 1);
         int result = (int) (baseValue * coeff);
         return result;
     }
@@ -99,25 +99,25 @@ public class DBCalculator
 
     public static float GetRocketTravelTime(float baseValue, int level, float timeBoost)
     {
-        double coeff = Math.Pow(1d, (double) (level - 1));
+        double coeff = Math.Pow(1d, level - 1);
         float result = (float) (baseValue * coeff) - timeBoost;
-        result = (float) Math.Round((double) result, 2);
+        result = (float) Math.Round(result, 2);
 
         return result;
     }
 
     public static float GetRocketLoadTime(float baseValue, int level)
     {
-        double coeff = Math.Pow(1d, (double) (level - 1));
+        double coeff = Math.Pow(1d, level - 1);
         float result = (float) (baseValue * coeff);
-        result = (float) Math.Round((double) result, 2);
+        result = (float) Math.Round(result, 2);
 
         return result;
     }
 
     public static double GetRocketUpgradePrice(double baseValue, int level, double upgradeCoeff)
     {
-        double coeff = Math.Pow(upgradeCoeff, (double) (level - 1));
+        double coeff = Math.Pow(upgradeCoeff, level - 1);
         double result = baseValue * coeff;
 
         return result;
@@ -125,7 +125,7 @@ public class DBCalculator
 
     public static double GetAllCounterMoneyPerPassenger(List<CounterItem> counters)
     {
-        double result = 0f;
+        double result = 0;
 
         for (int i = 0; i < counters.Count; i++)
         {

@@ -47,7 +47,7 @@ public class HUD : BaseUI
 
     void UpdateEffectiveness(float value)
     {
-        float _effectiveness = (float)Math.Round((double)value, 2);
+        float _effectiveness = (float)Math.Round(value, 2);
         string _effectText = string.Format("Effectiveness {0}", _effectiveness);
         effectivenessHUD.text = _effectText;
 

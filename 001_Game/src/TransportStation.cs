@@ -109,7 +109,7 @@ public class TransportStation : BaseGameObject {
         trainPrefab = PersistentSingletonBehaviour<PriroNix.AppManager>.Instance.prefabManager.GetPrefab("Train");
 
         for (int count = 0; count < 10; count++) {
-            Transport train = ((GameObject)Instantiate(trainPrefab, trainContainer)).GetComponent<Transport>();
+            Transport train = Instantiate(trainPrefab, trainContainer).GetComponent<Transport>();
             train.Init(item, spawnPos, startPos, waitPos1, waitPos2, endPos, hidePos, PutTrain);
             train.transform.position = spawnPos.position;
             listTrain.Add(train);
@@ -143,7 +143,7 @@ public class TransportStation : BaseGameObject {
             listTrain.RemoveAt(0);
             listActiveTrain.Add(train);
         } else {
-            train = ((GameObject)Instantiate(trainPrefab, trainContainer)).GetComponent<Transport>();
+            train = Instantiate(trainPrefab, trainContainer).GetComponent<Transport>();
             train.Init(item, spawnPos, startPos, waitPos1, waitPos2, endPos, hidePos, PutTrain);
             train.transform.position = spawnPos.position;
         }
@@ -175,7 +175,7 @@ public class TransportStation : BaseGameObject {
 
                 if (Game.Entity.WaypointsManager.i.use) {
                     var lineWaypoints = Game.Entity.WaypointsManager.i.FindNearestTrainDoor(p.transform.position);
-                    p.transform.GetComponent<Passenger>().lineWayPoints = lineWaypoints;
+                    p.lineWayPoints = lineWaypoints;
                     lineWaypoints.EnqueueCustomer(trp, 1.0f);
                 }
             }

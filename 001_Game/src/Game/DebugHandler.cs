@@ -394,11 +394,11 @@ namespace Game
         IEnumerator TakeScreenshot()
         {
             yield return new WaitForEndOfFrame();
-            float targetWidth = Screen.width;
-            float targetHeight = Screen.height;
-            Rect boundRect = new Rect(0, 0, (int)targetWidth, (int)targetHeight);
+            int targetWidth = Screen.width;
+            int targetHeight = Screen.height;
+            Rect boundRect = new Rect(0, 0, targetWidth, targetHeight);
             // RGB24 drops alpha, and no mipmaps are needed for a one-off capture.
-            var tex = new Texture2D((int)targetWidth, (int)targetHeight, TextureFormat.RGB24, false);
+            var tex = new Texture2D(targetWidth, targetHeight, TextureFormat.RGB24, false);
             tex.ReadPixels(boundRect, 0, 0);
             tex.Apply();
             var bytes = tex.EncodeToPNG();
