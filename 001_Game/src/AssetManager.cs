@@ -169,8 +169,7 @@ public class AssetManager : Singleton<AssetManager>
         var prefab = GetClonePrefab(prefabName, Parent, Name, prefabType);
         if (prefab != null)
         {
-            var unit = prefab.GetComponent<T>();
-            return unit;
+            return prefab.GetComponent<T>();
         }
 
         return default(T);

@@ -8,8 +8,7 @@ public class AssetUtility {
     public static string GetBundlePath(string bundleName) {
         // The bundle folder string must carry its own separators, since plain concatenation is
         // used.
-        string filePath = Application.persistentDataPath + Parameter.BUNDLE_FOLDER + bundleName;
-        return filePath;
+        return Application.persistentDataPath + Parameter.BUNDLE_FOLDER + bundleName;
     }
 
     /// <summary>

@@ -272,7 +272,6 @@ public class Counter : BaseGameObject
 		{
 			LineWayPoints lwp = WaypointsManager.i.counterWaypoints[index];
 
-			Vector4 posDur = PosAndDur(p);
 			Transform passengerTransform = p.transform;
 			// A fresh arrival starts at the spawn point; during Init passengers are already
 			// placed, so they keep their position.
@@ -456,8 +455,7 @@ public class Counter : BaseGameObject
 
     public int GetPassengerQueueNumber(Passenger p)
     {
-        int ret = listPassenger.IndexOf(p);
-        return ret;
+        return listPassenger.IndexOf(p);
     }
 
     long DEFAULT_REDUCE_TIME = 500;

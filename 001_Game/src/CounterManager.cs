@@ -131,8 +131,7 @@ public class CounterManager : Singleton<CounterManager>, Manager
 
     public void AddPassenger(CounterItem counter, int count = 1)
     {
-        var result = counter.passengerInLine + count;
-        counter.passengerInLine = result;
+        counter.passengerInLine += count;
 
         Save();
     }
@@ -166,8 +165,7 @@ public class CounterManager : Singleton<CounterManager>, Manager
     {
         // No lower bound is applied, so processing more than are in line drives the count
         // negative.
-        var result = counter.passengerInLine - count;
-        counter.passengerInLine = result;
+        counter.passengerInLine -= count;
 
         Save();
     }
@@ -210,8 +208,7 @@ public class CounterManager : Singleton<CounterManager>, Manager
 
     public CounterItem GetCounterItem(int index)
     {
-        var data = listCounters[index];
-        return data;
+        return listCounters[index];
     }
 
     public int GetCounterCount()
@@ -279,14 +276,12 @@ public class CounterManager : Singleton<CounterManager>, Manager
 
     public float GetCounterProcessTime(CounterItem counter, int level)
     {
-        var time = counter.GetProcessTime(level);
-        return time;
+        return counter.GetProcessTime(level);
     }
 
     public Transform GetCamFocusTransform(int index)
     {
-        Transform camFocus = listCounterObject[index].GetFocusCameraTransform();
-        return camFocus;
+        return listCounterObject[index].GetFocusCameraTransform();
     }
 
     /// <summary>

@@ -77,11 +77,10 @@ public class DBManager : Singleton<DBManager>
     /// </summary>
     private void LoadTsv(string rawData, string firstCell, Action<string[], string[]> parseFunc)
     {
-        string raw = rawData;
-        if (raw == string.Empty)
+        if (rawData == string.Empty)
             throw new Exception("Failed, File not found?");
 
-        var rows = raw.Split('\n');
+        var rows = rawData.Split('\n');
         var header = new string[0];
         foreach (string data in rows)
         {

@@ -30,8 +30,7 @@ public class HUD : BaseUI
 
     void UpdateMoney(double value)
     {
-        double _mone = value;
-        string _moneyToString = string.Format("<sprite=0> {0}", Util.CurrencyToString(_mone));
+        string _moneyToString = string.Format("<sprite=0> {0}", Util.CurrencyToString(value));
         moneyOutlineHUD.text = _moneyToString;
         moneyHUD.text = _moneyToString;
 
@@ -62,8 +61,7 @@ public class HUD : BaseUI
         GameManager.rocketStationManager.GetRocketStationItem().isAuto;
 
         if(_isAuto){
-            double _moneyPerSec = value;
-            double _moneyPerSecRound = Math.Round(_moneyPerSec, 2);
+            double _moneyPerSecRound = Math.Round(value, 2);
             string _moneyPerSecText = string.Format("MPS {0}", _moneyPerSecRound);
             moneyPerSecHUD.text = _moneyPerSecText;
             

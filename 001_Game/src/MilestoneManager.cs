@@ -52,8 +52,7 @@ public class MilestoneManager : Singleton<MilestoneManager>, Manager
     /// </summary>
     public CounterMilestone[] GetCounterMilestoneList(int id)
     {
-        var retVal = counterMilestones[id].ToArray();
-        return retVal;
+        return counterMilestones[id].ToArray();
     }
 
     /// <summary>
@@ -77,8 +76,7 @@ public class MilestoneManager : Singleton<MilestoneManager>, Manager
 
     public StationMilestone[] GetStationMilestoneList(int id)
     {
-        var retVal = stationMilestones[id].ToArray();
-        return retVal;
+        return stationMilestones[id].ToArray();
     }
 
     public StationMilestone GetStationMilestone(int id, int level)

@@ -31,7 +31,6 @@ public class Money {
     }
 
     public void Add(double d) {
-        var n = value + d;
-		Set (n);
+		Set (value + d);
     }
 }

@@ -180,8 +180,7 @@ public class RocketStationManager : Singleton<RocketStationManager>, Manager {
   /// waiting count.
   /// </summary>
   private void FinishProcess () {
-    int transportingPassenger = rocketStation.transportCapacity <= waitingPassengerCount ? rocketStation.transportCapacity : waitingPassengerCount;
-    transportingPassenger = passengerInRocket;
+    int transportingPassenger = passengerInRocket;
 
     TransportMoney (transportingPassenger);
     waitingPassengerCount = waitingPassengerCount - transportingPassenger;
@@ -228,8 +227,7 @@ public class RocketStationManager : Singleton<RocketStationManager>, Manager {
   }
 
   public void AddMoneyInStation (double value) {
-    double newValue = rocketStation.moneyInStation + value;
-    rocketStation.moneyInStation = newValue;
+    rocketStation.moneyInStation += value;
     rocketStationObject.RefreshMoneyInStation ();
   }
 
@@ -306,8 +304,7 @@ public class RocketStationManager : Singleton<RocketStationManager>, Manager {
   }
 
   public Transform GetCamFocusTransform () {
-    Transform focusPoint = rocketStationObject.GetFocusCameraTransform ();
-    return focusPoint;
+    return rocketStationObject.GetFocusCameraTransform ();
   }
   #endregion
 

@@ -184,9 +184,8 @@ public class ScheduleManager : SingletonBehaviour<ScheduleManager> {
   }
 
   private IEnumerator LocalSaving () {
-    float _f = LOCAL_SAVE_INTERVAL;
     while (true) {
-      yield return new WaitForSeconds (_f);
+      yield return new WaitForSeconds (LOCAL_SAVE_INTERVAL);
     }
   }
   # endregion

@@ -1,9 +1,8 @@
 public static class TimeUtil {
 
     public static string TimeToHour(long time) {
-        long oneHour = HOUR;
         // Times are in milliseconds: 5,400,000 ms gives "1.500" hours.
-        return (time / (double)oneHour).ToString("F3");
+        return (time / (double)HOUR).ToString("F3");
     }
 
     private static readonly long SECOND = 1000L;

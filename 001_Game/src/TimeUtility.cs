@@ -21,8 +21,7 @@ public static class TimeUtility
 	/// <returns>difference time in long type i.e 123</returns>
 	public static long GetEpochDifferenceFromTwoEpoch(long old, long now)
 	{
-		long epoch = now - old;
-		return epoch;
+		return now - old;
 	}
 
 	public static long HoursToMinutes(long a) {

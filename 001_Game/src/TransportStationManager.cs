@@ -251,8 +251,7 @@ public class TransportStationManager : Singleton<TransportStationManager>, Manag
   private int GetTransportingPassenger () {
     int transportingPassengerFromRoute = 0;
     foreach (var item in listWaitingPassenger) {
-      int _c = GetPassengerPerCounter (item.Key);
-      transportingPassengerFromRoute += _c;
+      transportingPassengerFromRoute += GetPassengerPerCounter (item.Key);
     }
 
     return transportingPassengerFromRoute;
@@ -294,13 +293,11 @@ public class TransportStationManager : Singleton<TransportStationManager>, Manag
   }
 
   public void AddMoneyInStation (double value) {
-    double newValue = (transportStation.moneyInStation) + value;
-    transportStation.moneyInStation = newValue;
+    transportStation.moneyInStation += value;
   }
 
   public void UpdateMoneyInStation (double value) {
-    double newValue = transportStation.moneyInStation - value;
-    transportStation.moneyInStation = newValue;
+    transportStation.moneyInStation -= value;
   }
 
   public void UpdateMoneyInTrain () {
@@ -353,8 +350,7 @@ public class TransportStationManager : Singleton<TransportStationManager>, Manag
   }
 
   public Transform GetCamFocusTransform () {
-    Transform focusPoint = transportStationObject.GetFocusCameraTransform ();
-    return focusPoint;
+    return transportStationObject.GetFocusCameraTransform ();
   }
   #endregion
 

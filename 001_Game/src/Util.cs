@@ -35,16 +35,11 @@ public static class Util
     {
         int i = 0;
         double tmp = value;
-        string overSUFFIX = string.Empty;
         while (tmp >= 1000)
         {
             tmp /= 1000;
             i++;
-            if (i >= Annotation.SUFFIX.Length)
-            {
-                overSUFFIX = tmp.ToString();
-            }
-        };
+        }
 
         return tmp.ToString("0.##") + Annotation.SUFFIX[i];
     }

@@ -93,9 +93,7 @@ namespace Game
         /// </summary>
         public bool IsShowingAds()
         {
-            bool processing = ADV.Ads.showingAds;
-
-            return processing;
+            return ADV.Ads.showingAds;
         }
 
         /// <summary>

@@ -215,14 +215,12 @@ namespace Game
 
         string DEBUGUserDataVal()
         {
-            string value = userData.testVal.ToString();
-            return value;
+            return userData.testVal.ToString();
         }
 
         string DEBUGUserDataAdsStatus()
         {
-            string value = userData.adsRemoved.ToString();
-            return value;
+            return userData.adsRemoved.ToString();
         }
 
         void DEBUGShowCopyENG()

@@ -224,15 +224,12 @@ namespace Game
 
         public bool IsLoggedIn()
         {
-            bool ret = PriroNix.ADV.Facebook.IsLoggedIn();
-
-            return ret;
+            return PriroNix.ADV.Facebook.IsLoggedIn();
         }
 
         public bool IsProcessingFB()
         {
-            bool processing = PriroNix.ADV.Facebook.processingFB;
-            return processing;
+            return PriroNix.ADV.Facebook.processingFB;
         }
 
         /// <summary>
@@ -240,8 +237,7 @@ namespace Game
         /// </summary>
         public string GetUserFullName()
         {
-            string ret = profile.firstName + " " + profile.lastName;
-            return ret;
+            return profile.firstName + " " + profile.lastName;
         }
 
         #region private functions

@@ -115,13 +115,11 @@ namespace Game
         /// </summary>
         public bool HasAnyProcess()
         {
-            bool ret = (iapHandler.IsProcessingIAP() ||
+            return iapHandler.IsProcessingIAP() ||
                     nativeWrapper.IsShowingNativeAlert() ||
                     adsHandler.IsShowingAds() ||
                     fbHandler.IsProcessingFB() ||
-                    shareHandler.IsProcessingShare());
-
-            return ret;
+                    shareHandler.IsProcessingShare();
         }
     }
 }

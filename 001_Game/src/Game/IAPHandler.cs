@@ -180,8 +180,7 @@ namespace Game
 
         public bool IsProcessingIAP()
         {
-            bool processing = PriroNix.ADV.IAP.processingIAP;
-            return processing;
+            return PriroNix.ADV.IAP.processingIAP;
         }
 
         /// <summary>
@@ -207,14 +206,12 @@ namespace Game
 
         public string GetCurrencyCode(string iapID)
         {
-            string ret = PriroNix.ADV.IAP.GetCurrencyCode(iapID);
-            return ret;
+            return PriroNix.ADV.IAP.GetCurrencyCode(iapID);
         }
 
         public decimal GetPrice(string iapID)
         {
-            decimal ret = PriroNix.ADV.IAP.GetPrice(iapID);
-            return ret;
+            return PriroNix.ADV.IAP.GetPrice(iapID);
         }
 
         public void ReinitializeIAPHandler()

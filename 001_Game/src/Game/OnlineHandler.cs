@@ -689,10 +689,7 @@ namespace Game
         /// </summary>
         private string GetFBUserID()
         {
-            bool isLoggedIn = gameSupport.fbHandler.IsLoggedIn();
-            string userID = isLoggedIn ? gameSupport.fbHandler.profile.userID : string.Empty;
-
-            return userID;
+            return gameSupport.fbHandler.IsLoggedIn() ? gameSupport.fbHandler.profile.userID : string.Empty;
         }
 
 

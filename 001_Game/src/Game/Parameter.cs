@@ -13,16 +13,13 @@ namespace Game {
       get {
         string osTarget;
         string ver;
-        string _platform = string.Empty;
         // The platform segment is always android here, whatever the build target.
-        _platform = "android/";
+        osTarget = "android/";
 
         ver = "live/";
 
-        osTarget = _platform;
         string address = "https://bundles.example/";
-        string finalPath = address + osTarget + ver + Application.version + "/";
-        return finalPath;
+        return address + osTarget + ver + Application.version + "/";
       }
     }
     public static string BUNDLE_FOLDER = "/BundledAssets/";

@@ -181,9 +181,7 @@ namespace Game
 
         private SwrveUnity.ResourceManager.SwrveResource GetResourceFrom(SwrveUnity.ResourceManager.SwrveResourceManager resource, string resourceName)
         {
-            SwrveUnity.ResourceManager.SwrveResource res = resource.GetResource(resourceName);
-
-            return res;
+            return resource.GetResource(resourceName);
         }
 
         private void OnResourceUpdated(SwrveUnity.ResourceManager.SwrveResourceManager resource)
@@ -204,9 +202,7 @@ namespace Game
             // The attribute is stored as 0 or 1; the default is defaultValue. Any other stored
             // number reads as false.
             int val = resource.GetAttribute<int>(attributeName, (defaultValue ? 1 : 0));
-            bool res = (val == 1 ? true : false);
-
-            return res;
+            return val == 1;
         }
 
         /// <summary>

@@ -83,9 +83,7 @@ namespace Game
         public long GetCurrentTime()
         {
             TimeSpan t = (DateTime.UtcNow - new DateTime( 1970, 1, 1 ));
-            long nowInSeconds = (long)t.TotalSeconds;
-
-            return nowInSeconds;
+            return (long)t.TotalSeconds;
         }
     }
 

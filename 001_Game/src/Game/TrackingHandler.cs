@@ -512,8 +512,7 @@ namespace Game
         /// </summary>
         private TrackingItem GetTrackingItem( TrackingType trackingType )
         {
-            TrackingItem trackingItem = trackingItems[(int)trackingType];
-            return trackingItem;
+            return trackingItems[(int)trackingType];
         }
 
         // Initialize event types and attach required info.

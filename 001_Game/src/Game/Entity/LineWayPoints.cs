@@ -291,7 +291,7 @@ namespace Game.Entity
 					AlterUtility.MoveWorldPos(customer.tr, waypoint, waySpeedUnqueued * customer.speedRatio * Time.deltaTime * globalSpeed);
 					// Arrival tolerance grows with speed so fast customers do not overshoot and
 					// jitter.
-					if (AlterUtility.Similar(customer.tr.transform.position, waypoint, customer.speedRatio/3))
+					if (AlterUtility.Similar(customer.tr.position, waypoint, customer.speedRatio/3))
 					{
 						customer.arrivedWaypoint = customer.targetWaypoint;
 						if (customers.Count > 1 && customer == customers[customers.Count - 2] && customer.arrivedWaypoint >= originalEntryPointIndex && customer.arrivedWaypoint < entryPointIndex)
@@ -324,7 +324,7 @@ namespace Game.Entity
 			if (!has) return false;
 
 			AssignedCustomer customer = customerById[custId];
-			has = customers.Remove(customer);
+			customers.Remove(customer);
 			customerById.Remove(custId);
 			return true;
 		}
