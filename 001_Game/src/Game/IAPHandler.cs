@@ -91,9 +91,9 @@ namespace Game
             pendingPurchaseTimeCheck = 1f;
 
             iapProducts = new List<IAPProduct>();
-            // Fixed at 3 slots, indexed by (int)IAPType; InitIAPObjects fills exactly this many
+            // Fixed at IAPTypeCount slots, indexed by (int)IAPType; InitIAPObjects fills exactly this many
             // from config.
-            iapItems = new IAPDataItem[3];
+            iapItems = new IAPDataItem[(int)IAPType.IAPTypeCount];
             pendingTransactions = new List<IAPTransaction>();
         }
 
@@ -237,7 +237,7 @@ namespace Game
         {
             if (!initialized)
             {
-                int count = 3;
+                int count = (int)IAPType.IAPTypeCount;
                 for (int i = 0; i < count; i++)
                 {
                     IAPConfig iapConfig = gameConfig.iapConfigs[i];

@@ -45,7 +45,7 @@ namespace Game
 
             // Must be larger than the highest TrackingType value used as an index below, or
             // InitTrackingItem throws IndexOutOfRange.
-            int totalItems = 26;
+            int totalItems = (int)TrackingType.TrackingTypeCount;
 
             // Create an array size based on events type.
             trackingItems = new TrackingItem[totalItems];
