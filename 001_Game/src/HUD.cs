@@ -21,7 +21,7 @@ public class HUD : BaseUI
     // Start is called before the first frame update
     void Start()
     {
-        // Handlers are added in Start and never removed in the shown code.
+        // Handlers are added in Start and never removed.
         ActivityManager _activityManager = GameManager.activityManager;
         _activityManager.onUpdateMoney += UpdateMoney;
         _activityManager.onUpdateEffectiveness += UpdateEffectiveness;

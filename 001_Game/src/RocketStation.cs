@@ -111,8 +111,6 @@ public class RocketStation : BaseGameObject
     [SerializeField]
     private RocketDoor landingRightDoor;
 
-    private static Action hi;
-
     protected override void Awake() {
         base.Awake();
         SetListener();
