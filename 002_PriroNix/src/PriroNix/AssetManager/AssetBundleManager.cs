@@ -99,8 +99,7 @@ namespace PriroNix.AssetManager
 
 			if (bundleList.ContainsKey(bundleName))
 			{
-				GameObject retrieved = bundleList[bundleName].LoadAsset<GameObject>(assetName);
-				returnValue = retrieved;
+				returnValue = bundleList[bundleName].LoadAsset<GameObject>(assetName);
 			}
 
 			return returnValue;

@@ -362,8 +362,7 @@ namespace PriroNix.Audio
 		AudioClip GetAudioClip(string path)
 		{
 			// Paths are relative to a Resources/Audio folder.
-			AudioClip returnValue = Resources.Load<AudioClip>("Audio/" + path);
-			return returnValue;
+			return Resources.Load<AudioClip>("Audio/" + path);
 		}
 
 		AudioSource GetAudioSource(AudioType type)

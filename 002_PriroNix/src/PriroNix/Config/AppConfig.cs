@@ -56,8 +56,7 @@ namespace PriroNix.Config
 
 		public bool IsTablet ()
 		{
-			bool returnValue = appConfigData.isTablet;
-			return returnValue;
+			return appConfigData.isTablet;
 		}
 		
 		/// <summary>
@@ -105,80 +104,67 @@ namespace PriroNix.Config
 		
 		public string GetAppsflyerDevKey ()
 		{
-			string returnValue = appConfigData.appsflyerKey;
-			return returnValue;
+			return appConfigData.appsflyerKey;
 		}
 
 		public string GetAppsFlyerAppId ()
 		{
-			string returnValue = appConfigData.appID;
-			return returnValue;
+			return appConfigData.appID;
 		}
 
 		public int GetSwrveGameId ()
 		{
-			int returnValue = appConfigData.swrveID;
-			return returnValue;
+			return appConfigData.swrveID;
 		}
 
 		public string GetSwrveAPIKey ()
 		{
-			string returnValue = appConfigData.swrveAPIKey;
-			return returnValue;
+			return appConfigData.swrveAPIKey;
 		}
 
 		public string GetSwrveStoreType ()
 		{
-			string returnValue = appConfigData.swrveAppStoreType;
-			return returnValue;
+			return appConfigData.swrveAppStoreType;
 		}
 
 		public string GetGCMSenderID ()
 		{
-			string returnValue = appConfigData.GCMSenderID;
-			return returnValue;
+			return appConfigData.GCMSenderID;
 		}
 
 		public string GetGCMPushTitle ()
 		{
-			string returnValue = appConfigData.GCMPushTitle;
-			return returnValue;
+			return appConfigData.GCMPushTitle;
 		}
 
 		public string GetGoogleBillingKey ()
 		{
-			string returnValue = appConfigData.googleBillingKey;
-			return returnValue;
+			return appConfigData.googleBillingKey;
 		}
 
 		public string GetStoreURL ()
 		{
-			string returnValue = appConfigData.storeURL;
-			return returnValue;
+			return appConfigData.storeURL;
 		}
 
 		public string GetRateAppURL () 
 		{
-			string returnValue = appConfigData.rateAppURL;
-			return returnValue;
+			return appConfigData.rateAppURL;
 		}
 
 		public string GetEmailRecipient ()
 		{
-			string returnValue = appConfigData.emailRecepient;
-			return returnValue;
+			return appConfigData.emailRecepient;
 		}
 
 		public string GetPrivacyPolicyLink ()
 		{
-			string returnValue = appConfigData.privacyPolicyLink;
-			return returnValue;
+			return appConfigData.privacyPolicyLink;
 		}
 
 		public string GetNotificationTitle ()
 		{
-			string returnValue = appConfigData.notificationTitle;
-			return returnValue;
+			return appConfigData.notificationTitle;
 		}
 		
 		/// <summary>
@@ -186,50 +172,42 @@ namespace PriroNix.Config
 		/// </summary>
 		public int GetNotificationBackgroundColor ()
 		{
-			int returnValue = appConfigData.notificationBackgroundColor;
-			return returnValue;
+			return appConfigData.notificationBackgroundColor;
 		}
 
 		public string GetAWSAccessKey () 
 		{
-			string returnValue = appConfigData.awsAccessKey;
-			return returnValue;
+			return appConfigData.awsAccessKey;
 		}
 
 		public string GetAWSSecretKey ()
 		{
-			string returnValue = appConfigData.awsSecretKey;
-			return returnValue;
+			return appConfigData.awsSecretKey;
 		}
 
 		public string GetHelpshiftApiKey ()
 		{
-			string returnValue = appConfigData.helpshiftApiKey;
-			return returnValue;
+			return appConfigData.helpshiftApiKey;
 		}
 
 		public string GetHelpshiftDomainName ()
 		{
-			string returnValue = appConfigData.helpshiftDomainName;
-			return returnValue;
+			return appConfigData.helpshiftDomainName;
 		}
 
 		public string GetHelpshiftAppId ()
 		{
-			string returnValue = appConfigData.helpshiftAppId;
-			return returnValue;
+			return appConfigData.helpshiftAppId;
 		}
 
 		public string GetTortadexAPIKey ()
 		{
-			string returnValue = appConfigData.tortadexAPIKey;
-			return returnValue;
+			return appConfigData.tortadexAPIKey;
 		}
 
 		public string GetTortadexEndpoint ()
 		{
-			string returnValue = appConfigData.tortadexEndpoint;
-			return returnValue;
+			return appConfigData.tortadexEndpoint;
 		}
 
 		/// <summary>

@@ -45,8 +45,7 @@ namespace PriroNix.Native
 
         public bool IsGameInstalled(string urlScheme)
         {
-            bool result = currentActivity.Call<bool>("_isGameInstalled", urlScheme);
-            return result;
+            return currentActivity.Call<bool>("_isGameInstalled", urlScheme);
         }
 
         public void ShowAlert(string title, string message)
@@ -57,25 +56,22 @@ namespace PriroNix.Native
 
         public bool IsInternetAvailable()
         {
-            bool isInternetAvailable = (currentActivity.Call<bool>("_isInternetAvailable"));
-            return isInternetAvailable;
+            return currentActivity.Call<bool>("_isInternetAvailable");
         }
 
         public string GetCountryCode()
         {
-            string countryCode = currentActivity.Call<string>("_getCountryCode");
-            return countryCode;
+            return currentActivity.Call<string>("_getCountryCode");
         }
 
         public string GetAppVersion()
         {
-            string appVersion = currentActivity.Call<string>("_getBundleVersionName");
-            return appVersion;
+            return currentActivity.Call<string>("_getBundleVersionName");
         }
 
         public string GetBundleAppVersion()
         {
-            int bundleVersion = (currentActivity.Call<int>("_getBundleVersionCode"));
+            int bundleVersion = currentActivity.Call<int>("_getBundleVersionCode");
             char[] bundleCharArray = bundleVersion.ToString().ToCharArray();
 
             // format for example 1.01.00.03.04(1.1.0.3.4)
@@ -125,20 +121,17 @@ namespace PriroNix.Native
                 minor = string.Format("{0}{1}{2}", bundleCharArray[7], bundleCharArray[8], bundleCharArray[9]);
             }
 
-            string version = string.Format("{0}.{1}.{2}.{3}.{4}", major, factor1, factor2, factor3, minor);
-            return version;
+            return string.Format("{0}.{1}.{2}.{3}.{4}", major, factor1, factor2, factor3, minor);
         }
 
         public int GetOSVersion()
         {
-            int osVersion = (currentActivity.Call<int>("_getOSVersion"));
-            return osVersion;
+            return currentActivity.Call<int>("_getOSVersion");
         }
 
         public bool GetJailbreakStatus()
         {
-            bool isRooted = false;
-            return isRooted;
+            return false;
         }
 
         public void ShareTo(ShareType type, string title, string message, string imagePath)
@@ -176,8 +169,7 @@ namespace PriroNix.Native
 
         public bool IsFromBackground()
         {
-            bool result = currentActivity.Call<bool>("_isFromBackground");
-            return result;
+            return currentActivity.Call<bool>("_isFromBackground");
         }
 
         public void ClearFromBackgroundFlag()
@@ -187,8 +179,7 @@ namespace PriroNix.Native
 
         public int GetLaunchedFromLocalNotificationType()
         {
-            int result = currentActivity.Call<int>("_getLaunchedFromLocalNotificationType");
-            return result;
+            return currentActivity.Call<int>("_getLaunchedFromLocalNotificationType");
         }
 
         public void ClearLaunchedFromLocalNotificationType()
@@ -244,8 +235,7 @@ namespace PriroNix.Native
 
         public long GetStorageSize()
         {
-            long result = currentActivity.Call<long>("_getStorageSize");
-            return result;
+            return currentActivity.Call<long>("_getStorageSize");
         }
 
         public void RestartApp()

@@ -64,38 +64,32 @@ namespace PriroNix.Native
 
         public bool IsInternetAvailable()
         {
-            bool isInternetAvailable = impl.IsInternetAvailable();
-            return isInternetAvailable;
+            return impl.IsInternetAvailable();
         }
 
         public string GetCountryCode()
         {
-            string countryCode = impl.GetCountryCode();
-            return countryCode;
+            return impl.GetCountryCode();
         }
 
         public string GetAppVersion()
         {
-            string appVersion = impl.GetAppVersion();
-            return appVersion;
+            return impl.GetAppVersion();
         }
 
         public string GetBundleAppVersion()
         {
-            string appVersion = impl.GetBundleAppVersion();
-            return appVersion;
+            return impl.GetBundleAppVersion();
         }
 
         public int GetOSVersion()
         {
-            int osVersion = impl.GetOSVersion();
-            return osVersion;
+            return impl.GetOSVersion();
         }
 
         public bool GetJailbreakStatus()
         {
-            bool isRooted = impl.GetJailbreakStatus();
-            return isRooted;
+            return impl.GetJailbreakStatus();
         }
 
         public void ShareTo(ShareType type, string title, string message, string imagePath)
@@ -130,14 +124,12 @@ namespace PriroNix.Native
 
         public bool IsShowingNativeAlert()
         {
-            bool result = nativeAlertShowing;
-            return result;
+            return nativeAlertShowing;
         }
 
         public bool IsFromBackground()
         {
-            bool result = impl.IsFromBackground();
-            return result;
+            return impl.IsFromBackground();
         }
 
         public void ClearFromBackgroundFlag()
@@ -147,8 +139,7 @@ namespace PriroNix.Native
 
         public int GetLaunchedFromLocalNotificationType()
         {
-            int result = impl.GetLaunchedFromLocalNotificationType();
-            return result;
+            return impl.GetLaunchedFromLocalNotificationType();
         }
 
         public void ClearLaunchedFromLocalNotificationType()
@@ -158,8 +149,7 @@ namespace PriroNix.Native
 
         public bool CheckStoragePermission()
         {
-            bool result = impl.CheckStoragePermission();
-            return result;
+            return impl.CheckStoragePermission();
         }
 
         public void RequestStoragePermission()
@@ -169,8 +159,7 @@ namespace PriroNix.Native
 
         public long GetStorageSize()
         {
-            long result = impl.GetStorageSize();
-            return result;
+            return impl.GetStorageSize();
         }
 
         public void RestartApp()
@@ -180,8 +169,7 @@ namespace PriroNix.Native
 
         public bool IsPlatformServiceSignedIn()
         {
-            bool result = impl.IsPlatformServiceSignedIn();
-            return result;
+            return impl.IsPlatformServiceSignedIn();
         }
 
         public void SignInToPlatformService(bool silentSignIn)

@@ -242,8 +242,7 @@ namespace PriroNix.Notification
         string GetDataFromDictionary(Dictionary<string, object> data, string key)
         {
             // A value that is not a string makes this cast throw.
-            string result = data.ContainsKey(key) ? (string)data[key] : string.Empty;
-            return result;
+            return data.ContainsKey(key) ? (string)data[key] : string.Empty;
         }
 
         void ParsePushData(Dictionary<string, object> data)

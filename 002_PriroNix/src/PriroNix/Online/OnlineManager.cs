@@ -705,11 +705,10 @@ namespace PriroNix.Online
 		Dictionary<string, string> GetHeaders()
 		{
 			string apiKey = AppConfig.Instance.GetTortadexAPIKey();
-			var headers = new Dictionary<string, string> {
+			return new Dictionary<string, string> {
 				{ "x-api-key", apiKey },
 				{ "Content-Type", "application/json" }
 			};
-			return headers;
 		}
 
 		/// <summary>

@@ -327,10 +327,7 @@ namespace PriroNix.Tracking
 
         public string GetAppsflyerID()
         {
-
-            string id = AppsFlyer.getAppsFlyerId();
-
-            return id;
+            return AppsFlyer.getAppsFlyerId();
         }
 
         public void AppsflyerSetCurrencyCode(string currencyCode)

@@ -122,13 +122,11 @@ namespace PriroNix.Transaction {
 		}
 
 		public string GetCurrencyCode(string iapID) {
-			string isoCurrencyCode = storeController.products.WithID(iapID).metadata.isoCurrencyCode;
-			return isoCurrencyCode;
+			return storeController.products.WithID(iapID).metadata.isoCurrencyCode;
 		}
 
 		public decimal GetPrice(string iapID) {
-			decimal localizedPrice = storeController.products.WithID(iapID).metadata.localizedPrice;
-			return localizedPrice;
+			return storeController.products.WithID(iapID).metadata.localizedPrice;
 		}
 
 		public void RestorePurchase(OnIAPRestored inOnIAPRestored) {

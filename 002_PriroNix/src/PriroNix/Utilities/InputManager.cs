@@ -124,15 +124,12 @@ namespace PriroNix.Utilities
 
 		protected void RecordMidPoint(Vector2 v)
 		{
-			Vector2 distance = midPoint;
-			Vector2 currentPos = v;
-
-			Vector2 distanceTravel = currentPos - distance;
+			Vector2 distanceTravel = v - midPoint;
 			// A pixel delta is divided by the screen size, e.g. 108 px across a 1080 px wide
 			// screen gives 0.1.
 			Vector2 normDistance = new Vector2(distanceTravel.x / Screen.width, distanceTravel.y / Screen.height);
 
-			midPoint = currentPos;
+			midPoint = v;
 
 			foreach (GestureListener listener in gestureListeners) {
 				listener.OnDragGesture(normDistance);

@@ -113,8 +113,7 @@ namespace PriroNix.Utilities
 
 		public bool HasKey(string keyword)
 		{
-			bool returnValue = PlayerPrefs.HasKey(keyword);
-			return returnValue;
+			return PlayerPrefs.HasKey(keyword);
 		}
 	}
 }

@@ -65,8 +65,7 @@ namespace PriroNix.Utilities
 
             // Finished once complete, failed on the network, or past its timeout; e.g. timeout 10
             // started at t=5 ends at t>=15.
-            bool done = www.isDone || www.isNetworkError || (Time.time - startTime >= timeout);
-            return done;
+            return www.isDone || www.isNetworkError || (Time.time - startTime >= timeout);
         }
 
         public void Finish()
