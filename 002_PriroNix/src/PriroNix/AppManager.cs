@@ -73,7 +73,6 @@ namespace PriroNix
 			AppConfig.Instance.Init ();
 			saveManager = new SaveDataManager();
 			audioManager = new AudioManager ();	
-			assetBundleManager = new AssetBundleManager ();
 			copyManager = new CopyManager ();
 			videoManager = new VideoManager ();
 			prefabManager = new PrefabManager ();

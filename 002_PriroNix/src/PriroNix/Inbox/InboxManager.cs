@@ -33,7 +33,6 @@ namespace PriroNix.Inbox
             {
                 pendingInbox = new PendingInboxWrapper();
                 pendingInbox.items = new List<PendingInbox>();
-                pendingInbox.items.Clear();
             }
             actionIds = new List<int>();
             actions = new List<int>();

@@ -91,7 +91,6 @@ namespace PriroNix.Notification
             {
                 for (int i = 0, iend = notificationSchedule.scheduledID.Count; i < iend; i++)
                 {
-                    int id = notificationSchedule.scheduledID[i];
                 }
             }
             else

@@ -43,7 +43,7 @@ namespace PriroNix.Utilities
 		// Parent = gameobject lain, kalo gak dikasih buat di root aja
 		public GameObject GetClone(string path, Transform Parent = null, string Name = "")
 		{
-			GameObject returnValue = GameObject.Instantiate(GetPrefab(path)) as GameObject;
+			GameObject returnValue = GameObject.Instantiate(GetPrefab(path));
 
 			if(Parent != null)
 			{
