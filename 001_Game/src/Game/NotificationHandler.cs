@@ -192,7 +192,7 @@ namespace Game
 
                 switch (data.type)
                 {
-                    case PriroNix.Notification.PushNotifType.Notification:
+                    case PriroNix.Notification.PushNotifType.None:
                         body = string.Format("{0} Type: Received Push Notif Type Notif only", body);
                         gameSupport.nativeWrapper.ShowAlert(title, body);
                         break;
@@ -208,7 +208,7 @@ namespace Game
                         body = string.Format("{0} Type: Received Push Notif Type URL {1}", body, url);
                         gameSupport.nativeWrapper.ShowAlert(title, body);
                         break;
-                    case PriroNix.Notification.PushNotifType.GiftWithURL:
+                    case PriroNix.Notification.PushNotifType.GiftURL:
                         int gift2 = int.Parse(data.gift);
                         body = string.Format("{0} Received Push Notif Type Gift {1} Url {2}", body, gift2, url);
                         gameSupport.nativeWrapper.ShowAlert(title, body);

@@ -1,18 +1,14 @@
 namespace PriroNix.Advertising
 {
 	/// <summary>
-	/// AdsBanner, AdsInterstitial and AdsRewardedVideo are other names of the first three values;
 	/// AdsCount is the number of ad types.
 	/// </summary>
 	public enum AdsType
 	{
-		Banner,
-		Interstitial,
-		RewardedVideo,
-		AdsCount,
-		AdsBanner = Banner,
-		AdsInterstitial = Interstitial,
-		AdsRewardedVideo = RewardedVideo
+		AdsBanner,
+		AdsInterstitial,
+		AdsRewardedVideo,
+		AdsCount
 	}
 
 	public delegate void OnAdsComplete(bool loaded, AdsType adsType);

@@ -128,8 +128,8 @@ namespace PriroNix.Advertising
 				MoPubAndroid.LoadRewardedVideoPluginsForAdUnit (rewardedVideo.id);
 			}
 
-			LoadAds (AdsType.Interstitial);		
-			LoadAds (AdsType.RewardedVideo);
+			LoadAds (AdsType.AdsInterstitial);		
+			LoadAds (AdsType.AdsRewardedVideo);
 		}
 
 		/// <summary>
@@ -137,14 +137,14 @@ namespace PriroNix.Advertising
 		/// </summary>
 		/// <param name="type">Type.</param>
 		public void LoadAds(AdsType type) {
-			// No request is sent while an ad is already loaded. AdsType.Banner does nothing here.
+			// No request is sent while an ad is already loaded. AdsType.AdsBanner does nothing here.
 			switch (type) {
-			case AdsType.Interstitial:
+			case AdsType.AdsInterstitial:
 				if (!interstitial.available) {
 					MoPubAndroid.RequestInterstitialAd (interstitial.id, string.Empty, string.Empty);
 				}
 				break;
-			case AdsType.RewardedVideo:
+			case AdsType.AdsRewardedVideo:
 				if (!rewardedVideo.available) {
 					RequestRewardeVideo ();
 				}
@@ -203,12 +203,12 @@ namespace PriroNix.Advertising
 
 		void OnBannerLoaded(string adUnitId, float height) {
 			banner.available = true;
-			onAdsComplete.Invoke (true, AdsType.Banner);
+			onAdsComplete.Invoke (true, AdsType.AdsBanner);
 		}
 
 		void OnBannerFailed(string adUnitId, string errorMessage) {
 			banner.available = false;
-			onAdsComplete.Invoke (false, AdsType.Banner);
+			onAdsComplete.Invoke (false, AdsType.AdsBanner);
 		}
 
 		void OnBannerClicked(string adUnitID) {
@@ -226,7 +226,7 @@ namespace PriroNix.Advertising
 
 		void OnInterstitialLoaded(string adUnitID) {
 			interstitial.available = true;
-			onAdsComplete.Invoke (true, AdsType.Interstitial);
+			onAdsComplete.Invoke (true, AdsType.AdsInterstitial);
 		}
 
 		/// <summary>
@@ -235,7 +235,7 @@ namespace PriroNix.Advertising
 		void OnInterstitialFailed(string adUnitId, string errorMsg) {
 			interstitial.available = false;
 			showingAds = false;
-			onAdsComplete.Invoke (false, AdsType.Interstitial);
+			onAdsComplete.Invoke (false, AdsType.AdsInterstitial);
 		}
 
 		/// <summary>
@@ -269,13 +269,13 @@ namespace PriroNix.Advertising
 
 		void OnRewardedVideoLoaded(string adUnitID) {
 			rewardedVideo.available = true;
-			onAdsComplete.Invoke (true, AdsType.RewardedVideo);
+			onAdsComplete.Invoke (true, AdsType.AdsRewardedVideo);
 		}
 
 		void OnRewardedVideoFailed(string adUnitId, string errorMsg) {
 			rewardedVideo.available = false;
 			showingAds = false;
-			onAdsComplete.Invoke (false, AdsType.RewardedVideo);
+			onAdsComplete.Invoke (false, AdsType.AdsRewardedVideo);
 		}
 
 		void OnRewardedVideoExpired(string adUnitID) {

@@ -14,9 +14,7 @@ namespace PriroNix.Notification
         URL,
         Gift,
         GiftURL,
-        HelpshiftSupport,
-        Notification = None,
-        GiftWithURL = GiftURL
+        HelpshiftSupport
     }
 
     [Serializable]
