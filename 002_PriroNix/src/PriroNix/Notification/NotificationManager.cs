@@ -91,7 +91,6 @@ namespace PriroNix.Notification
             {
                 for (int i = 0, iend = notificationSchedule.scheduledID.Count; i < iend; i++)
                 {
-                    int id = notificationSchedule.scheduledID[i];
                 }
             }
             else
@@ -242,8 +241,7 @@ namespace PriroNix.Notification
         string GetDataFromDictionary(Dictionary<string, object> data, string key)
         {
             // A value that is not a string makes this cast throw.
-            string result = data.ContainsKey(key) ? (string)data[key] : string.Empty;
-            return result;
+            return data.ContainsKey(key) ? (string)data[key] : string.Empty;
         }
 
         void ParsePushData(Dictionary<string, object> data)
