@@ -91,8 +91,8 @@ namespace Game
             pendingPurchaseTimeCheck = 1f;
 
             iapProducts = new List<IAPProduct>();
-            // Fixed at IAPTypeCount slots, indexed by (int)IAPType; InitIAPObjects fills exactly this many
-            // from config.
+            // Fixed at IAPTypeCount slots, indexed by (int)IAPType; InitIAPObjects fills exactly this
+            // many from config.
             iapItems = new IAPDataItem[(int)IAPType.IAPTypeCount];
             pendingTransactions = new List<IAPTransaction>();
         }
